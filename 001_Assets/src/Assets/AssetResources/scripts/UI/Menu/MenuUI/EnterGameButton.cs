@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class EnterGameButton : MonoBehaviour {
+	[SerializeField]
+	private InputField userInput;
+	[SerializeField]
+	private InputField trackId;
+
+	// Use this for initialization
+	void Start () {
+        userInput.text = PlayerInfoKeeper.userName;
+	}
+
+    public void OnButtonPressed(){
+		if (userInput.text.Length > 0) {
+            PlayerInfoKeeper.userName = userInput.text;
+            SceneManager.LoadScene(trackId.text);
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class RoomsListContent : MonoBehaviour
+{
+    [SerializeField]
+    private JoinRoomButton enterGameButton;
+    [SerializeField]
+    private InputField passwordInput;
+
+    public string trackName;
+
+    // Use this for initialization
+    void Start()
+    {
+        Singleton<NetworkingBase>.Instance.GetRoomsList(trackName);
+        Singleton<NetworkingBase>.Instance.OnRoomsList += OnRoomsListRecieved;
+    }
+
+    private void OnRoomsListRecieved(Dictionary<byte, object> roomsData)
+    {
+        foreach (var room in roomsData)
+        {
+            int roomId = room.Key;
+            Dictionary<byte, object> roomProperties = room.Value as Dictionary<byte, object>;
+
+            int currentPlayers = System.Convert.ToInt32(roomProperties[4]); ;
+            int maxPlayers = System.Convert.ToInt32(roomProperties[5]); ;
+            string pass = System.Convert.ToString(roomProperties[7]);
+            string name = System.Convert.ToString(roomProperties[8]);
+
+            var completetion = string.Format("name: {4} roomId: {0}  {1}/{2} password: {3} ", roomId, currentPlayers, maxPlayers, pass, name); ;
+            GameLogger.WriteLog(string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name));
+            JoinRoomButton joinRoom = Instantiate(enterGameButton, transform);
+            joinRoom.GetComponent<JoinRoomButton>().buttonText.text = completetion;
+            joinRoom.GetComponent<JoinRoomButton>().Initialize(roomId, trackName, passwordInput, pass, maxPlayers);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+[System.Serializable()]
+public class FacebookUserInfo
+{
+	public string id;
+	public string firstName;
+	public string lastName;
+}

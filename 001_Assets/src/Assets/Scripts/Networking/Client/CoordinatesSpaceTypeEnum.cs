@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CoordinatesSpaceTypeEnum
+{
+	public enum Space
+	{
+		Global = 0,
+		Local = 1
+	}
+}

@@ -1,0 +1,746 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using Client;
+using NetworkBase;
+using NetworkBase.Serialization;
+
+public class NetworkClient : NetworkingBase, INetworkPeerListener
+{
+	public bool allow = false;
+
+	private GameClient network = new GameClient();
+    
+    public NetworkClient()
+    {
+   
+	}
+
+    public override void InitializeSocket()
+    {
+        switch (connectionType)
+        {
+            case ConnectionTypeEnum.ConnectToLocalServer:
+                network.InitializeSocket(this, "127.0.0.1", 8080, DataSerializationFlag.JSON);
+            break;
+            case ConnectionTypeEnum.ConnectToAzureDev:
+                network.InitializeSocket(this, "203.0.113.10", 8080, DataSerializationFlag.JSON);
+            break;
+            case ConnectionTypeEnum.ConnectToAzureProd:
+                network.InitializeSocket(this, "203.0.113.10", 6666, DataSerializationFlag.JSON);
+            break;
+            case ConnectionTypeEnum.FindServer:
+                network.InitializeSocket(this, Singleton<SettingsManager>.Instance.serverListSettings.currentServerIP, Singleton<SettingsManager>.Instance.serverListSettings.currentServerPort, DataSerializationFlag.JSON);
+            break;
+        }
+        SendConnect();
+    }
+
+    public override void SendConnect()
+    {
+        string messageKey = GenerateMessageKey();
+
+        string deviceId = SystemInfo.deviceUniqueIdentifier;
+        bool isBot = false;
+        if (StartArgumentsHolder.isBot)
+        {
+            isBot = true;
+            deviceId = StartArgumentsHolder.deviceId;
+            PlayerInfoKeeper.userName = StartArgumentsHolder.botName;
+        }
+
+        var eventData = new Dictionary<byte, object> {{(byte)ParameterCode.Key, messageKey },{ (byte)ParameterCode.DeviceID, deviceId },{ (byte)ParameterCode.IsBot, isBot } };
+
+        network.SendEvent(eventData, DataContentFlag.Connect, messageKey);
+	}
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.L))
+        {
+            SendFinishEvent();
+        }
+
+        if (Input.GetKeyDown(KeyCode.F))
+        {
+            PlayerPrefs.DeleteAll();
+        }
+
+        if (Input.GetKeyDown(KeyCode.M))
+        {
+            Singleton<NetworkingBase>.Instance.RecieveCoinsReward(UnityEngine.Random.Range(1, 100));
+        }
+    }
+
+    public override void SendLogOut()
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.LogOutRoom, messageKey);
+
+        network.ClearMessagesCache();
+
+        network.ResetEncrytpionKey();
+
+        isJoinedToRoom = false;
+    }
+
+    public override void SendDisconnect()
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.DisconnectFromGame, messageKey);
+
+        network.ClearMessagesCache();
+
+        network.ResetEncrytpionKey();
+
+        isJoinedToRoom = false;
+        isConnected = false;
+    }
+
+    public override void Login(string name)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.UserName, name }, { (byte)ParameterCode.AvatarID, PlayerInfoKeeper.avatarId }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.Login, messageKey);
+	}
+
+    public override void JoinRandomOrCreateRoom()
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MaxPlayers, PlayerInfoKeeper.tutorial ? Singleton<SettingsManager>.Instance.roomSettings.maxPlayers : 1 }, {(byte)ParameterCode.Map, Singleton<SettingsManager>.Instance.roomSettings.mapName } , { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.JoinRandomOrCreateRoom, messageKey);
+    }
+
+    public override void CreateRoom(Dictionary<byte, object> parameters)
+    {
+        string messageKey = GenerateMessageKey();
+
+        parameters.Add((byte)ParameterCode.Key, messageKey);
+
+        network.SendEvent(parameters, DataContentFlag.CreateRoom, messageKey);
+    }
+
+    public override void JoinRoom(Dictionary<byte, object> roomData)
+    {
+        string messageKey = GenerateMessageKey();
+        roomData.Add((byte)ParameterCode.Key, messageKey);
+
+        network.SendEvent(roomData, DataContentFlag.JoinRoom, messageKey);
+    }
+
+    public override void GetRoomsList(string trackName)
+    {
+        string messageKey = GenerateMessageKey();
+
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Map, trackName}, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.GetRoomList, messageKey);
+    }
+
+    public override void SendFindRoom(List<string> mapsPool)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MapsPool, mapsPool }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.FindRoom, messageKey);
+	}
+
+    public override void LeaveRoom()
+    {
+        string messageKey = GenerateMessageKey();
+        network.SendEvent(new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } }, DataContentFlag.LeaveRoom, messageKey);
+	}
+
+    public override void SendAbilityStart(AbilityType abilityType, byte abilityListenerId)
+    {
+        string messageKey = GenerateMessageKey();
+
+        Dictionary<byte, object> eventData = new Dictionary<byte, object>();
+        eventData.Add((byte)ParameterCode.AbilityType, (byte)abilityType);
+        eventData.Add((byte)ParameterCode.AbilityListener, abilityListenerId);
+
+        Dictionary<byte, object> positionData = new Dictionary<byte, object>();
+        positionData.Add(abilityListenerId, me.GetComponent<TransformView>().GetData());
+        eventData.Add((byte)ParameterCode.TransformView, positionData);
+
+        eventData.Add((byte)ParameterCode.Id, me.id);
+        eventData.Add((byte)ParameterCode.Key, messageKey);
+
+        network.SendEvent(eventData, DataContentFlag.AbilityStart, messageKey);
+    }
+
+    public override void SendAbilityAction(AbilityType abilityType, byte abilityListenerId, Dictionary<byte, object> parameters)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.AbilityType, (byte)abilityType }, { (byte)ParameterCode.AbilityListener, abilityListenerId }, { (byte)ParameterCode.AbilityParameters, parameters }, { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.AbilityAction, messageKey);
+    }
+
+    public override void SendImmortalityTimeEnd(float endTime)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.AbilityParameters, endTime }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.ReportImmortalityTimeEnd, messageKey);
+    }
+
+    public override void SendAbilityStop(AbilityType abilityType, byte abilityListenerId, Dictionary<byte, object> parameters)
+    {
+        string messageKey = GenerateMessageKey();
+        Dictionary<byte, object> eventData = new Dictionary<byte, object> { { (byte)ParameterCode.AbilityType, (byte)abilityType }, { (byte)ParameterCode.AbilityListener, abilityListenerId }, { (byte)ParameterCode.AbilityParameters, parameters }, { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.AbilityStop, messageKey);
+    }
+
+    public override void SendCheckPointEvent()
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.StartRushTime, Singleton<SettingsManager>.Instance.roomSettings.rushTimeSeconds }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.CheckPointChecked, messageKey);
+    }
+
+    public override void SendChatMessage(string message)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Id, me.id} ,{ (byte)ParameterCode.Message, message }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.Message, messageKey);
+    }
+
+    public override void SendObstacleInteraction(Dictionary<byte, object> data)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Obstacle, data }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.ObstacleInteract, messageKey);
+    }
+
+    public override void SendPlayerDisqualified(int playerId)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.DisqualifiedPlayer, playerId }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.PlayerDisqualified, messageKey);
+    }
+
+    public override void SendFinishEvent()
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.FinalCountdownTime, Singleton<SettingsManager>.Instance.roomSettings.finalCountdownSeconds }, { (byte)ParameterCode.Distance, me.GetComponent<Character>().currentDistance }, { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.someoneFinished, messageKey);
+    }
+
+    protected override void SendEcho()
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.Echo, messageKey);
+    }
+
+    public override void InitSessionKey(byte[] roomKey)
+    {
+        network.InitSessionKey(roomKey);
+    }
+
+    public override void AttachFacebookIdToCurrentDevice(string facebookId)
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey }, { (byte)ParameterCode.FacebookID, facebookId } };
+
+        network.SendEvent(eventData, DataContentFlag.AttachFacebookIdToCurrentDevice, messageKey);
+    }
+
+    public override void DetachFacebookId()
+    {
+        string messageKey = GenerateMessageKey();
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+
+        network.SendEvent(eventData, DataContentFlag.DetachFacebookId, messageKey);
+    }
+
+    public override void ResetAccount()
+    {
+        string key = GenerateMessageKey();
+
+        var eventData = new Dictionary<byte, object>() {
+			{ (byte)ParameterCode.Key, key }
+		};
+
+        network.SendEvent(eventData, DataContentFlag.ResetAccount, key);
+    }
+
+    public override void SendRefreshCommonLeaderboard()
+    {
+        string key = GenerateMessageKey();
+
+        var eventData = new Dictionary<byte, object>() {
+            { (byte)ParameterCode.Key, key }
+        };
+
+        network.SendEvent(eventData, DataContentFlag.RefreshCommonLeaderboard, key);
+    }
+
+    public override void SendRefreshFriendsLeaderboard(List<string> friendsFacebookIDs)
+    {
+        string key = GenerateMessageKey();
+
+        var eventData = new Dictionary<byte, object>() {
+            { (byte)ParameterCode.Key, key },
+            { (byte)ParameterCode.FriendsFacebookIds, friendsFacebookIDs }
+        };
+
+        network.SendEvent(eventData, DataContentFlag.RefreshFriendsLeaderboard, key);
+    }
+
+    #region Purchases
+
+    public override void BeginPurchase(PurchaseType purchseType, string SKU, int price)
+    {
+        Dictionary<byte, object> purchaseRequest = new Dictionary<byte, object>();
+        purchaseRequest.Add((byte)ParameterCode.PurchaseType, (int)purchseType);
+        purchaseRequest.Add((byte)ParameterCode.SKU, SKU);
+
+        string key = GenerateMessageKey();
+
+        if (OnInitPurchse != null)
+        {
+            OnInitPurchse(purchaseRequest);
+        }
+
+        var eventData = new Dictionary<byte, object>() {
+            { (byte)ParameterCode.Key, key }
+        };
+
+        network.SendEvent(eventData, DataContentFlag.BeginPurchase, key);
+    }
+
+    public override void RecieveCoinsReward(int additionalCoins)
+    {
+        string key = GenerateMessageKey();
+
+        var eventData = new Dictionary<byte, object>() {
+            { (byte)ParameterCode.Key, key },
+            { (byte)ParameterCode.RewardValue, additionalCoins },
+        };
+
+        network.SendEvent(eventData, DataContentFlag.RecieveCoinsReward, key);
+    }
+
+    public override void RecieveSkinReward(string sku)
+    {
+        string key = GenerateMessageKey();
+
+        var eventData = new Dictionary<byte, object>() {
+            { (byte)ParameterCode.Key, key },
+            { (byte)ParameterCode.AvatarID, sku },
+        };
+
+        network.SendEvent(eventData, DataContentFlag.RecieveSkinReward, key);
+    }
+
+    public override void EndPurchase(Dictionary<byte, object> purchaseData, byte[] purchseEncryptionKey)
+    {
+        string key = GenerateMessageKey();
+
+
+        var eventData = new Dictionary<byte, object>() {
+            { (byte)ParameterCode.Key, key },
+            { (byte)ParameterCode.PurchaseValue, DataHandler.SerializePurchaseData(purchaseData, purchseEncryptionKey) },
+        };
+
+        network.SendEvent(eventData, DataContentFlag.EndPurchase, key);
+    }
+
+    public override void SendStartTransactionPause()
+    {
+        string key = GenerateMessageKey();
+
+        var eventData = new Dictionary<byte, object>() {
+            { (byte)ParameterCode.Key, key },
+        };
+
+        network.SendEvent(eventData, DataContentFlag.TransactionPauseStarted, key);
+    }
+
+    #endregion
+
+    void FixedUpdate()
+    {
+        network.Proceed();
+        SendViewData();
+
+        if (isJoinedToRoom && Singleton<GameManager>.Instance.CheckDisconnectionByTimeOut())
+        {
+            Debug.Log("Disconnected.");
+            if (OnConnectionLost != null)
+            {
+                OnConnectionLost();
+            }
+            this.isJoinedToRoom = false;
+            this.isConnected = false;
+
+            network.ClearMessagesCache();
+
+            network.ResetEncrytpionKey();
+        }
+
+        if (this.isConnected && echoNextSendTime < Time.time)
+        {
+            SendEcho();
+            echoNextSendTime = Time.time + echoSendRate;
+        }
+    }
+
+	protected override void SendViewData()
+	{
+        if (this.isJoinedToRoom && Time.time >= viewDataNextSendTime )
+        {
+            var message = new Dictionary<byte, object>();
+
+            if (OnViewDataSend != null)
+            {
+                OnViewDataSend(message);
+            }
+            message.Add((byte)ParameterCode.Id, me.id);
+
+            network.SendData(message, DataContentFlag.TransformView);
+            message = null;
+            viewDataNextSendTime = Time.time + viewDataSendRate;
+        }
+    }
+
+    public void OnEventReceived(object data, NetworkBase.Serialization.DataContentFlag dataContentFlag)
+    {
+        Dictionary<byte, object> message = data as Dictionary<byte, object>;
+
+        switch (dataContentFlag)
+        {
+            // Room
+            case DataContentFlag.JoinRoom:
+                {
+                    OnSomeoneJoinRoom(message);
+                    Singleton<GameManager>.Instance.SetLastReceiveTime();
+                    break;
+                }
+			case DataContentFlag.FindRoom:
+				{
+					OnFindRoomResponse(message);
+					break;
+				}
+			case DataContentFlag.LeaveRoom:
+				{
+					OnSomeoneLeaveRoom(message);
+					break;
+                }
+            // Ability
+            case DataContentFlag.AbilityStart:
+                {
+                    OnSomeoneUseAbility(message);
+                    break;
+                }
+            case DataContentFlag.AbilityStop:
+                {
+                    OnSomeoneStopAbility(message);
+                    break;
+                }
+            case DataContentFlag.AbilityAction:
+                {
+                    OnSomeoneSendAbilityAction(message);
+                    break;
+                }
+            //Room
+            case DataContentFlag.RoomIsReady:
+                {
+                    OnRoomIsReady(message);
+                    Singleton<GameManager>.Instance.SetLastReceiveTime();
+                    break;
+                }
+            case DataContentFlag.GetRoomsList:
+                {
+                    OnRoomsList(message);
+                    break;
+                }
+            // Player
+            case DataContentFlag.PlayerDisqualified:      
+                {
+                    OnPlayerDisqalified(message);
+
+                    break;
+                }
+            case DataContentFlag.someoneFinished:
+                {
+                    OnSomeoneFinished(message);
+                    break;
+                }
+            case DataContentFlag.BeginRushTime:
+                {
+                    OnBeginRushTime(message);
+                    break;
+                }
+            case DataContentFlag.StopRushTime:
+                {
+                    OnStopRushTime(message);
+                    break;
+                }
+            case DataContentFlag.Message:
+                {
+                    OnChatMessage(message);
+                    break;
+                }
+            case DataContentFlag.ObstacleInteract:
+                {
+                    OnObstacleInteract(message);
+                    break;
+                }
+            case DataContentFlag.UserImmortality:
+                {
+                    OnUserImmortality(message);
+                    break;
+                }
+            case DataContentFlag.FinalCoundownStart:
+                {
+                    OnFinalCoundownStart(message);
+                    break;
+                }
+            case DataContentFlag.FinalCoundownEnd:
+                {
+                    OnFinalCoundownEnd(message);
+                    break;
+                }
+            case DataContentFlag.ServerForceGameEnd:
+                {
+                    OnGameEnd(message);
+                    break;
+                }
+            //Purchases
+            case DataContentFlag.TransactionPauseStarted:
+                {
+                    if (OnTransactionPauseStarted != null)
+                    {
+                        OnTransactionPauseStarted();
+                    }
+                    break;
+                }
+            case DataContentFlag.ServerRejectTransaction:
+                {
+                    Singleton<SettingsManager>.Instance.roomSettings.mapName = message[((byte)ParameterCode.Map)].ToString();
+                    Singleton<SettingsManager>.Instance.roomSettings.initType = RoomSettings.RoomInitializationType.JoinRoom;
+                    Application.LoadLevel(Singleton<SettingsManager>.Instance.roomSettings.mapName);
+                    break;
+                }
+            case DataContentFlag.Echo:
+                {
+                    if (OnEcho != null)
+                    {
+                        OnEcho();
+                    }
+                    break;
+                }
+            default:
+                {
+                    GameLogger.WriteLog("Unknown OperationResponse:" + dataContentFlag);
+                    break;
+                }
+        }
+    }
+
+	public void OnDataReceived(object data, NetworkBase.Serialization.DataContentFlag dataContentFlag)
+    {
+		Dictionary<byte, object> message = data as Dictionary<byte, object>;
+
+        if (Singleton<GameManager>.Instance != null)
+        {
+            Singleton<GameManager>.Instance.SetLastReceiveTime();
+        }
+
+        if (!isJoinedToRoom)
+        {
+            return;
+        }
+
+        if (dataContentFlag == DataContentFlag.TransformView)
+        {
+            OnSomeoneUpdate(message);
+        }
+        else
+        {
+			GameLogger.WriteLog("Unknown OperationResponse:" + dataContentFlag);
+		}
+	}
+
+	public void OnErrorReceived(object data, NetworkBase.Serialization.DataContentFlag dataContentFlag)
+	{
+        ErrorCode errorCode = (ErrorCode)Convert.ToByte(data);
+        if (OnErrorHandled != null)
+        {
+            OnErrorHandled(errorCode);
+        }
+
+        switch (errorCode)
+        {
+            case ErrorCode.YouAreNotExistOnServer:
+                {
+                    GameLogger.WriteLog("<color=red>Error: Client is not exist on server side. Try to restart the game.</color>");
+                    SendDisconnect();
+                    break;
+                }
+            case ErrorCode.NoExistingRoomsForThisMap:
+                {
+                    GameLogger.WriteLog("<color=red>Error: Room is not exist or was disposed. Try to restart the game.</color>");
+                    SendDisconnect();
+                    break;
+                }
+            case ErrorCode.DisconnectedByGameTimeOut:
+                {
+                    GameLogger.WriteLog("<color=red>Error: Disconnected by GAME timeout.</color>");
+                    break;
+                }
+            case ErrorCode.DisconnectedByIdleTimeOut:
+                {
+                    GameLogger.WriteLog("<color=red>Error: Disconnected by IDLE timeout.</color>");
+                    break;
+                }
+            case ErrorCode.None:
+                {
+                    GameLogger.WriteLog("<color=red>Error: None.</color>");
+                    break;
+                }
+        }
+
+        this.isJoinedToRoom = false;
+        this.isConnected = false;
+    }
+
+    public void OnWarningReceived(object data, DataContentFlag dataContentFlag)
+    {
+        GameLogger.WriteLog("OnWarningReceived: " + dataContentFlag);
+    }
+
+    public void OnServiceMessageReceived(object data, DataContentFlag dataContentFlag)
+    {
+        GameLogger.WriteLog("OnEventReceived: " + dataContentFlag);
+
+        Dictionary<byte, object> message = data as Dictionary<byte, object>;
+        switch (dataContentFlag)
+        {
+            // === System ====
+            case DataContentFlag.Connect:
+                {
+                    if (OnConnectedToGameServer != null)
+                    {
+                        OnConnectedToGameServer();
+                    }
+                    this.isConnected = true;
+
+                    break;
+                }
+            case DataContentFlag.Login:
+                {
+                    OnLoginResponse(message);
+                    break;
+                }
+            case DataContentFlag.RefreshUserData:
+                {
+                    if (OnRefreshUserData != null)
+                    {
+                        OnRefreshUserData(message);
+                    }
+                    break;
+                }
+            case DataContentFlag.RefreshCommonLeaderboard:
+                {
+                    if (OnCommonLeaderboard != null)
+                    {
+                        OnCommonLeaderboard(message);
+                    }
+                    break;
+                }
+            case DataContentFlag.RefreshFriendsLeaderboard:
+                {
+                    if (OnFriendsLeaderboard != null)
+                    {
+                        OnFriendsLeaderboard(message);
+                    }
+                    break;
+                }
+            case DataContentFlag.InitPurchase:
+                {
+                    if ( OnBeginPurchse != null )
+                    {
+                        OnBeginPurchse(message);
+                    }
+                    break;
+                }
+            case DataContentFlag.RefreshNonConsumablePurchases:
+                {
+                    if (OnRefreshNonConsumablePurchases != null)
+                    {
+                        OnRefreshNonConsumablePurchases(message);
+                    }
+                    break;
+                }
+            //Rooms
+            case DataContentFlag.JoinRoomResponse:
+                {
+                    OnJoinRoomResponse(message);
+                    this.isJoinedToRoom = true;
+                    viewDataNextSendTime = Time.time + viewDataSendRate;
+                    break;
+                }
+            default:
+                {
+                    GameLogger.WriteLog("Unknown OperationResponse:" + dataContentFlag);
+                    break;
+                }
+        }
+    }
+
+	public override void Ping(string IP, int port, System.Action<double> callback)
+	{
+		PingCallback state = new PingCallback();
+		state.callback = callback;
+		state.startTime = System.DateTime.Now;
+
+		try
+		{
+			Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(IP), port);
+			socket.Connect(endPoint);
+			socket.ReceiveTimeout = 500;
+			socket.SendTimeout = 500;
+			socket.BeginSendTo(new byte[0], 0, 0, SocketFlags.None, endPoint, null, null);
+			byte[] bytes = new byte[16];
+			EndPoint remote = new IPEndPoint(IPAddress.Parse(IP), port);
+			state.bytes = bytes;
+			socket.BeginReceiveFrom(bytes, 0, bytes.Length, SocketFlags.None, ref remote, ReceiveCallback, state);
+		}
+		catch
+		{
+			state.ping = -1;
+			state.callback(state.ping);
+		}
+	}
+
+	public void ReceiveCallback(IAsyncResult result)
+	{
+		PingCallback state = (PingCallback)result.AsyncState;
+		state.ping = (System.DateTime.Now - state.startTime).TotalMilliseconds;
+		if (state.isEmpty())
+		{
+			state.ping = -1;
+		}
+		state.callback(state.ping);
+	}
+}

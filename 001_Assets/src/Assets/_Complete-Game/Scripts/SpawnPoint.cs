@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SpawnPoint : MonoBehaviour
+{
+    [SerializeField] public float spawnDistance;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum DestroyConditionType
+{
+    Ability,
+    Sprint,
+    Run,
+    Jump,
+    Tackle
+}

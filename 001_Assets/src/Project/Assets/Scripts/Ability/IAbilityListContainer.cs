@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IAbilityListContainer
+{
+    void RemoveListener(AbilityBehaviour ability);
+    GameObject GetCurrent();
+}

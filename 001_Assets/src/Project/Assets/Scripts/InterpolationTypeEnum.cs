@@ -1,0 +1,8 @@
+ using UnityEngine;
+ 
+ public enum InterpolationTypeEnum
+ {
+     Lerp,
+     Slerp,
+     DontSynchrozize
+ }

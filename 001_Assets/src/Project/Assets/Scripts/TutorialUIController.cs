@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TutorialUIController : MonoBehaviour {
+
+	
+	public void Start ()
+	{
+		
+	}
+
+    public void ShowScreen(string screenName)
+    {
+        transform.Find(screenName).gameObject.SetActive(true);
+    }
+}

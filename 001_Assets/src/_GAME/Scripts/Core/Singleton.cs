@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+    private static T instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = FindObjectOfType<T>();
+            }
+
+            if (instance == null)
+            {
+                var singletonPrefab = Resources.Load(typeof(T).Name);
+                if (singletonPrefab != null)
+                {
+                    Instantiate(singletonPrefab);
+                }
+            }
+
+            return instance;
+        }
+    }
+
+    protected Singleton()
+    {
+    }
+}

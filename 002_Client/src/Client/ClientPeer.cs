@@ -1,0 +1,184 @@
+namespace Client
+{
+    using NetworkBase;
+    using System;
+    using System.Collections.Generic;
+    using Serialization = NetworkBase.Serialization;
+
+    public sealed class ClientPeer : PeerBase
+    {
+        // Fields
+        private INetworkPeerListener listener;
+        private List<Action> userEventsList = new List<Action>();
+        private object listLock = new object();
+
+        // Methods
+        public ClientPeer(INetworkPeerListener listener, ComparableEndPoint endPoint)
+        {
+            this.listener = listener;
+            base.endPoint = endPoint;
+        }
+
+        public void InitSessionKey(byte[] roomKey)
+        {
+            base.keyController.InitSessionKey(roomKey);
+        }
+
+        public void Proceed()
+        {
+            lock (listLock)
+            {
+                int index = 0;
+                while (index < userEventsList.Count)
+                {
+                    try
+                    {
+                        userEventsList[index]();
+                    }
+                    catch (Exception exception)
+                    {
+                        UnityEngine.Debug.LogException(exception);
+                    }
+                    index++;
+                }
+                userEventsList.Clear();
+                base.reliableMessagesHandler.Proceed(this);
+            }
+        }
+
+        protected void SendConnect()
+        {
+            byte[] data = DataHandler.Serialize("", Serialization.MessageTypeFlag.Service, Serialization.DataContentFlag.Service_Connect);
+            data = EncryptionHandler.Encrypt(data, base.keyController.currentEncryptionKey);
+            DataSender.Send(data, base.endPoint);
+        }
+
+        public void SendDisconnect()
+        {
+            byte[] data = DataHandler.Serialize("", Serialization.MessageTypeFlag.Service, Serialization.DataContentFlag.Service_Disconnect);
+            data = EncryptionHandler.Encrypt(data, base.keyController.currentEncryptionKey);
+            DataSender.Send(data, base.endPoint);
+        }
+
+        protected override void ReceiveDataMessage(byte[] data, Serialization.DataContentFlag dataContentFlag)
+        {
+            object deserialized = HandleMessage(data, false);
+            if (deserialized != null)
+            {
+                AddUserEvent(() =>
+                {
+                    listener.OnDataReceived(deserialized, dataContentFlag);
+                });
+            }
+        }
+
+        protected override void ReceiveErrorMessage(byte[] data, Serialization.DataContentFlag dataContentFlag)
+        {
+            object deserialized = HandleMessage(data, false);
+            if (deserialized != null)
+                AddUserEvent(() => 
+            {
+                listener.OnErrorReceived(deserialized, dataContentFlag);
+            });
+        }
+
+        protected override void ReceiveEventMessage(byte[] data, Serialization.DataContentFlag dataContentFlag)
+        {
+            object message = this.HandleMessage(data, true);
+            if (message != null)
+            {
+                this.AddUserEvent(() => 
+                    {
+                        listener.OnEventReceived(message, dataContentFlag);
+                    });
+            }
+        }
+
+        protected object HandleMessage(byte[] data, bool isReliable)
+        {
+            object deserialized;
+            string errorMessage;
+
+            if (!DataHandler.Deserialize(data, out deserialized, out errorMessage))
+            {
+                Serialization.MessageTypeFlag messageType;
+                Serialization.DataContentFlag dataContentFlag;
+                DataHandler.ReadFlags(data, out messageType, out dataContentFlag);
+                UnityEngine.Debug.Log("Unable to parse message.");
+                UnityEngine.Debug.Log(messageType + " " + dataContentFlag + " " + DataHandler.DeserializeToString(data) + " Hash: " + errorMessage);
+                return null;
+            }
+            else
+            {
+                if (isReliable)
+                {
+                    Serialization.MessageTypeFlag messageType;
+                    Serialization.DataContentFlag dataContentFlag;
+                    DataHandler.ReadFlags(data, out messageType, out dataContentFlag);
+                    Dictionary<byte, object> dictArray = deserialized as Dictionary<byte, object>;
+                    string messageId = dictArray[0x1a].ToString();
+
+                    if (dataContentFlag == Serialization.DataContentFlag.Service_Ack)
+                    {
+                        base.reliableMessagesHandler.MarkAsReceived(messageId);
+                        return null;
+                    }
+                    
+                    byte[] encrKey = null;
+                    if (dictArray.ContainsKey(0x15))
+                    {
+                        List<object> boxedArray = dictArray[0x15] as List<object>;
+                        byte[] tempArray = new byte[boxedArray.Count];
+
+                        for (int i = 0; i < boxedArray.Count; i++)
+                        {
+                            tempArray[i] = Convert.ToByte(boxedArray[i]);
+                        }
+
+                        encrKey = base.keyController.GenerateKey(tempArray);
+                    }
+
+                    if (base.reliableMessagesHandler.IsUnhandledMessage(messageId))
+                    {
+                        base.reliableMessagesHandler.TryAddMessage(new byte[0], messageId);
+                        base.reliableMessagesHandler.MarkAsReceived(messageId);
+                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.Service_Ack, messageId, encrKey);
+                    }
+                    else
+                    {
+                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.Service_Ack, messageId, encrKey);
+                        return null;
+                    }
+                }
+                return deserialized;
+            }
+        }
+
+        protected override void ReceiveWarningMessage(byte[] data, Serialization.DataContentFlag dataContentFlag)
+        {
+            object deserialized = HandleMessage(data, true);
+            if (deserialized != null)
+                AddUserEvent(() => 
+                {
+                    listener.OnWarningReceived(deserialized, dataContentFlag);
+                });
+        }
+        protected override void ReceiveServiceMessage(byte[] data, Serialization.DataContentFlag dataContentFlag)
+        {
+            object deserialized = HandleMessage(data, true);
+            if (deserialized != null)
+                AddUserEvent(() => 
+                {
+                    listener.OnServiceMessageReceived(deserialized, dataContentFlag);
+                });
+        }
+
+        protected void AddUserEvent(Action action)
+        {
+            lock (listLock)
+            {
+                userEventsList.Add(action);
+            }
+        }
+    }
+}

@@ -1,0 +1,62 @@
+namespace NetworkBase
+{
+  public enum ParameterCode : byte
+  {
+    UserID,
+    UserName,
+    ListenerID,
+    DeviceId,
+    CurrentPlayers,
+    MaxPlayers,
+    RoomTrackName,
+    RoomPassword,
+    RoomName,
+    RoomId,
+    MapsPool,
+    TransformData,
+    ListenerData,
+    UserList,
+    AbilityType,
+    AbilityData,
+    PlayerTrackLenght,
+    PlayersNextAbility,
+    PlayersDisqalification,
+    ObstacleInteractData,
+    Echo,
+    Token,
+    TransactionToken,
+    ModelID,
+    RushTimeSeconds,
+    ChatMessage,
+    MessageID,
+    FinalCoundownSeconds,
+    RoomLeaderboard,
+    CommonLeaderboard,
+    FriendsLeaderboard,
+    FacebookID,
+    UserScores,
+    Coins,
+    FriendsList,
+    SerializedPurchaseData,
+    Consumable,
+    SKU,
+    PurchaseType,
+    Price,
+    IsBot,
+  }
+
+  public enum ErrorCode
+  {
+    None,
+    ClientIsNotExistOnServerSide,
+    RoomIsNotExistOrWasDispiosed,
+    DisconnectedByGameTimeout,
+    DisconnectedByIdleTimeout,
+  }
+
+  public enum DisconnectionReasonCode
+  {
+    None,
+    TimeOut,
+  }
+}
