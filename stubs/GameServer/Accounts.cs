@@ -1,0 +1,172 @@
+// Stand-in for the Play2StayRunner game server, written for this project.
+namespace GameServer
+{
+    using NetworkBase;
+    using NetworkBase.Serialization;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    // An account lives in memory for the life of the process, keyed by the device id sent with Connect.
+    public class Account
+    {
+        public string deviceId;
+        public string facebookId;
+        public string userName = "";
+        public int modelId;
+        public int score;
+        public int coins;
+        public List<string> skins = new List<string>();
+    }
+
+    public partial class ServerPeer
+    {
+        public Account account;
+        public byte[] purchaseToken;
+    }
+
+    public partial class Server
+    {
+        // Skins bought with coins (products.avatars on the game side): a price >= 0 is sold at that price in the shop,
+        // a negative price means "only by the random purchase", which costs RandomSkinPrice ("skin.random").
+        public static readonly Dictionary<string, int> SkinPrices = new Dictionary<string, int>
+        {
+            { "skin.dragon", 0 }, { "skin.knight", 100 }, { "skin.pirate", 150 }, { "skin.robot", 200 },
+            { "skin.ninja", -1 }, { "skin.viking", -1 },
+        };
+        public const int RandomSkinPrice = 120;
+
+        private const int LeaderboardSize = 10;
+
+        private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+
+        private void OnConnect(ServerPeer peer, Dictionary<byte, object> message)
+        {
+            string deviceId = Convert.ToString(message[(byte)ParameterCode.DeviceID]);
+            Account account;
+            if (!accounts.TryGetValue(deviceId, out account))
+            {
+                account = new Account() { deviceId = deviceId };
+                accounts.Add(deviceId, account);
+            }
+            peer.account = account;
+            RefreshAccount(peer);
+        }
+
+        private void OnLogin(ServerPeer peer, Dictionary<byte, object> message)
+        {
+            peer.account.userName = Convert.ToString(message[(byte)ParameterCode.UserName]);
+            peer.account.modelId = Convert.ToInt32(message[(byte)ParameterCode.AvatarID]);
+            peer.SendService(DataContentFlag.Login, new Dictionary<byte, object> { { (byte)ParameterCode.UserName, peer.account.userName } });
+            RefreshAccount(peer);
+        }
+
+        private void RefreshUserData(ServerPeer peer)
+        {
+            peer.SendService(DataContentFlag.RefreshUserData, new Dictionary<byte, object>
+            {
+                { (byte)ParameterCode.UserScores, peer.account.score }, { (byte)ParameterCode.Coins, peer.account.coins },
+            });
+        }
+
+        private void RefreshPurchases(ServerPeer peer)
+        {
+            peer.SendService(DataContentFlag.RefreshNonConsumablePurchases, new Dictionary<byte, object> { { (byte)ParameterCode.SKU, peer.account.skins.ToArray() } });
+        }
+
+        private void RefreshAccount(ServerPeer peer)
+        {
+            RefreshUserData(peer);
+            RefreshPurchases(peer);
+        }
+
+        private void OnAccountMessage(ServerPeer peer, DataContentFlag dataContentFlag, Dictionary<byte, object> message)
+        {
+            Account account = peer.account;
+            switch (dataContentFlag)
+            {
+                case DataContentFlag.AttachFacebookIdToCurrentDevice:
+                    account.facebookId = Convert.ToString(message[(byte)ParameterCode.FacebookID]);
+                    break;
+                case DataContentFlag.DetachFacebookId:
+                    account.facebookId = null;
+                    break;
+                case DataContentFlag.ResetAccount:
+                    account.score = 0;
+                    account.coins = 0;
+                    account.skins.Clear();
+                    RefreshAccount(peer);
+                    break;
+                case DataContentFlag.RefreshCommonLeaderboard:
+                    peer.SendService(dataContentFlag, new Dictionary<byte, object> { { (byte)ParameterCode.CommonLeaderboard, Leaderboard(accounts.Values) } });
+                    break;
+                case DataContentFlag.RefreshFriendsLeaderboard:
+                    List<string> friends = (message[(byte)ParameterCode.FriendsFacebookIds] as List<object>).ConvertAll(Convert.ToString);
+                    IEnumerable<Account> board = accounts.Values.Where(a => a == account || (a.facebookId != null && friends.Contains(a.facebookId)));
+                    peer.SendService(dataContentFlag, new Dictionary<byte, object> { { (byte)ParameterCode.FriendsLeaderboard, Leaderboard(board) } });
+                    break;
+                case DataContentFlag.RecieveCoinsReward:
+                    account.coins += Convert.ToInt32(message[(byte)ParameterCode.RewardValue]);
+                    RefreshUserData(peer);
+                    break;
+                case DataContentFlag.RecieveSkinReward:
+                    AddSkin(account, Convert.ToString(message[(byte)ParameterCode.AvatarID]));
+                    RefreshPurchases(peer);
+                    break;
+                case DataContentFlag.TransactionPauseStarted:
+                    peer.SendEvent(DataContentFlag.TransactionPauseStarted, new Dictionary<byte, object>());
+                    break;
+                case DataContentFlag.BeginPurchase:
+                    peer.purchaseToken = Guid.NewGuid().ToByteArray();
+                    peer.SendService(DataContentFlag.InitPurchase, new Dictionary<byte, object> { { (byte)ParameterCode.TransactionToken, peer.purchaseToken } });
+                    break;
+                case DataContentFlag.EndPurchase:
+                    EndPurchase(peer, message);
+                    break;
+            }
+        }
+
+        // Parallel lists of names, model ids and scores, best score first.
+        private static Dictionary<byte, object> Leaderboard(IEnumerable<Account> list)
+        {
+            List<Account> top = list.OrderByDescending(a => a.score).Take(LeaderboardSize).ToList();
+            return new Dictionary<byte, object>
+            {
+                { (byte)ParameterCode.UserName, top.Select(a => a.userName).ToArray() },
+                { (byte)ParameterCode.ModelID, top.Select(a => a.modelId).ToArray() },
+                { (byte)ParameterCode.UserScores, top.Select(a => a.score).ToArray() },
+            };
+        }
+
+        private static void AddSkin(Account account, string sku)
+        {
+            if (SkinPrices.ContainsKey(sku) && !account.skins.Contains(sku))
+                account.skins.Add(sku);
+        }
+
+        // The purchase data comes encrypted under GeneratePurchaseKey(token of this peer's BeginPurchase); the price is
+        // the server's own. A refused purchase gets a Warning (the client only logs it) and the account as it is.
+        private void EndPurchase(ServerPeer peer, Dictionary<byte, object> message)
+        {
+            Account account = peer.account;
+            Dictionary<byte, object> purchase = null;
+            if (peer.purchaseToken != null)
+                purchase = DataHandler.DeserializePurchaseData(message[(byte)ParameterCode.PurchaseValue], new KeyController().GeneratePurchaseKey(peer.purchaseToken));
+            peer.purchaseToken = null;
+            string sku = purchase == null ? null : Convert.ToString(purchase[(byte)ParameterCode.SKU]);
+            int price;
+            if (sku != null && Convert.ToInt32(purchase[(byte)ParameterCode.PurchaseType]) == (int)PurchaseType.NonConsumable
+                && SkinPrices.TryGetValue(sku, out price) && !account.skins.Contains(sku)
+                && account.coins >= (price < 0 ? RandomSkinPrice : price))
+            {
+                account.coins -= price < 0 ? RandomSkinPrice : price;
+                account.skins.Add(sku);
+            }
+            else
+            {
+                peer.SendWarning(DataContentFlag.EndPurchase, new Dictionary<byte, object>());
+            }
+            RefreshAccount(peer);
+        }
+    }
+}
