@@ -4,6 +4,9 @@ using UnityEngine;
 public class PowerupSpawnManager : MonoBehaviour
 {
     List<BaseSpawnPoint> powerupsList = new List<BaseSpawnPoint>();
+    // Abilities the points of the "Ability Spawner Group" are dealt from.
+    [SerializeField]
+    List<AbilityType> spawnAbilities = new List<AbilityType>() { AbilityType.Rocket, AbilityType.Bomb, AbilityType.BlinkOrb, AbilityType.Tornado, AbilityType.Hook, AbilityType.Teleport };
 
     void Start()
     {
@@ -11,6 +14,7 @@ public class PowerupSpawnManager : MonoBehaviour
         foreach (Transform child in this.transform.Find("Ability Spawner Group"))
         {
             this.powerupsList.Add(child.GetComponent<BaseSpawnPoint>());
+            InitSpawnPoint(child.GetComponent<AbilitySpawnPoint>(), AbilityType.None);
         }
 
         foreach (Transform child in this.transform.Find("ManaSpawns"))
@@ -30,6 +34,13 @@ public class PowerupSpawnManager : MonoBehaviour
 
 
         Singleton<GameManager>.Instance.checkpointHandler.OnNewLapStarted += RefreshPowerups;
+    }
+
+    // Deals the point a random ability other than the given one (the leader gets no Teleport).
+    public void InitSpawnPoint(AbilitySpawnPoint point, AbilityType type)
+    {
+        List<AbilityType> types = spawnAbilities.FindAll(t => t != type);
+        point.Init(types[Random.Range(0, types.Count)], this);
     }
 
     void RefreshPowerups()

@@ -18,6 +18,7 @@ public class CollisionDetectionHandler : CharacterComponentHandler
 	public enum MeshType
 	{
 		None = 0,
+		Air = None,
 		Ground,
 		SlopeRight,
 		SlopeLeft,

@@ -2,6 +2,7 @@ using Client;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using NetworkBase;
 
 public class AbilityHook : AbilityBehaviour
 {

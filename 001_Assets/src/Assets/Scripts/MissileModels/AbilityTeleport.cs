@@ -1,6 +1,7 @@
 using Game;
 using System.Collections.Generic;
 using UnityEngine;
+using NetworkBase;
 
 public class AbilityTeleport : Missile
 {

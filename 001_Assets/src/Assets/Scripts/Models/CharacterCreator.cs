@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using NetworkBase;
 using PlayerArray = System.Collections.Generic.Dictionary<byte, object>;
 
 public class CharacterCreator : MonoBehaviour

@@ -1,5 +1,6 @@
 public enum GameMode
 {
     Normal,
+    RandomLevel = Normal,
     BotEvent
 }

@@ -27,6 +27,7 @@ public class AbilityButtonIconChanger : MonoBehaviour {
         }
 
         abilityHandler = Singleton<NetworkingBase>.Instance.me.transform.Find("AbilityHandler").GetComponent<AbilityHandler>();
+        AbilityButton.onClick.AddListener(abilityHandler.TryUseCurrentAbility);
     }
 
     private void FixedUpdate()

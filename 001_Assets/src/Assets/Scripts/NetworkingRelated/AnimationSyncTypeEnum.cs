@@ -1,0 +1,5 @@
+public enum AnimationSyncTypeEnum
+{
+    Discrete,
+    Continuous
+}

@@ -1,0 +1,7 @@
+public enum ConnectionTypeEnum
+{
+    ConnectToLocalServer,
+    ConnectToAzureDev,
+    ConnectToAzureProd,
+    FindServer
+}

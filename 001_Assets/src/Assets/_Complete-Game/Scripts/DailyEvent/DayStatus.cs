@@ -1,0 +1,8 @@
+public enum DayStatus
+{
+    unclaimedWin,
+    claimedWin,
+    lost,
+    active,
+    inactive
+}

@@ -1,0 +1,12 @@
+public enum AbilityType : byte
+{
+    None,
+    Rocket,
+    Bomb,
+    BlinkOrb,
+    Tornado,
+    Hook,
+    Shield,
+    Teleport,
+    Lighting
+}

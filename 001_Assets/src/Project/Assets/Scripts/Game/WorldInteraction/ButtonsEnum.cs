@@ -1,0 +1,9 @@
+public enum ButtonsEnum
+{
+    Left,
+    Right,
+    Jump,
+    Tackle,
+    Sprint,
+    Ability
+}
