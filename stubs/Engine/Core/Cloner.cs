@@ -30,7 +30,8 @@ namespace UnityEngine
         {
             if (v == null || v is string || v is ValueType) return v;
             if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
-            if (v is Delegate) return Skip;
+            // Listeners set on a prefab (Unity's persistent ones) follow the copy when they aim inside it.
+            if (v is Delegate d) return engine && d.Target is Object t0 && map.TryGetValue(t0, out Object m0) ? Delegate.CreateDelegate(d.GetType(), m0, d.Method) : engine ? v : Skip;
             Type t = v.GetType();
             if (v is Array a)
             {

@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        internal Component AddComponent(Type type)
+        public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.type) == null) AddComponent(req.type);

@@ -48,8 +48,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private bool m_Interactable = true;
 
-        // Listeners added by scripts belong to this button only: a copy made by Instantiate starts with none.
-        [NonSerialized] private ButtonClickedEvent m_OnClick;
+        private ButtonClickedEvent m_OnClick;
 
         public bool interactable
         {
