@@ -12,77 +12,13 @@ using F = NetworkBase.Serialization.DataContentFlag;
 
 public class GameServerRoomTests
 {
-    // GameClient + listener as NetworkClient drives them; Proceed runs the callbacks.
-    private class Player : INetworkPeerListener
-    {
-        public GameClient client = new GameClient();
-        private readonly List<Entry> inbox = new List<Entry>();
-        private static int lastId;
-
-        public Player(int port, string deviceId)
-        {
-            client.InitializeSocket(this, "127.0.0.1", port, DataSerializationFlag.JSON);
-            Send(F.Connect, new Message { { 3, deviceId }, { 40, false } });
-        }
-
-        public void OnDataReceived(object data, F flag) { inbox.Add(new Entry(T.Data, flag, data)); }
-        public void OnErrorReceived(object data, F flag) { inbox.Add(new Entry(T.Error, flag, data)); }
-        public void OnEventReceived(object data, F flag) { inbox.Add(new Entry(T.Event, flag, data)); }
-        public void OnServiceMessageReceived(object data, F flag) { inbox.Add(new Entry(T.Service, flag, data)); }
-        public void OnWarningReceived(object data, F flag) { inbox.Add(new Entry(T.Warning, flag, data)); }
-
-        public void Send(F flag, Message message)
-        {
-            string id = "c0:" + Interlocked.Increment(ref lastId);
-            message[(byte)ParameterCode.Key] = id;
-            client.SendEvent(message, flag, id);
-        }
-
-        // The first match; it and all before it are consumed.
-        public Message WaitFor(T type, F flag, Func<Message, bool> match = null)
-        {
-            DateTime deadline = DateTime.Now.AddSeconds(5);
-            while (DateTime.Now < deadline)
-            {
-                client.Proceed();
-                int index = inbox.FindIndex(m => m.Item1 == type && m.Item2 == flag && (match == null || match(m.Item3 as Message)));
-                if (index >= 0)
-                {
-                    Message found = inbox[index].Item3 as Message;
-                    inbox.RemoveRange(0, index + 1);
-                    return found;
-                }
-                Thread.Sleep(5);
-            }
-            throw new TimeoutException(type + " " + flag);
-        }
-
-        public int Join(string name)
-        {
-            Send(F.Login, new Message { { 1, name }, { 23, 2 } });
-            Assert.Equal(name, (string)WaitFor(T.Service, F.Login)[1]);
-            Send(F.JoinRandomOrCreateRoom, new Message { { 5, 2 }, { 6, "Track_Test" } });
-            Message response = WaitFor(T.Service, F.JoinRoomResponse);
-            client.InitSessionKey(DataHandler.ToBytes(response[21]));
-            return Convert.ToInt32(response[0]);
-        }
-
-        public void Buy(string sku)
-        {
-            Send(F.BeginPurchase, new Message());
-            byte[] token = DataHandler.ToBytes(WaitFor(T.Service, F.InitPurchase)[22]);
-            Message purchase = new Message { { 38, (int)PurchaseType.NonConsumable }, { 37, sku } };
-            Send(F.EndPurchase, new Message { { 35, DataHandler.SerializePurchaseData(purchase, new KeyController().GeneratePurchaseKey(token)) } });
-        }
-    }
-
     [Fact]
     public void TwoClientsRaceInOneRoomAndTheWinnerBuysASkin()
     {
         GameServer.Server server = new GameServer.Server(0);
         server.Start();
-        Player ann = new Player(server.Port, "device-ann");
-        Player bob = new Player(server.Port, "device-bob");
+        TestPlayer ann = new TestPlayer(server.Port, "device-ann");
+        TestPlayer bob = new TestPlayer(server.Port, "device-bob");
         try
         {
             ann.WaitFor(T.Service, F.Connect);

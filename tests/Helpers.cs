@@ -1,0 +1,127 @@
+// Test helpers: a second player as a bare GameClient, and the game started through the example's scenes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Client;
+using NetworkBase;
+using NetworkBase.Serialization;
+using UnityEngine;
+using Xunit;
+using Message = System.Collections.Generic.Dictionary<byte, object>;
+using Entry = System.Tuple<NetworkBase.Serialization.MessageTypeFlag, NetworkBase.Serialization.DataContentFlag, object>;
+using T = NetworkBase.Serialization.MessageTypeFlag;
+using F = NetworkBase.Serialization.DataContentFlag;
+
+// The engine stand-in is one static world: the game's tests run one at a time.
+[CollectionDefinition("Game", DisableParallelization = true)]
+public class GameCollection
+{
+}
+
+// GameClient + listener as NetworkClient drives them; Proceed runs the callbacks.
+public class TestPlayer : INetworkPeerListener
+{
+    public GameClient client = new GameClient();
+    private readonly List<Entry> inbox = new List<Entry>();
+    private static int lastId;
+
+    public TestPlayer(int port, string deviceId)
+    {
+        client.InitializeSocket(this, "127.0.0.1", port, DataSerializationFlag.JSON);
+        Send(F.Connect, new Message { { 3, deviceId }, { 40, false } });
+    }
+
+    public void OnDataReceived(object data, F flag) { inbox.Add(new Entry(T.Data, flag, data)); }
+    public void OnErrorReceived(object data, F flag) { inbox.Add(new Entry(T.Error, flag, data)); }
+    public void OnEventReceived(object data, F flag) { inbox.Add(new Entry(T.Event, flag, data)); }
+    public void OnServiceMessageReceived(object data, F flag) { inbox.Add(new Entry(T.Service, flag, data)); }
+    public void OnWarningReceived(object data, F flag) { inbox.Add(new Entry(T.Warning, flag, data)); }
+
+    public void Send(F flag, Message message)
+    {
+        string id = "c0:" + Interlocked.Increment(ref lastId);
+        message[(byte)ParameterCode.Key] = id;
+        client.SendEvent(message, flag, id);
+    }
+
+    // The first match; it and all before it are consumed.
+    public Message WaitFor(T type, F flag, Func<Message, bool> match = null)
+    {
+        DateTime deadline = DateTime.Now.AddSeconds(5);
+        while (DateTime.Now < deadline)
+        {
+            client.Proceed();
+            int index = inbox.FindIndex(m => m.Item1 == type && m.Item2 == flag && (match == null || match(m.Item3 as Message)));
+            if (index >= 0)
+            {
+                Message found = inbox[index].Item3 as Message;
+                inbox.RemoveRange(0, index + 1);
+                return found;
+            }
+            Thread.Sleep(5);
+        }
+        throw new TimeoutException(type + " " + flag);
+    }
+
+    public int Join(string name)
+    {
+        Send(F.Login, new Message { { 1, name }, { 23, 2 } });
+        Assert.Equal(name, (string)WaitFor(T.Service, F.Login)[1]);
+        Send(F.JoinRandomOrCreateRoom, new Message { { 5, 2 }, { 6, "Track_Test" } });
+        Message response = WaitFor(T.Service, F.JoinRoomResponse);
+        client.InitSessionKey(DataHandler.ToBytes(response[21]));
+        return Convert.ToInt32(response[0]);
+    }
+
+    public void Buy(string sku)
+    {
+        Send(F.BeginPurchase, new Message());
+        byte[] token = DataHandler.ToBytes(WaitFor(T.Service, F.InitPurchase)[22]);
+        Message purchase = new Message { { 38, (int)PurchaseType.NonConsumable }, { 37, sku } };
+        Send(F.EndPurchase, new Message { { 35, DataHandler.SerializePurchaseData(purchase, new KeyController().GeneratePurchaseKey(token)) } });
+    }
+}
+
+// The server stand-in on a free port and the game from its first scene, as example/ composes it.
+public sealed class GameRun : IDisposable
+{
+    public readonly GameServer.Server Server = new GameServer.Server(0);
+    public readonly string PrefsFile;
+
+    public GameRun(string prefsFile = null, Action<Example.Options> setup = null)
+    {
+        EngineHost.Reset();
+        Server.Start();
+        PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        var options = new Example.Options { ServerPort = Server.Port, PrefsFile = PrefsFile };
+        setup?.Invoke(options);
+        Example.Scenes.RegisterAll(options);
+        EngineHost.LoadFirstScene(Example.Scenes.StartScene);
+    }
+
+    // Frames about twenty times faster than the clock, so that the server's answers arrive in game time.
+    public void Until(Func<bool> condition, double seconds = 20)
+    {
+        DateTime deadline = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < deadline, "time-out");
+            EngineHost.Step();
+            Thread.Sleep(1);
+        }
+    }
+
+    public bool Shows(string text)
+    {
+        return EngineHost.ScreenTexts().Any(line => line.Contains(text));
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        Server.Stop();
+        File.Delete(PrefsFile);
+    }
+}
