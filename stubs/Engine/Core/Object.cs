@@ -73,6 +73,7 @@ namespace UnityEngine
         public bool CompareTag(string tag) { return go.tag == tag; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+        public T GetComponentInParent<T>() { T c = GetComponent<T>(); return c != null || transform.parent == null ? c : transform.parent.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component

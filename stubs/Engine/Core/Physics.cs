@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, written for Play2StayRunner: plain physics (axis-aligned collider boxes, raycasts, triggers, CharacterController).
+// Stand-in for the Unity engine, written for Play2StayRunner: plain physics (axis-aligned collider boxes, raycasts with the rotated face normal, triggers, CharacterController).
 using System;
 using System.Collections.Generic;
 
@@ -69,11 +69,13 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2;
         public float skinWidth { get; set; } = 0.08f;
+        public float stepOffset { get; set; } = 0.3f;
         public Vector3 velocity { get; private set; }
         internal override Vector3 LocalCenter { get { return center; } }
         internal override Vector3 LocalHalf { get { return new Vector3(radius, Math.Max(height / 2, radius), radius); } }
 
-        // Moves axis by axis (y, x, z), stopping at solid (non-trigger) colliders of other objects.
+        // Moves axis by axis (y, x, z), stopping at solid (non-trigger) colliders of other objects; sideways it steps
+        // onto a box whose top is at most stepOffset above its feet (a slope's bounds).
         public void Move(Vector3 motion)
         {
             if (!Usable) return;
@@ -81,7 +83,7 @@ namespace UnityEngine
             for (int axis = 1; axis < 4; axis++)
             {
                 int a = axis % 3;
-                float d = Get(motion, a);
+                float d = Get(motion, a), lift = 0;
                 if (d == 0) continue;
                 Bounds(out Vector3 min, out Vector3 max);
                 foreach (Collider other in Physics.All())
@@ -89,11 +91,17 @@ namespace UnityEngine
                     if (other.isTrigger || other is CharacterController || other.go == go) continue;
                     other.Bounds(out Vector3 omin, out Vector3 omax);
                     if (!Overlap(min, max, omin, omax, a)) continue;
+                    if (a != 1 && omax.y - min.y <= stepOffset)
+                    {
+                        if (Get(omin, a) < Get(max, a) + d && Get(omax, a) > Get(min, a) + d) lift = Math.Max(lift, omax.y - min.y);
+                        continue;
+                    }
                     if (d > 0 && Get(omin, a) >= Get(max, a) - 1e-5f) d = Math.Min(d, Get(omin, a) - Get(max, a));
                     else if (d < 0 && Get(omax, a) <= Get(min, a) + 1e-5f) d = Math.Max(d, Get(omax, a) - Get(min, a));
                 }
                 Vector3 step = Vector3.zero;
                 Set(ref step, a, d);
+                step.y += lift;
                 transform.position += step;
             }
             velocity = (transform.position - start) / Time.deltaTime;
@@ -172,6 +180,10 @@ namespace UnityEngine
                 Vector3 n = Vector3.zero;
                 float sign = (enterAxis == 0 ? dir.x : enterAxis == 1 ? dir.y : dir.z) > 0 ? -1 : 1;
                 if (enterAxis == 0) n.x = sign; else if (enterAxis == 1) n.y = sign; else n.z = sign;
+                // A rotated box reports its own face that looks most along the entered face of its bounds (a slope).
+                Quaternion r = c.transform.rotation;
+                foreach (Vector3 axis in new[] { r * Vector3.right, r * Vector3.up, r * Vector3.forward })
+                    if (Math.Abs(Vector3.Dot(axis, n)) > 0.5f) n = Vector3.Dot(axis, n) > 0 ? axis : -axis;
                 hitInfo = new RaycastHit { point = origin + dir * enter, normal = n, distance = enter, collider = c };
                 found = true;
             }

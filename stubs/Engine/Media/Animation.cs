@@ -19,11 +19,12 @@ namespace UnityEngine
 
     // The controller is its parameter list, declared by the host with AddParameter (shared by copies, like a controller
     // asset); values belong to each Animator. Values of undeclared names or of another type are ignored, as Unity does.
-    // A trigger stays set (GetBool reads true) until ResetTrigger: no state machine consumes it.
+    // A trigger reads true (GetBool) until ResetTrigger or until the state machine's next step consumes it: one frame on.
     public class Animator : Behaviour
     {
         [SerializeField] private List<AnimatorControllerParameter> declared = new List<AnimatorControllerParameter>();
         [System.NonSerialized] private Dictionary<string, object> values;
+        [System.NonSerialized] private Dictionary<string, float> triggerTimes = new Dictionary<string, float>();
 
         public void AddParameter(string name, AnimatorControllerParameterType type)
         {
@@ -59,10 +60,14 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Set(name, value); }
         public void SetFloat(string name, float value) { Set(name, value); }
         public void SetInteger(string name, int value) { Set(name, value); }
-        public void SetTrigger(string name) { Set(name, true); }
+        public void SetTrigger(string name) { Set(name, true); triggerTimes[name] = Time.time; }
         public void ResetTrigger(string name) { Set(name, false); }
 
-        public bool GetBool(string name) { return (bool)Get(name, false); }
+        public bool GetBool(string name)
+        {
+            float set;
+            return (bool)Get(name, false) && !(triggerTimes.TryGetValue(name, out set) && Time.time - set > Time.fixedDeltaTime * 1.5f);
+        }
         public float GetFloat(string name) { return (float)Get(name, 0f); }
         public int GetInteger(string name) { return (int)Get(name, 0); }
 

@@ -281,10 +281,29 @@ namespace ExitGames.Client.Photon
             return result;
         }
 
+        // Values reach the handlers in the shapes they read from a wire (as NetworkBase's JSON codec gives them):
+        // arrays and lists as List<object>, whole numbers and enums as Int32, other numbers as double.
         private static object CopyValue(object value)
         {
             var dictionary = value as Dictionary<byte, object>;
-            return dictionary != null ? Copy(dictionary) : value;
+            if (dictionary != null)
+                return Copy(dictionary);
+            if (value == null || value is string || value is bool || value is long)
+                return value;
+            var list = value as System.Collections.IEnumerable;
+            if (list != null)
+            {
+                var result = new List<object>();
+                foreach (object item in list)
+                    result.Add(CopyValue(item));
+                return result;
+            }
+            if (value is float || value is double)
+            {
+                double number = Convert.ToDouble(value);
+                return number == Math.Floor(number) && Math.Abs(number) < int.MaxValue ? (object)(int)number : number;
+            }
+            return Convert.ToInt32(value);
         }
     }
 }

@@ -91,10 +91,13 @@ namespace UnityEngine.UI
     {
         [SerializeField] private string m_Text = "";
 
+        // The child Text that shows the typed text.
+        public Text textComponent { get; set; }
+
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; }
+            set { m_Text = value ?? ""; if (textComponent != null) textComponent.text = m_Text; }
         }
     }
 
