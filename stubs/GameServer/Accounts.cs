@@ -27,14 +27,20 @@ namespace GameServer
 
     public partial class Server
     {
-        // Skins bought with coins (products.avatars on the game side): a price >= 0 is sold at that price in the shop,
-        // a negative price means "only by the random purchase", which costs RandomSkinPrice ("skin.random").
+        // The game's ProductSettings: skins bought with coins (a price >= 0 is sold at that price in the shop,
+        // a negative price means "only by the random purchase", which costs RandomSkinPrice ("skin.random")),
+        // coin packs the store sells (Refill adds their coins) and boosters bought with coins (BuyConsumable).
         public static readonly Dictionary<string, int> SkinPrices = new Dictionary<string, int>
         {
-            { "skin.dragon", 0 }, { "skin.knight", 100 }, { "skin.pirate", 150 }, { "skin.robot", 200 },
-            { "skin.ninja", -1 }, { "skin.viking", -1 },
+            { "skin.dragon", 0 }, { "skin.knight", 500 }, { "skin.ninja", 800 }, { "skin.princess", 1200 },
+            { "skin.robot", -1 }, { "skin.pirate", -1 },
         };
-        public const int RandomSkinPrice = 120;
+        public const int RandomSkinPrice = 300;
+        public static readonly Dictionary<string, int> CoinPacks = new Dictionary<string, int>
+        {
+            { "prod.small_coins_pack", 100 }, { "prod.middle_coins_pack", 500 }, { "prod.big_coins_pack", 1200 }, { "prod.mega_coins_pack", 3000 },
+        };
+        public static readonly Dictionary<string, int> BoosterPrices = new Dictionary<string, int> { { "booster.life", 50 }, { "booster.shield", 50 } };
 
         private const int LeaderboardSize = 10;
 
@@ -144,8 +150,8 @@ namespace GameServer
                 account.skins.Add(sku);
         }
 
-        // The purchase data comes encrypted under GeneratePurchaseKey(token of this peer's BeginPurchase); the price is
-        // the server's own. A refused purchase gets a Warning (the client only logs it) and the account as it is.
+        // The purchase data comes encrypted under GeneratePurchaseKey(token of this peer's BeginPurchase); prices and
+        // pack sizes are the server's own (a Refill comes after the store has paid). A refused purchase gets a Warning (the client only logs it) and the account as it is.
         private void EndPurchase(ServerPeer peer, Dictionary<byte, object> message)
         {
             Account account = peer.account;
@@ -153,10 +159,18 @@ namespace GameServer
             if (peer.purchaseToken != null)
                 purchase = DataHandler.DeserializePurchaseData(message[(byte)ParameterCode.PurchaseValue], new KeyController().GeneratePurchaseKey(peer.purchaseToken));
             peer.purchaseToken = null;
-            string sku = purchase == null ? null : Convert.ToString(purchase[(byte)ParameterCode.SKU]);
+            string sku = purchase == null ? "" : Convert.ToString(purchase[(byte)ParameterCode.SKU]);
+            PurchaseType type = purchase == null ? PurchaseType.BuyConsumable : (PurchaseType)Convert.ToInt32(purchase[(byte)ParameterCode.PurchaseType]);
             int price;
-            if (sku != null && Convert.ToInt32(purchase[(byte)ParameterCode.PurchaseType]) == (int)PurchaseType.NonConsumable
-                && SkinPrices.TryGetValue(sku, out price) && !account.skins.Contains(sku)
+            if (type == PurchaseType.Refill && CoinPacks.TryGetValue(sku, out price))
+            {
+                account.coins += price;
+            }
+            else if (type == PurchaseType.BuyConsumable && BoosterPrices.TryGetValue(sku, out price) && account.coins >= price)
+            {
+                account.coins -= price;
+            }
+            else if (type == PurchaseType.NonConsumable && SkinPrices.TryGetValue(sku, out price) && !account.skins.Contains(sku)
                 && account.coins >= (price < 0 ? RandomSkinPrice : price))
             {
                 account.coins -= price < 0 ? RandomSkinPrice : price;

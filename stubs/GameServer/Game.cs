@@ -73,7 +73,9 @@ namespace GameServer
                     RelayViewData(peer, message);
                     break;
                 case DataContentFlag.LeaveRoom:
-                    LeaveRoom(peer);
+                    // A disqualified player leaves the race but stays to watch it (spectator view) until it logs out.
+                    if (!peer.isDisqualified)
+                        LeaveRoom(peer);
                     break;
                 case DataContentFlag.AbilityStart:
                 case DataContentFlag.AbilityAction:

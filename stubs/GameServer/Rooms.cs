@@ -19,6 +19,7 @@ namespace GameServer
         public List<ServerPeer> members = new List<ServerPeer>();
         public int nextMemberId = 1;
         public bool isReady;
+        public bool isOver;
         public int finishedCount;
         public bool isCountdownStarted;
         public bool isCountdownOver;
@@ -124,7 +125,7 @@ namespace GameServer
             room.members.Remove(peer);
             peer.room = null;
             SendToRoom(room, null, DataContentFlag.LeaveRoom, new Dictionary<byte, object> { { (byte)ParameterCode.Id, peer.memberId } });
-            if (room.members.Count == 0)
+            if (room.members.Count == 0 && !room.isOver)
                 rooms.Remove(room.id);
             else
                 CheckEndOfGame(room);
@@ -244,7 +245,7 @@ namespace GameServer
 
         private void CheckEndOfGame(Room room)
         {
-            if (!room.isReady || room.finishedCount == 0 || !room.members.All(m => m.finishOrder >= 0 || m.isDisqualified))
+            if (room.isOver || !room.isReady || room.finishedCount == 0 || !room.members.All(m => m.finishOrder >= 0 || m.isDisqualified))
                 return;
             List<ServerPeer> order = room.members.OrderBy(m => m.isDisqualified).ThenBy(m => m.isLateFinish)
                 .ThenBy(m => m.isLateFinish ? -m.reportedDistance : m.finishOrder).ToList();
@@ -260,9 +261,10 @@ namespace GameServer
                     member.account.score += ScoreRewards[Math.Min(place, ScoreRewards.Length - 1)];
                     member.account.coins += CoinsRewards[Math.Min(place, CoinsRewards.Length - 1)];
                 }
-                member.room = null;
                 RefreshUserData(member);
             }
+            // The members stay together for the chat of the finish panel until they leave.
+            room.isOver = true;
             rooms.Remove(room.id);
         }
 

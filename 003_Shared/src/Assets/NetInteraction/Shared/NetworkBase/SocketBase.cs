@@ -76,12 +76,20 @@ namespace NetworkBase
 
     public static class DataSender
     {
+        // A datagram the other end refuses (it went away: ICMP port unreachable) is lost like any other; the peers'
+        // time-outs notice a gone server or client.
         public static void Send(byte[] data, ComparableEndPoint endPoint)
         {
-            if (endPoint.socket.Connected)
-                endPoint.socket.Send(data);
-            else
-                endPoint.socket.SendTo(data, endPoint.endPoint);
+            try
+            {
+                if (endPoint.socket.Connected)
+                    endPoint.socket.Send(data);
+                else
+                    endPoint.socket.SendTo(data, endPoint.endPoint);
+            }
+            catch (SocketException)
+            {
+            }
         }
     }
 
