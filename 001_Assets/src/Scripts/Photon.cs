@@ -229,7 +229,10 @@ public class PhotonServer : NetworkingBase, IPhotonPeerListener
         {
             case StatusCode.Connect:
                 GameLogger.WriteLog("Connected to server!");
-                this.OnConnectedToGameServer();
+                this.isConnected = true;
+                // Subscribed only in a map scene; the peer connects in the start scene.
+                if (this.OnConnectedToGameServer != null)
+                    this.OnConnectedToGameServer();
                 break;
 
             case StatusCode.Disconnect:

@@ -198,7 +198,7 @@ public class PlayerInfoKeeper
             int value = PlayerPrefs.GetInt("AvatarId", -1);
             if (value == -1)
             {
-                PlayerPrefs.SetInt("AvatarId", 1);
+                PlayerPrefs.SetInt("AvatarId", 0);
                 value = 0;
             }
             return value;

@@ -12,6 +12,7 @@ public class CheckPointHandler : MonoBehaviour
 	private int	currentCheckPoint;
 	[SerializeField]
 	private int spectialBotCheckPoint;
+	private int spectialBotLap;
 
 	[SerializeField]
 	private	int laps = 1;
@@ -100,10 +101,10 @@ public class CheckPointHandler : MonoBehaviour
 
 			if (spectialBotCheckPoint >= checkPoints.Count)
 			{
-				currentCheckPoint = 0;
-				currentLap++;
+				spectialBotCheckPoint = 0;
+				spectialBotLap++;
 
-				if (currentLap >= laps)
+				if (spectialBotLap >= laps)
 				{
 					Singleton<NetworkingBase>.Instance.SendFinishEvent();
 					Singleton<GameManager>.Instance.specialEventHandler.OnBotFinished();

@@ -160,6 +160,6 @@ public class GameManager : Singleton<GameManager>
 
     public bool CheckDisconnectionByTimeOut()
     {
-        return !isLeft && Time.time - lastReceiveTime > disconnectionTimeOut;
+        return gameState != GameState.Finished && Time.time - lastReceiveTime > disconnectionTimeOut;
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ObstacleHandler : MonoBehaviour
 {
-    public Action<ObstacleTypeEnum> onCharacterHit;
+    public Action<ObstacleTypeEnum> onCharacterHit = delegate { };
     private readonly Dictionary<byte, Obstacle> obstacles = new Dictionary<byte, Obstacle>();
 
     private void Start()

@@ -23,6 +23,8 @@ public class RoomsListContent : MonoBehaviour
     {
         foreach (var room in roomsData)
         {
+            if (room.Key == (byte)NetworkBase.ParameterCode.MessageID)
+                continue;
             int roomId = room.Key;
             Dictionary<byte, object> roomProperties = room.Value as Dictionary<byte, object>;
 

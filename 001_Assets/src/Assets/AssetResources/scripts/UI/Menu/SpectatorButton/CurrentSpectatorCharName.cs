@@ -11,7 +11,7 @@ public class CurrentSpectatorCharName : MonoBehaviour {
     void Update () {
         var target = Camera.main.GetComponent<SingleCamera>().spectatorModePlayer;
         if (target != null){
-            var info = target.GetComponent<PlayerInfo>();
+            var info = target.GetComponentInParent<PlayerInfo>();
             if (info != null)
                 charName.text = info.UserName;
         }
