@@ -12,7 +12,7 @@ namespace Example
     public static class Program
     {
         private const string Usage =
-            "usage: Example [--server <host>:<port>] [--local] [--prefs <file>]\n" +
+            "usage: Example [--server <host>:<port>] [--local] [--photon] [--prefs <file>]\n" +
             "commands: click <path> | type <path> <text> | press <key> | hold <key> | release <key> | wait <seconds> | screen | quit";
 
         public static int Main(string[] args)
@@ -33,7 +33,9 @@ namespace Example
                     case "--prefs":
                         options.PrefsFile = args[++i];
                         break;
-                    // issue 11: a word choosing the Photon transport goes here (Options + Scenes.NetworkClientPrefab).
+                    case "--photon":
+                        options.Photon = true;
+                        break;
                     default:
                         Console.WriteLine(Usage);
                         return 1;

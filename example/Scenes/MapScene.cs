@@ -25,7 +25,8 @@ namespace Example
             Block("Ground", track, new Vector3(60, -0.5f, 0), new Vector3(140, 1, 4));
             Block("LeftWall", track, new Vector3(-6.5f, 10, 0), new Vector3(1, 20, 4));
             Block("RightWall", track, new Vector3(126.5f, 10, 0), new Vector3(1, 20, 4));
-            Block("Slope", track, new Vector3(112, 0, 0), new Vector3(6, 1, 4)).transform.rotation = Quaternion.Euler(0, 0, 12);
+            // The slope's bounds stand 0.2 above the ground: the runner steps onto it (CharacterController.stepOffset).
+            Block("Slope", track, new Vector3(112, -0.9f, 0), new Vector3(6, 1, 4)).transform.rotation = Quaternion.Euler(0, 0, 12);
             Go("SpawnPoint", null, new Vector3(2, 1, 0)).AddComponent<SpawnPoint>();
 
             GameObject checkPoints = Go("CheckPoints");
@@ -33,8 +34,8 @@ namespace Example
                 Block("CP" + checkPoints.transform.childCount, checkPoints, new Vector3(x, 5, 0), new Vector3(1, 20, 4), true).AddComponent<CheckPointController>();
             Set(checkPoints.AddComponent<CheckPointHandler>(), "laps", 2);
 
-            GameObject jump = Block("JumpPlatform", track, new Vector3(10, 0.5f, 0), new Vector3(1, 1, 4), true);
-            Go("EndPoint", jump, new Vector3(8, 4, 0));
+            GameObject jump = Block("JumpPlatform", track, new Vector3(70, 0.5f, 0), new Vector3(1, 1, 4), true);
+            Go("EndPoint", jump, new Vector3(0, 4, 0)); // straight up: the track is run both ways
             jump.AddComponent<JumpPlatform>();
 
             GameObject forceArea = Block("ForceArea", track, new Vector3(80, 3, 0), new Vector3(6, 6, 4), true);
@@ -93,6 +94,7 @@ namespace Example
             Set(placer, "boxes", boxes);
             Set(placer, "models", new List<Transform>());
 
+            BotPath();
             IngameUI();
         }
 
@@ -143,7 +145,6 @@ namespace Example
                 abilitySprites[i] = Blank(((AbilityType)i).ToString());
             Set(changer, "spriteArray", abilitySprites);
             Set(changer, "AbilitiesCount", Label(ability.gameObject, "Count", ""));
-            ability.onClick.AddListener(() => NetworkingBase.Instance.me.GetComponent<Character>().abilityHandler.TryUseCurrentAbility());
 
             GameObject boost = Go("StartBoost", canvas);
             Component boostButton = Add(boost, "StartBoostButton");
@@ -180,7 +181,9 @@ namespace Example
             chat.GetComponent<Animator>().AddParameter("CloseChat", AnimatorControllerParameterType.Trigger);
             Set(Go("Messages", chat).AddComponent<ChatView>(), "messageSample", chatLinePrefab);
             SendMessageView send = Button(chat, "Send", "Send", null).gameObject.AddComponent<SendMessageView>();
-            Set(send, "messageText", Label(Input(chat, "Message").gameObject, "Text", ""));
+            InputField message = Input(chat, "Message");
+            message.textComponent = Label(message.gameObject, "Text", "");
+            Set(send, "messageText", message.textComponent);
             send.GetComponent<Button>().onClick.AddListener(send.OnButtonPressed);
             Set(ui, "chatPannel", chat);
 
@@ -221,7 +224,7 @@ namespace Example
             Set(toMenu, "MainMenuSceneName", "MainMenu");
             toMenu.GetComponent<Button>().onClick.AddListener(toMenu.OnClick);
             Set(ui, "connectionLostWindow", lost);
-            Set(ui, "rewardsWindow", Window(canvas, "Rewards", "Rewards"));
+            Set(ui, "rewardsWindow", RewardsWindow(canvas));
 
             GameObject map = Go("ProgressMap", canvas);
             map.AddComponent<RectTransform>();

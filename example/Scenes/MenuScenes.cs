@@ -18,6 +18,7 @@ namespace Example
             GameObject ads = Go("AdsManager");
             ads.AddComponent<RewardedVideoScript>();
             ads.AddComponent<AdsManager>();
+            LogConsole();
         }
 
         // SettingsManager and its settings objects, kept with ProjectInitializer's object through all scenes.
@@ -28,6 +29,8 @@ namespace Example
             RoomSettings room = go.AddComponent<RoomSettings>();
             room.mapsPool = new System.Collections.Generic.List<string>(Maps);
             room.finalCountdownSeconds = 10;
+            room.scoreRewards = new System.Collections.Generic.List<int> { 10, 7, 5, 3, 2, 1 }; // as the server gives them
+            room.coinsRewards = new System.Collections.Generic.List<int> { 100, 70, 50, 30, 20, 10 };
             Set(manager, "roomSettings", room);
             GameEnergySettings energy = go.AddComponent<GameEnergySettings>();
             energy.runCost = 1;
@@ -42,11 +45,12 @@ namespace Example
             Set(manager, "language", go.AddComponent<LanguageSettings>());
             CommonResources resources = go.AddComponent<CommonResources>();
             resources.characterPrefab = characterPrefab;
+            resources.specialBot = specialBotPrefab;
             Set(manager, "resources", resources);
             Set(manager, "AISettings", go.AddComponent<AISettings>());
             Set(manager, "UISettings", go.AddComponent<UISettings>());
             Set(manager, "pushSettings", go.AddComponent<PushSettings>());
-            Set(manager, "gameModeSettings", go.AddComponent<GameModeSettings>());
+            Set(manager, "gameModeSettings", SpecialEvents(go.AddComponent<GameModeSettings>()));
             ServersListSettings servers = go.AddComponent<ServersListSettings>();
             servers.servers = new System.Collections.Generic.List<string> { options.ServerHost + ":" + options.ServerPort };
             Set(manager, "serverListSettings", servers);
@@ -64,7 +68,7 @@ namespace Example
             SoundManager sound = Go("SoundManager").AddComponent<SoundManager>();
             sound.playerSounds = BlankClips(new CharacterSounds());
             sound.enemySounds = BlankClips(new CharacterSounds());
-            sound.soundtracks = new SoundtrackKeeper[0];
+            sound.soundtracks = new[] { new SoundtrackKeeper { name = "menu", sound = Clips("menu")[0] } };
             BlankClips(sound);
         }
 
@@ -131,6 +135,8 @@ namespace Example
 
             GameObject coins = Go("Coins", login);
             Set(coins.AddComponent<CoinsUpdate>(), "coinsAmount", Label(coins, "Text", ""));
+            MenuScreens(canvas, login, selectChar);
+            DailyEvent(canvas, login);
 
             GameObject create = Go("CreateRoom", canvas);
             CreateRoomButton createButton = Button(create, "Create", "Create", null).gameObject.AddComponent<CreateRoomButton>();
@@ -189,6 +195,7 @@ namespace Example
         {
             GameObject canvas = Go("Canvas");
             BoosterManager boosters = canvas.AddComponent<BoosterManager>();
+            canvas.AddComponent<InAppAnalytics>();
             GameObject noMoney = Window(canvas, "NotEnoughMoney", "Not enough coins");
             Button(noMoney, "Close", "Close", () => noMoney.SetActive(false));
             Set(boosters, "notEnoughtMoneyWindow", noMoney);
@@ -197,6 +204,238 @@ namespace Example
             Button(canvas, "UseLife", "Use life booster", () => boosters.ActivateLifeBoosters(!PlayerInfoKeeper.isLifeBoostersActivated));
             Button(canvas, "UseShield", "Use shield booster", () => boosters.ActivateShieldBoosters(!PlayerInfoKeeper.isShieldBoostersActivated));
             Button(canvas, "Play", "Play", boosters.Play);
+        }
+
+        // The daily special event: Canvas/SpecialEvent with a card per day (shown while the event is on, else
+        // LoginView/EventOff), and LoginView/PushEmulation that starts or advances the event as a push would.
+        private static void DailyEvent(GameObject canvas, GameObject login)
+        {
+            GameObject eventUI = Go("SpecialEvent", canvas);
+            DailyEventManager manager = eventUI.AddComponent<DailyEventManager>();
+            var days = new System.Collections.Generic.List<DailyEventObjectParametrs>();
+            for (int i = 0; i < Object.FindObjectOfType<GameModeSettings>().specialEventsList.Count; i++)
+                days.Add(DayCard(Go("Day" + (i + 1), eventUI), i, manager));
+            Set(manager, "days", days);
+            SpecialEventMenuActivator activator = canvas.AddComponent<SpecialEventMenuActivator>();
+            Set(activator, "specialEventInterface", eventUI);
+            Set(activator, "menuInterface", Label(login, "EventOff", "Special event: not started").gameObject);
+            Button push = Button(login, "PushEmulation", "Emulate push", null);
+            push.onClick.AddListener(push.gameObject.AddComponent<pushEmulation>().OnButtonClick);
+        }
+
+        // Pan (sprite: won, lost, active, inactive, claimed), Status, Opponent, Claim or Claimed, Fight or Locked, Reward.
+        private static DailyEventObjectParametrs DayCard(GameObject card, int day, DailyEventManager manager)
+        {
+            DailyEventObjectParametrs view = card.AddComponent<DailyEventObjectParametrs>();
+            Set(view, "MainPan", card.AddComponent<Image>());
+            Set(view, "MainPanSprites", Sprites("won", "lost", "active", "inactive", "claimed"));
+            Set(view, "dayStatusImage", Go("Status", card).AddComponent<Image>());
+            Set(view, "dayStatusSprites", Sprites("won", "lost"));
+            Set(view, "activeCharacterIcon", Label(card, "Opponent", "Opponent").gameObject);
+            Set(view, "inactiveCharacterIcon", Label(card, "OpponentLocked", "Opponent (locked)").gameObject);
+            Set(view, "claimButton", Button(card, "Claim", "Claim", () => manager.ClaimReward(day)).gameObject);
+            Set(view, "disabledClaimButton", Label(card, "Claimed", "Claimed").gameObject);
+            Button fight = Button(card, "Fight", "Fight", null);
+            fight.onClick.AddListener(fight.gameObject.AddComponent<SpecialEventButton>().OnButtonPressed);
+            Set(view, "fightButton", fight.gameObject);
+            Set(view, "disabledFightButton", Label(card, "Locked", "Fight (locked)").gameObject);
+            GameObject reward = Go("Reward", card);
+            Set(view, "rewardPannel", reward);
+            GameObject single = Go("Single", reward);
+            Set(view, "singleRewardPanel", single);
+            Set(view, "singleRewardImage", Go("Icon", single).AddComponent<Image>());
+            Set(view, "singleRewardAmount", Label(single, "Amount", ""));
+            GameObject two = Go("Double", reward);
+            Set(view, "doubleRewardPanel", two);
+            Set(view, "firstRewardImage", Go("Icon1", two).AddComponent<Image>());
+            Set(view, "firstRewardAmount", Label(two, "Amount1", ""));
+            Set(view, "secondRewardImage", Go("Icon2", two).AddComponent<Image>());
+            Set(view, "secondRewardAmount", Label(two, "Amount2", ""));
+            Set(view, "rewardIcons", Sprites("energy", "coins", "life", "shield"));
+            return view;
+        }
+
+        private static System.Collections.Generic.List<Sprite> Sprites(params string[] names)
+        {
+            return new System.Collections.Generic.List<Sprite>(System.Array.ConvertAll(names, Blank));
+        }
+
+        // Issue 10: the ad button, shop, avatar slider, leaderboards and settings of the main menu, each opened by its
+        // LoginView button; the store (IAPManager), the Facebook sign-in and the menu music live in the scene.
+        private static void MenuScreens(GameObject canvas, GameObject login, GameObject selectChar)
+        {
+            Go("IAPManager").AddComponent<IAPManager>();
+            Go("FacebookHandler").AddComponent<FacebookHandler>();
+            GameObject musicPlayer = Go("Music");
+            musicPlayer.AddComponent<AudioSource>();
+            SoundtrackController music = musicPlayer.AddComponent<SoundtrackController>();
+            Set(music, "soundtrackNames", new System.Collections.Generic.List<string> { "menu" });
+            Set(music, "isActive", true);
+            Button(login, "WatchAd", "Watch ad: +energy", () => Singleton<AdsManager>.Instance.ShowAd());
+            GameObject noMoney = Window(canvas, "NotEnoughMoney", "Not enough coins");
+            Button(noMoney, "Close", "Close", () => noMoney.SetActive(false));
+            Opens(login, "Shop", Shop(canvas, noMoney));
+            Opens(login, "Leaderboard", Leaderboard(canvas));
+            Opens(login, "Settings", SettingsWindow(canvas));
+            AvatarSlider(selectChar, noMoney);
+        }
+
+        // A LoginView button with a translated caption that shows the window; the window's Back hides it.
+        private static void Opens(GameObject login, string labelName, GameObject window)
+        {
+            Translated(Button(login, labelName, null, () => window.SetActive(true)).gameObject, labelName);
+            Translated(Button(window, "Back", null, () => window.SetActive(false)).gameObject, "Back");
+            window.SetActive(false);
+        }
+
+        private static Text Translated(GameObject parent, string labelName)
+        {
+            Text text = Label(parent, "Text", "");
+            Set(text.gameObject.AddComponent<TextController>(), "labelName", labelName);
+            return text;
+        }
+
+        // Canvas/Shop/Content: ShopManager's buttons for the priced skins (Cost, Icon, Name) and the coin packs (Icon, Price, Name).
+        private static GameObject Shop(GameObject canvas, GameObject noMoney)
+        {
+            GameObject shop = Go("Shop", canvas);
+            ShopManager manager = shop.AddComponent<ShopManager>();
+            shop.AddComponent<InAppAnalytics>();
+            Set(manager, "notEnoughtMoneyWindow", noMoney);
+            Set(manager, "shopContent", Go("Content", shop).transform);
+            Set(manager, "goldRefilIcons", new System.Collections.Generic.List<Sprite> { Blank("small"), Blank("middle"), Blank("big"), Blank("mega") });
+            GameObject skin = ShopButton("AvatarBuyButton", "Cost");
+            skin.transform.Find("Name").gameObject.AddComponent<TextController>();
+            Set(manager, "avatarBuyButtonPrefab", Prefab(skin));
+            Set(manager, "goldBuyButtonPrefab", Prefab(ShopButton("GoldBuyButton", "Price")));
+            return shop;
+        }
+
+        private static GameObject ShopButton(string name, string price)
+        {
+            GameObject button = Go(name);
+            button.AddComponent<RectTransform>();
+            button.AddComponent<Image>();
+            button.AddComponent<Button>();
+            Go("Icon", button).AddComponent<Image>();
+            Label(button, price, "");
+            Label(button, "Name", "");
+            return button;
+        }
+
+        // Canvas/Leaderboard: Common and Friends tabs, Content rows (Position, Name, Score, Icon), Me (the player's own row).
+        private static GameObject Leaderboard(GameObject canvas)
+        {
+            GameObject board = Go("Leaderboard", canvas);
+            HighScoreViev view = board.AddComponent<HighScoreViev>();
+            Set(view, "userName", Label(board, "UserName", PlayerInfoKeeper.userName));
+            Set(view, "commonList", Button(board, "Common", "Common", view.showCommonScore).gameObject);
+            Button friends = Button(board, "Friends", null, view.showFriendsScore);
+            Translated(friends.gameObject, "Friends");
+            Set(view, "friendsListButton", friends);
+            Set(view, "friendsList", friends.gameObject);
+            Set(view, "facebookConnect", Window(board, "FacebookConnect", "Sign in with Facebook to see your friends"));
+            GameObject loading = Go("Loading", board);
+            Label(loading, "Text", "Loading...");
+            Set(view, "loadingElement", loading);
+            Set(view, "content", Go("Content", board).transform);
+            Set(view, "UserStatElement", Row(Go("Me", board)).transform);
+            GameObject row = Go("Row");
+            row.AddComponent<RectTransform>();
+            Set(view, "listElementPrefab", Prefab(Row(row)));
+            return board;
+        }
+
+        private static GameObject Row(GameObject row)
+        {
+            Label(row, "Position", "");
+            Label(row, "Name", "");
+            Label(row, "Score", "");
+            Go("Icon", row).AddComponent<Image>();
+            return row;
+        }
+
+        // Canvas/Settings: Sound and Music switches, language buttons.
+        private static GameObject SettingsWindow(GameObject canvas)
+        {
+            GameObject settings = Go("Settings", canvas);
+            SettingsMenu menu = settings.AddComponent<SettingsMenu>();
+            menu.soundSlider = Switch(settings, "Sound");
+            menu.musicSlider = Switch(settings, "Music");
+            Button(settings, "English", "English", () => menu.ChangeLanguage("english"));
+            Button(settings, "Russian", "Русский", () => menu.ChangeLanguage("russian"));
+            return settings;
+        }
+
+        // <name>/Switch: a Slider the click flips between 0 and 1, with SmartSlider showing the On or Off label on its Handle.
+        private static Slider Switch(GameObject parent, string name)
+        {
+            GameObject group = Go(name, parent);
+            Translated(group, name);
+            Label(group, "On", "On").gameObject.SetActive(false);
+            Label(group, "Off", "Off").gameObject.SetActive(false);
+            Button toggle = Button(group, "Switch", null, null);
+            Slider slider = toggle.gameObject.AddComponent<Slider>();
+            toggle.onClick.AddListener(() => slider.value = 1 - slider.value);
+            SmartSlider smart = toggle.gameObject.AddComponent<SmartSlider>();
+            GameObject handle = Go("Handle", toggle.gameObject);
+            Set(smart, "handleImage", handle.AddComponent<Image>());
+            Set(smart, "handleText", Label(handle, "Text", ""));
+            Set(smart, "handleColors", new System.Collections.Generic.List<Sprite> { Blank("on"), Blank("off") });
+            return slider;
+        }
+
+        // Canvas/SelectCharacter/Slider/Mask/Content: the owned skins, the random unlock and a locked place; Previous and
+        // Next move the middle, Activate selects the middle skin or unlocks a random one.
+        private static void AvatarSlider(GameObject window, GameObject noMoney)
+        {
+            GameObject go = Go("Slider", window);
+            go.AddComponent<ScrollRect>();
+            SliderController slider = go.AddComponent<SliderController>();
+            GameObject mask = Go("Mask", go);
+            mask.AddComponent<RectTransform>();
+            GameObject content = Go("Content", mask);
+            content.AddComponent<RectTransform>();
+            GameObject icon = Go("Icon");
+            icon.AddComponent<RectTransform>();
+            icon.AddComponent<Image>();
+            icon.AddComponent<Button>();
+            Go("Image", icon).AddComponent<Image>();
+            Label(icon, "Text", "");
+            Label(Go("PriceText", icon), "Price", "").transform.parent.gameObject.SetActive(false);
+            Set(slider, "iconPrefab", Prefab(icon));
+            Set(slider, "contentMask", mask);
+            Set(slider, "content", content);
+            Set(slider, "iconBackgrounds", new[] { Blank("select"), Blank("active"), Blank("locked") });
+            Set(slider, "AvatarForRandomBuy", Blank("random"));
+            Set(slider, "notEnoughtMoneyWindow", noMoney);
+            Set(slider, "stopSlidingSpeed", 1f);
+            Set(slider, "LerpSpeed", 1f);
+            Set(slider, "setActiveButton", Button(window, "Activate", "", slider.SetActiveElement));
+            Button(window, "Previous", "<", slider.moveToPreviousElement);
+            Button(window, "Next", ">", slider.moveToNextElement);
+            Button(window, "Back", "Back", () => window.SetActive(false));
+        }
+
+        // Console (kept through all scenes): Open shows the panel of the last log messages with their count by type in
+        // the Header (the map's Canvas/DebugInfo shows the runner's distance, abilities and state).
+        private static void LogConsole()
+        {
+            GameObject console = Go("Console");
+            BuildInConsoleLog log = console.AddComponent<BuildInConsoleLog>();
+            GameObject panel = Go("Panel", console);
+            Set(log, "BuildInConsolePanel", panel);
+            Set(log, "BuildInConsoleScrollRect", panel.AddComponent<ScrollRect>());
+            Set(log, "header", Label(panel, "Header", ""));
+            Set(log, "BuildInConsoleContent", Go("Content", panel).transform);
+            Set(log, "BuildInConsoleTextBuffer", Go("Buffer", console).transform);
+            GameObject line = Go("Line");
+            line.AddComponent<Text>();
+            Set(log, "BuildInConsoleTextElement", Prefab(line));
+            Set(log, "alarmImage", Window(console, "Alarm", "! error in the log"));
+            Set(log, "MessageAmountShown", 10);
+            panel.SetActive(false);
+            Button(console, "Open", "Console", log.OpenBuildInConsolePanel);
         }
     }
 }

@@ -27,6 +27,7 @@ namespace Example
 
             launcherPrefab = Prefab(Launcher());
             characterPrefab = Prefab(Character());
+            specialBotPrefab = Prefab(SpecialBot());
 
             GameObject bullet = Go("Bullet");
             bullet.AddComponent<Rigidbody>();
@@ -60,11 +61,20 @@ namespace Example
             return EngineHost.MakePrefab(go);
         }
 
-        // issue 11: the Photon transport (PhotonServer) would take NetworkClient's place here.
+        // NetworkClient with its echo listener, or (Options.Photon) PhotonServer on the Photon client stand-in, whose
+        // peer keeps its own connection alive: PhotonServer connects only for ConnectToLocalServer (localhost:5055).
         private static GameObject NetworkClient(GameObject go)
         {
-            var client = go.AddComponent<NetworkClient>();
-            client.connectionType = options.LocalServer ? ConnectionTypeEnum.ConnectToLocalServer : ConnectionTypeEnum.FindServer;
+            if (options.Photon)
+            {
+                go.AddComponent<PhotonServer>().connectionType = ConnectionTypeEnum.ConnectToLocalServer;
+            }
+            else
+            {
+                var client = go.AddComponent<NetworkClient>();
+                client.connectionType = options.LocalServer ? ConnectionTypeEnum.ConnectToLocalServer : ConnectionTypeEnum.FindServer;
+                go.AddComponent<EchoListener>();
+            }
             go.AddComponent<DataOperationsHandler>();
             return go;
         }
@@ -86,7 +96,7 @@ namespace Example
             GameObject root = Go("Character");
             root.tag = "Player";
             root.layer = LayerMask.NameToLayer("Player");
-            root.AddComponent<CharacterController>();
+            root.AddComponent<CharacterController>().height = 1.7f; // stands 0.85 above the ground, where SlopeHandler puts it
             root.AddComponent<CapsuleCollider>();
 
             GameObject modelView = Go("ModelView", root);
@@ -193,6 +203,7 @@ namespace Example
             Go("Start", teleport).AddComponent<ParticleSystem>();
             Go("End", teleport).AddComponent<ParticleSystem>();
             charges.Add(Charge(AbilityType.Teleport, teleport));
+            charges.Add(Charge(AbilityType.Lighting, Missile<Missile>("Lightning")));
             Set(script, "chargesList", charges);
             return launcher;
         }
