@@ -45,7 +45,9 @@ public class GameServerRoomTests
             ann.WaitFor(T.Service, F.RefreshUserData, m => Convert.ToInt32(m[33]) == 100);
             bob.WaitFor(T.Service, F.RefreshUserData, m => Convert.ToInt32(m[33]) == 70);
 
-            // skin.knight costs 100 coins: the winner has them, the second does not.
+            // skin.knight costs 500 coins: the winner has them with a reward of 400, the second does not.
+            ann.Send(F.RecieveCoinsReward, new Message { { 33, 400 } });
+            ann.WaitFor(T.Service, F.RefreshUserData, m => Convert.ToInt32(m[33]) == 500);
             ann.Buy("skin.knight");
             Assert.Equal(0, Convert.ToInt32(ann.WaitFor(T.Service, F.RefreshUserData)[33]));
             Assert.Equal(new List<object> { "skin.knight" }, ann.WaitFor(T.Service, F.RefreshNonConsumablePurchases)[37]);

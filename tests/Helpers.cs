@@ -65,11 +65,11 @@ public class TestPlayer : INetworkPeerListener
         throw new TimeoutException(type + " " + flag);
     }
 
-    public int Join(string name)
+    public int Join(string name, string map = "Track_Test")
     {
         Send(F.Login, new Message { { 1, name }, { 23, 2 } });
         Assert.Equal(name, (string)WaitFor(T.Service, F.Login)[1]);
-        Send(F.JoinRandomOrCreateRoom, new Message { { 5, 2 }, { 6, "Track_Test" } });
+        Send(F.JoinRandomOrCreateRoom, new Message { { 5, 2 }, { 6, map } });
         Message response = WaitFor(T.Service, F.JoinRoomResponse);
         client.InitSessionKey(DataHandler.ToBytes(response[21]));
         return Convert.ToInt32(response[0]);
@@ -93,6 +93,8 @@ public sealed class GameRun : IDisposable
     public GameRun(string prefsFile = null, Action<Example.Options> setup = null)
     {
         EngineHost.Reset();
+        foreach (ButtonsEnum button in Enum.GetValues(typeof(ButtonsEnum)))
+            MobileInputManager.OnButtonUpAction(button); // an on-screen button held when an earlier game ended stays held
         Server.Start();
         PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
         var options = new Example.Options { ServerPort = Server.Port, PrefsFile = PrefsFile };
