@@ -6,18 +6,10 @@ namespace GameServer
     using System;
     using System.Collections.Generic;
 
-    public partial class ServerPeer
-    {
-        public string SendWarning(DataContentFlag dataContentFlag, Dictionary<byte, object> message)
-        {
-            return SendReliable(MessageTypeFlag.Warning, dataContentFlag, message);
-        }
-    }
-
     // The game: every client message the transport does not answer itself (gaps/network.md §3.3-3.5).
     public partial class Server
     {
-        partial void OnGameMessage(ServerPeer peer, MessageTypeFlag messageType, DataContentFlag dataContentFlag, Dictionary<byte, object> message)
+        private void OnGameMessage(ServerPeer peer, MessageTypeFlag messageType, DataContentFlag dataContentFlag, Dictionary<byte, object> message)
         {
             if (dataContentFlag == DataContentFlag.Connect)
             {
@@ -100,11 +92,6 @@ namespace GameServer
                     OnAccountMessage(peer, dataContentFlag, message);
                     break;
             }
-        }
-
-        partial void OnPeerRemoved(ServerPeer peer)
-        {
-            LeaveRoom(peer);
         }
     }
 }

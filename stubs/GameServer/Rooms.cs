@@ -21,7 +21,6 @@ namespace GameServer
         public bool isReady;
         public bool isOver;
         public int finishedCount;
-        public bool isCountdownStarted;
         public bool isCountdownOver;
         public DateTime countdownEnd;
         public bool isRushTime;
@@ -68,20 +67,14 @@ namespace GameServer
         private Room CreateRoom(string map, int maxPlayers, string name, string password)
         {
             // Room ids are byte keys of the rooms list, where 21 and 26 are taken by the envelope.
-            int id = Enumerable.Range(1, 255).FirstOrDefault(i => i != 21 && i != 26 && !rooms.ContainsKey(i));
+            int id = Enumerable.Range(1, 255).First(i => i != 21 && i != 26 && !rooms.ContainsKey(i));
             Room room = new Room() { id = id, map = map, maxPlayers = Math.Max(maxPlayers, 1), name = name, password = password };
-            if (id != 0)
-                rooms.Add(id, room);
+            rooms.Add(id, room);
             return room;
         }
 
         private void JoinRoom(ServerPeer peer, Room room)
         {
-            if (room.id == 0)
-            {
-                peer.SendError(ErrorCode.NoExistingRoomsForThisMap);
-                return;
-            }
             LeaveRoom(peer);
             // ActiveAbilities (15) stays empty: the client reads it `as int[]`, which no JSON array becomes.
             Dictionary<byte, object> members = new Dictionary<byte, object>();
@@ -234,9 +227,8 @@ namespace GameServer
             peer.isLateFinish = room.isCountdownOver;
             peer.reportedDistance = Convert.ToInt32(message[(byte)ParameterCode.Distance]);
             SendToRoom(room, peer, DataContentFlag.someoneFinished, new Dictionary<byte, object> { { (byte)ParameterCode.Id, peer.memberId } });
-            if (!room.isCountdownStarted)
+            if (peer.finishOrder == 0)
             {
-                room.isCountdownStarted = true;
                 room.countdownEnd = DateTime.UtcNow.AddSeconds(Convert.ToInt32(message[(byte)ParameterCode.FinalCountdownTime]));
                 SendToRoom(room, null, DataContentFlag.FinalCoundownStart, new Dictionary<byte, object>());
             }
@@ -268,12 +260,12 @@ namespace GameServer
             rooms.Remove(room.id);
         }
 
-        partial void OnTick()
+        private void OnTick()
         {
             DateTime now = DateTime.UtcNow;
             foreach (Room room in rooms.Values)
             {
-                if (room.isCountdownStarted && !room.isCountdownOver && now >= room.countdownEnd)
+                if (room.finishedCount > 0 && !room.isCountdownOver && now >= room.countdownEnd)
                 {
                     room.isCountdownOver = true;
                     SendToRoom(room, null, DataContentFlag.FinalCoundownEnd, new Dictionary<byte, object>());

@@ -11,7 +11,7 @@ namespace GameServer
     using System.Threading;
 
     // The transport: one UDP socket on 127.0.0.1, one ServerPeer per client endpoint, all work on one loop thread.
-    // It answers Connect, Echo and Disconnect; the game logic plugs in through the partial methods (see ServerPeer.cs).
+    // It answers Connect, Echo and Disconnect; every other delivered message goes to the game (Game.cs, Rooms.cs, Accounts.cs).
     public partial class Server : SocketBase
     {
         private static readonly byte[] pong = Encoding.ASCII.GetBytes("Play2StayRunner pong");
@@ -38,13 +38,6 @@ namespace GameServer
             requestedPort = port;
         }
 
-        // Every delivered client message except Echo and Disconnect (Connect after its answer; LogOut after the reset).
-        partial void OnGameMessage(ServerPeer peer, MessageTypeFlag messageType, DataContentFlag dataContentFlag, Dictionary<byte, object> message);
-
-        partial void OnPeerRemoved(ServerPeer peer);
-
-        partial void OnTick();
-
         public void Start()
         {
             DataHandler.InitialiseSerializator(DataSerializationFlag.JSON);
@@ -62,15 +55,6 @@ namespace GameServer
             running = false;
             thread.Join();
             socket.Close();
-        }
-
-        public void RemovePeer(ServerPeer peer)
-        {
-            lock (peers)
-            {
-                peers.Remove(peer.EndPoint);
-            }
-            OnPeerRemoved(peer);
         }
 
         public override void ReceiveDataLoop()
@@ -111,7 +95,11 @@ namespace GameServer
                     peer.SendEvent(DataContentFlag.Echo, new Dictionary<byte, object>());
                     return;
                 case DataContentFlag.Disconnect:
-                    RemovePeer(peer);
+                    lock (peers)
+                    {
+                        peers.Remove(peer.EndPoint);
+                    }
+                    LeaveRoom(peer);
                     return;
                 case DataContentFlag.LogOut:
                     peer.ClearMessagesCache();

@@ -4,18 +4,13 @@ namespace GameServer
     using NetworkBase;
     using NetworkBase.Serialization;
     using System.Collections.Generic;
-    using System.Threading;
 
-    // Extension point: a peer acks and de-duplicates reliable messages, then hands (MessageTypeFlag, DataContentFlag,
-    // Dictionary<byte, object>) to Server.Dispatch; what the transport does not answer goes to the partial
-    // Server.OnGameMessage, which the game implements in its own `partial class Server` file (also OnPeerRemoved, OnTick).
-    // The game answers with SendEvent/SendService (reliable, id 26 added), SendData, SendError; Server.Peers lists the peers.
-    // Everything runs on the server loop thread. Full contract: /work/notes/server-api.md.
+    // A peer acks and de-duplicates reliable messages, then hands them to Server.Dispatch; the game answers with
+    // SendEvent/SendService/SendWarning (reliable, id 26 added), SendData, SendError. Everything runs on the server loop thread.
     public partial class ServerPeer : PeerBase
     {
         private int lastMessageId;
-
-        public Server server { get; private set; }
+        private readonly Server server;
 
         public ComparableEndPoint EndPoint
         {
@@ -28,14 +23,19 @@ namespace GameServer
             this.endPoint = endPoint;
         }
 
-        public string SendEvent(DataContentFlag dataContentFlag, Dictionary<byte, object> message)
+        public void SendEvent(DataContentFlag dataContentFlag, Dictionary<byte, object> message)
         {
-            return SendReliable(MessageTypeFlag.Event, dataContentFlag, message);
+            SendReliable(MessageTypeFlag.Event, dataContentFlag, message);
         }
 
-        public string SendService(DataContentFlag dataContentFlag, Dictionary<byte, object> message)
+        public void SendService(DataContentFlag dataContentFlag, Dictionary<byte, object> message)
         {
-            return SendReliable(MessageTypeFlag.Service, dataContentFlag, message);
+            SendReliable(MessageTypeFlag.Service, dataContentFlag, message);
+        }
+
+        public void SendWarning(DataContentFlag dataContentFlag, Dictionary<byte, object> message)
+        {
+            SendReliable(MessageTypeFlag.Warning, dataContentFlag, message);
         }
 
         public void SendData(DataContentFlag dataContentFlag, Dictionary<byte, object> message)
@@ -84,9 +84,9 @@ namespace GameServer
         }
 
         // Key 26 is written last (GetRoomsList needs the rooms first); the id never looks like a client's "c..." id.
-        private string SendReliable(MessageTypeFlag messageType, DataContentFlag dataContentFlag, Dictionary<byte, object> message)
+        private void SendReliable(MessageTypeFlag messageType, DataContentFlag dataContentFlag, Dictionary<byte, object> message)
         {
-            string messageId = "s" + Interlocked.Increment(ref lastMessageId);
+            string messageId = "s" + ++lastMessageId;
             Dictionary<byte, object> copy = new Dictionary<byte, object>();
             foreach (KeyValuePair<byte, object> pair in message)
             {
@@ -95,7 +95,6 @@ namespace GameServer
             }
             copy.Add(0x1a, messageId);
             SendMessage(copy, messageType, dataContentFlag, messageId, null);
-            return messageId;
         }
 
         private void Handle(byte[] data, MessageTypeFlag messageType, DataContentFlag dataContentFlag, bool isReliable)

@@ -68,13 +68,13 @@ namespace NetworkBase
 
         public static void ReadFlags(byte[] data, out MessageTypeFlag messageType, out DataContentFlag dataContentFlag)
         {
-            messageType = data.Length > 0 ? (MessageTypeFlag)data[0] : MessageTypeFlag.None;
-            dataContentFlag = data.Length > 1 ? (DataContentFlag)data[1] : DataContentFlag.None;
+            messageType = (MessageTypeFlag)data[0];
+            dataContentFlag = (DataContentFlag)data[1];
         }
 
         public static string DeserializeToString(byte[] data)
         {
-            return data.Length < HeaderSize ? "" : Encoding.UTF8.GetString(data, HeaderSize, data.Length - HeaderSize);
+            return Encoding.UTF8.GetString(data, HeaderSize, data.Length - HeaderSize);
         }
 
         // The purchase blob: the packet of the dict, encrypted with the purchase key.

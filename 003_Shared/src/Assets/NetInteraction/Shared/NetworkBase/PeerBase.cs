@@ -94,7 +94,7 @@ namespace NetworkBase
             byte[] packet = EncryptionHandler.Encrypt(DataHandler.Serialize(data, messageType, dataContentFlag), encryptionKey ?? keyController.currentEncryptionKey);
             if (messageId != null)
                 reliableMessagesHandler.TryAddMessage(packet, messageId);
-            DataSender.Send(packet, endPoint);
+            SendPacket(packet);
         }
 
         internal void SendPacket(byte[] packet)

@@ -67,11 +67,6 @@ namespace NetworkBase
         {
             return endPoint.GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return endPoint.ToString();
-        }
     }
 
     public static class DataSender
