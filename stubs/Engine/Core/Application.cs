@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine, written for Play2StayRunner: Application, SystemInfo, SystemLanguage.
 namespace UnityEngine
 {
-    public enum SystemLanguage { English, Russian, Ukrainian, Belarusian, Unknown }
+    public enum SystemLanguage { English, Russian, Ukrainian, Belarusian }
 
     public static class Application
     {
@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public static bool runInBackground { get; set; }
 
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
 
         public static void Quit() { EngineHost.Quit(); }
 
@@ -25,7 +25,7 @@ namespace UnityEngine
             if (handler != null) handler(condition, stackTrace, type);
         }
 
-        internal static void ResetState() { logMessageReceived = null; runInBackground = false; systemLanguage = SystemLanguage.English; }
+        internal static void ResetState() { logMessageReceived = null; runInBackground = false; }
     }
 
     public static class SystemInfo

@@ -2,9 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Reflection;
-using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -24,7 +22,7 @@ namespace UnityEngine
         internal static int engineThread;
         private static int building;
 
-        /// <summary>Set by Application.Quit; RunPaced stops on it.</summary>
+        /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; private set; }
 
         internal static void Quit() { QuitRequested = true; }
@@ -52,47 +50,11 @@ namespace UnityEngine
 
         public static void LoadFirstScene(string name) { LoadScene(name); }
 
-        /// <summary>Sets a field (private [SerializeField] ones included) declared on the object's type or a base type.</summary>
-        public static void SetField(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         public static void PressKey(KeyCode key) { pressed.Add(key); taps.Add(key); }
         public static void HoldKey(KeyCode key) { pressed.Add(key); }
         public static void ReleaseKey(KeyCode key) { Input.held.Remove(key); }
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Step(); }
-
-        /// <summary>Steps until cond() holds (checked before each frame); false if maxFrames passed without it.</summary>
-        public static bool RunUntil(Func<bool> cond, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (cond()) return true;
-                Step();
-            }
-            return cond();
-        }
-
-        /// <summary>Steps once per 20 ms of wall clock until stop() or Application.Quit.</summary>
-        public static void RunPaced(Func<bool> stop)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            long frames = 0;
-            while (!stop() && !QuitRequested)
-            {
-                Step();
-                frames++;
-                int wait = (int)(frames * 20 - clock.ElapsedMilliseconds);
-                if (wait > 0) Thread.Sleep(wait);
-            }
-        }
 
         /// <summary>OnApplicationQuit to every script, then every object destroyed (OnDisable/OnDestroy).</summary>
         public static void Shutdown()

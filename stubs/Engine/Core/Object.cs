@@ -96,16 +96,14 @@ namespace UnityEngine
         public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -115,7 +113,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class AsyncOperation : YieldInstruction
+    public sealed class AsyncOperation
     {
         internal string scene;
 

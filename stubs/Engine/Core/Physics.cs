@@ -19,8 +19,7 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public PhysicMaterial material { get { return sharedMaterial ?? (sharedMaterial = new PhysicMaterial()); } }
 
-        // Local half extents of the shape before scaling and rotation.
-        internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
+        // Local half extents of the shape (centred on the object) before scaling and rotation.
         internal virtual Vector3 LocalHalf { get { return Vector3.one * 0.5f; } }
 
         internal bool Usable { get { return enabled && Alive(this) && go.activeInHierarchy; } }
@@ -30,7 +29,7 @@ namespace UnityEngine
         {
             Transform t = transform;
             Quaternion r = t.rotation;
-            Vector3 h = Vector3.Scale(LocalHalf, t.lossyScale), c = t.position + r * Vector3.Scale(t.lossyScale, LocalCenter);
+            Vector3 h = Vector3.Scale(LocalHalf, t.lossyScale), c = t.position;
             Vector3 ax = r * new Vector3(h.x, 0, 0), ay = r * new Vector3(0, h.y, 0), az = r * new Vector3(0, 0, h.z);
             Vector3 e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
             min = c - e;
@@ -40,39 +39,27 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        internal override Vector3 LocalCenter { get { return center; } }
         internal override Vector3 LocalHalf { get { return size * 0.5f; } }
     }
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        internal override Vector3 LocalCenter { get { return center; } }
-        internal override Vector3 LocalHalf { get { return Vector3.one * radius; } }
     }
 
     public class CapsuleCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2;
-        internal override Vector3 LocalCenter { get { return center; } }
-        internal override Vector3 LocalHalf { get { return new Vector3(radius, Math.Max(height / 2, radius), radius); } }
+        internal override Vector3 LocalHalf { get { return new Vector3(0.5f, Math.Max(height / 2, 0.5f), 0.5f); } }
     }
 
     public class CharacterController : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2;
         public float skinWidth { get; set; } = 0.08f;
         public float stepOffset { get; set; } = 0.3f;
         public Vector3 velocity { get; private set; }
-        internal override Vector3 LocalCenter { get { return center; } }
-        internal override Vector3 LocalHalf { get { return new Vector3(radius, Math.Max(height / 2, radius), radius); } }
+        internal override Vector3 LocalHalf { get { return new Vector3(0.5f, Math.Max(height / 2, 0.5f), 0.5f); } }
 
         // Moves axis by axis (y, x, z), stopping at solid (non-trigger) colliders of other objects; sideways it steps
         // onto a box whose top is at most stepOffset above its feet (a slope's bounds).
@@ -119,12 +106,10 @@ namespace UnityEngine
         }
     }
 
+    // Only marks a body for triggers: nothing is simulated.
     public class Rigidbody : Component
     {
-        public float mass { get; set; } = 1;
-        public Vector3 velocity { get; set; }
-
-        public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
+        public void AddForce(Vector3 force) { }
     }
 
     public struct RaycastHit

@@ -101,8 +101,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         [SerializeField] private Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-        [System.NonSerialized] private string playing;
-        [System.NonSerialized] private float started;
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -115,29 +113,17 @@ namespace UnityEngine
             return clips.TryGetValue(name, out clip) ? clip : null;
         }
 
-        // The clip name last started, while its length has not run out.
-        public bool isPlaying
-        {
-            get { return playing != null && Time.time < started + clips[playing].length; }
-        }
-
         public bool Play(string animation)
         {
-            if (!clips.ContainsKey(animation))
-                return false;
-            playing = animation;
-            started = Time.time;
-            return true;
+            return clips.ContainsKey(animation);
         }
 
         public void CrossFade(string animation)
         {
-            Play(animation);
         }
 
         public void CrossFade(string animation, float fadeLength)
         {
-            Play(animation);
         }
     }
 }

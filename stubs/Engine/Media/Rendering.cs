@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (particles, renderers, sprites, text meshes), written for Play2StayRunner.
-// State only: nothing is drawn.
-using System.Collections.Generic;
+// Nothing is drawn: what no script reads back is not kept.
 
 namespace UnityEngine
 {
@@ -18,48 +17,25 @@ namespace UnityEngine
         }
 
         [SerializeField] private float m_Duration = 5;
-        [System.NonSerialized] private bool playing;
 
         public MainModule main
         {
             get { return new MainModule { system = this }; }
         }
 
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
         public void Play()
         {
-            playing = true;
         }
 
         public void Stop(bool withChildren)
         {
-            playing = false;
-            if (withChildren)
-                StopChildren(transform);
-        }
-
-        private static void StopChildren(Transform parent)
-        {
-            foreach (Transform child in parent)
-            {
-                foreach (ParticleSystem ps in child.GetComponents<ParticleSystem>())
-                    ps.playing = false;
-                StopChildren(child);
-            }
         }
     }
 
     public class Material : Object
     {
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
         }
     }
 
@@ -94,13 +70,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private readonly List<Vector3> positions = new List<Vector3>();
-
         public void SetPosition(int index, Vector3 position)
         {
-            while (positions.Count <= index)
-                positions.Add(Vector3.zero);
-            positions[index] = position;
         }
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for the Facebook SDK (Facebook.Unity), written for Play2StayRunner.
 // A sign-in stand-in: Init completes at once, and nobody is ever signed in.
-using System;
 
 namespace Facebook.Unity
 {
@@ -13,11 +12,9 @@ namespace Facebook.Unity
             get { return false; }
         }
 
-        public static void Init(Action onInitComplete = null)
+        public static void Init()
         {
             IsInitialized = true;
-            if (onInitComplete != null)
-                onInitComplete();
         }
     }
 }

@@ -10,17 +10,12 @@ namespace ExitGames.Client.Photon
 {
     public enum ConnectionProtocol
     {
-        Udp,
-        Tcp
+        Udp
     }
 
     public enum DebugLevel : byte
     {
-        OFF,
-        ERROR,
-        WARNING,
-        INFO,
-        ALL
+        ERROR = 1
     }
 
     public enum StatusCode
@@ -153,7 +148,7 @@ namespace ExitGames.Client.Photon
     public class PhotonRoom
     {
         // Members needed before the room reports ready (event 6) and takes nobody else.
-        public static int Size = 2;
+        private const int Size = 2;
 
         // Keys of the current NetworkBase.ParameterCode order used in answers.
         private const byte UserID = 0, UserName = 1, RoomTrackName = 6, UserList = 13, AbilityData = 15, Token = 21, ModelID = 23;

@@ -21,11 +21,6 @@ namespace UnityEngine.Events
             listeners.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         // Listeners added or removed while invoking take effect from the next Invoke.
         public void Invoke()
         {

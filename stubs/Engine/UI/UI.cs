@@ -71,13 +71,11 @@ namespace UnityEngine.UI
         public float minValue
         {
             get { return m_MinValue; }
-            set { m_MinValue = value; this.value = m_Value; }
         }
 
         public float maxValue
         {
             get { return m_MaxValue; }
-            set { m_MaxValue = value; this.value = m_Value; }
         }
 
         public float value
@@ -103,26 +101,8 @@ namespace UnityEngine.UI
 
     public class ScrollRect : Behaviour
     {
-        [SerializeField] private float m_DecelerationRate = 0.135f;
-        [SerializeField] private float m_VerticalNormalizedPosition = 1;
-        private Vector2 m_Velocity;
-
-        public float decelerationRate
-        {
-            get { return m_DecelerationRate; }
-            set { m_DecelerationRate = value; }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return m_VerticalNormalizedPosition; }
-            set { m_VerticalNormalizedPosition = Mathf.Clamp(value, 0, 1); }
-        }
-
-        public Vector2 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
+        public float decelerationRate { get; set; } = 0.135f;
+        public float verticalNormalizedPosition { get; set; } = 1;
+        public Vector2 velocity { get; set; }
     }
 }
