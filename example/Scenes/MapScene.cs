@@ -12,14 +12,7 @@ namespace Example
     {
         private static void BuildMap()
         {
-            Go("GameManager").AddComponent<GameManager>();
-
-            GameObject camera = Go("Main Camera", null, new Vector3(0, 2, -7));
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            CharacterCreator creator = camera.AddComponent<CharacterCreator>();
-            Set(camera.AddComponent<NetworkOperaionsHandler>(), "characterCreator", creator);
-            camera.AddComponent<SingleCamera>();
+            GameManagerAndCamera();
 
             GameObject track = Go("Track");
             Block("Ground", track, new Vector3(60, -0.5f, 0), new Vector3(140, 1, 4));
@@ -75,7 +68,7 @@ namespace Example
             obstacles.AddComponent<ObstacleHandler>();
 
             GameObject powerups = Go("Powerups");
-            Set(SpawnPoint<AbilitySpawnPoint>(Go("Ability Spawner Group", powerups), 15), "currentAbility", AbilityType.Rocket);
+            SpawnPoint<AbilitySpawnPoint>(Go("Ability Spawner Group", powerups), 15);
             SpawnPoint<BaseSpawnPoint>(Go("ManaSpawns", powerups), 45);
             Set(SpawnPoint<StaminaSpawnPoint>(Go("StaminaSpawns", powerups), 60), "staminaRestoreValue", 1f);
             SpawnPoint<BaseSpawnPoint>(Go("Gamelifes", powerups), 95);
@@ -214,15 +207,12 @@ namespace Example
             }
             Set(finish, "charsPlacedImages", places);
             Set(finish, "ChatPannel", chat);
-            Set(Button(end, "MainMenu", "Main menu", null).gameObject.AddComponent<ToMainMenuButton>(), "MainMenuSceneName", "MainMenu");
-            end.transform.Find("MainMenu").GetComponent<Button>().onClick.AddListener(end.transform.Find("MainMenu").GetComponent<ToMainMenuButton>().OnClick);
+            ToMainMenu(end);
             end.SetActive(false);
             Set(ui, "gameEndView", end);
 
             GameObject lost = Window(canvas, "ConnectionLost", "Connection lost");
-            ToMainMenuButton toMenu = Button(lost, "MainMenu", "Main menu", null).gameObject.AddComponent<ToMainMenuButton>();
-            Set(toMenu, "MainMenuSceneName", "MainMenu");
-            toMenu.GetComponent<Button>().onClick.AddListener(toMenu.OnClick);
+            ToMainMenu(lost);
             Set(ui, "connectionLostWindow", lost);
             Set(ui, "rewardsWindow", RewardsWindow(canvas));
 

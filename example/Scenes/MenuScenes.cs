@@ -97,8 +97,7 @@ namespace Example
             InputField userName = Input(login, "UserName");
             GameObject loading = Window(canvas, "LoadingScreeBackground", "Loading...");
             loading.AddComponent<LoadingTimeoutHandler>();
-            GameObject noEnergy = Window(canvas, "InsufficienceEnergyWindow", "Not enough energy");
-            Button(noEnergy, "Close", "Close", () => noEnergy.SetActive(false));
+            GameObject noEnergy = Closable(canvas, "InsufficienceEnergyWindow", "Not enough energy");
 
             Button playButton = Button(login, "Play", null, null);
             PlayRandomMap play = playButton.gameObject.AddComponent<PlayRandomMap>();
@@ -196,9 +195,7 @@ namespace Example
             GameObject canvas = Go("Canvas");
             BoosterManager boosters = canvas.AddComponent<BoosterManager>();
             canvas.AddComponent<InAppAnalytics>();
-            GameObject noMoney = Window(canvas, "NotEnoughMoney", "Not enough coins");
-            Button(noMoney, "Close", "Close", () => noMoney.SetActive(false));
-            Set(boosters, "notEnoughtMoneyWindow", noMoney);
+            Set(boosters, "notEnoughtMoneyWindow", Closable(canvas, "NotEnoughMoney", "Not enough coins"));
             Button(canvas, "BuyLife", "Buy life booster", boosters.BuyLifeBooster);
             Button(canvas, "BuyShield", "Buy shield booster", boosters.BuyShieldBooster);
             Button(canvas, "UseLife", "Use life booster", () => boosters.ActivateLifeBoosters(!PlayerInfoKeeper.isLifeBoostersActivated));
@@ -272,8 +269,7 @@ namespace Example
             Set(music, "soundtrackNames", new System.Collections.Generic.List<string> { "menu" });
             Set(music, "isActive", true);
             Button(login, "WatchAd", "Watch ad: +energy", () => Singleton<AdsManager>.Instance.ShowAd());
-            GameObject noMoney = Window(canvas, "NotEnoughMoney", "Not enough coins");
-            Button(noMoney, "Close", "Close", () => noMoney.SetActive(false));
+            GameObject noMoney = Closable(canvas, "NotEnoughMoney", "Not enough coins");
             Opens(login, "Shop", Shop(canvas, noMoney));
             Opens(login, "Leaderboard", Leaderboard(canvas));
             Opens(login, "Settings", SettingsWindow(canvas));

@@ -15,13 +15,7 @@ namespace Example
 
         private static void BuildTutorial()
         {
-            Go("GameManager").AddComponent<GameManager>();
-            GameObject camera = Go("Main Camera", null, new Vector3(0, 2, -7));
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            CharacterCreator creator = camera.AddComponent<CharacterCreator>();
-            Set(camera.AddComponent<NetworkOperaionsHandler>(), "characterCreator", creator);
-            camera.AddComponent<SingleCamera>();
+            GameManagerAndCamera();
             IngameUI();
 
             GameObject track = Go("Track");
@@ -74,9 +68,7 @@ namespace Example
             TutorialFinishMenu finish = final.AddComponent<TutorialFinishMenu>();
             GameObject panel = Window(final, "TutorialFinish", "Tutorial complete!");
             panel.AddComponent<RectTransform>();
-            ToMainMenuButton toMenu = Button(panel, "MainMenu", "Main menu", null).gameObject.AddComponent<ToMainMenuButton>();
-            Set(toMenu, "MainMenuSceneName", "MainMenu");
-            toMenu.GetComponent<Button>().onClick.AddListener(toMenu.OnClick);
+            ToMainMenu(panel);
             Set(finish, "Object", panel);
             finish.secondCamera = Go("SecondCamera");
             finish.secondCamera.AddComponent<Camera>();
@@ -179,9 +171,7 @@ namespace Example
             Set(rewards, "winLoseText", window.transform.Find("Text").gameObject.AddComponent<TextController>());
             Set(rewards, "MainPannel", window.AddComponent<Image>());
             Set(rewards, "PanSprites", new List<Sprite> { Blank("won"), Blank("lost") });
-            ToMainMenuButton toMenu = Button(window, "MainMenu", "Main menu", null).gameObject.AddComponent<ToMainMenuButton>();
-            Set(toMenu, "MainMenuSceneName", "MainMenu");
-            toMenu.GetComponent<Button>().onClick.AddListener(toMenu.OnClick);
+            ToMainMenu(window);
             return window;
         }
 

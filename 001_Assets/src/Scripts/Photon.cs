@@ -230,7 +230,6 @@ public class PhotonServer : NetworkingBase, IPhotonPeerListener
             case StatusCode.Connect:
                 GameLogger.WriteLog("Connected to server!");
                 this.isConnected = true;
-                // Subscribed only in a map scene; the peer connects in the start scene.
                 if (this.OnConnectedToGameServer != null)
                     this.OnConnectedToGameServer();
                 break;

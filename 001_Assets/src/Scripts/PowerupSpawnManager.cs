@@ -4,7 +4,6 @@ using UnityEngine;
 public class PowerupSpawnManager : MonoBehaviour
 {
     List<BaseSpawnPoint> powerupsList = new List<BaseSpawnPoint>();
-    // Abilities the points of the "Ability Spawner Group" are dealt from.
     [SerializeField]
     List<AbilityType> spawnAbilities = new List<AbilityType>() { AbilityType.Rocket, AbilityType.Bomb, AbilityType.BlinkOrb, AbilityType.Tornado, AbilityType.Hook, AbilityType.Teleport };
 

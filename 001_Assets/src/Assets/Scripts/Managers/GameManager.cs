@@ -129,7 +129,7 @@ public class GameManager : Singleton<GameManager>
 
     public void DisqualifyPlayer(int userId)
     {
-        PlayerInfo info = usersHandler.usersLeaderBoard.Find(user => user.UserId == userId);
+        PlayerInfo info = usersHandler.FindPlayer(userId);
         if (info == null)
         {
             return;

@@ -15,9 +15,14 @@ public class UsersHandler
         info.position = usersLeaderBoard.Count;
     }
 
+    public PlayerInfo FindPlayer(int userId)
+    {
+        return usersLeaderBoard.Find(user => user.UserId == userId);
+    }
+
     public void RemovePlayer(int userId)
     {
-        PlayerInfo info = usersLeaderBoard.Find(user => user.UserId == userId);
+        PlayerInfo info = FindPlayer(userId);
         if (info == null)
         {
             return;
@@ -29,7 +34,7 @@ public class UsersHandler
 
     public void UpdateLeaderboard(int userId, int leaderboardIndex)
     {
-        PlayerInfo info = usersLeaderBoard.Find(user => user.UserId == userId);
+        PlayerInfo info = FindPlayer(userId);
         if (info == null)
         {
             return;
@@ -41,7 +46,7 @@ public class UsersHandler
 
     public Transform FindCharTransformWithId(int userId)
     {
-        PlayerInfo info = usersLeaderBoard.Find(user => user.UserId == userId);
+        PlayerInfo info = FindPlayer(userId);
         return info != null ? info.transform : null;
     }
 

@@ -20,9 +20,6 @@ public class Missile : AbilityBehaviour
     {
         AbilitySettings settings = Singleton<SettingsManager>.Instance.abilitySettings;
 
-        if (settings == null)
-            return;
-
         switch (abilityType)
         {
             case AbilityType.Rocket:

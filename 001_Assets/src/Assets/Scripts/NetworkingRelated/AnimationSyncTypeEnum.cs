@@ -1,5 +1,4 @@
 public enum AnimationSyncTypeEnum
 {
-    Discrete,
-    Continuous
+    Discrete
 }

@@ -9,9 +9,6 @@ public class LeaderBoardView : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (GameManager.Instance.usersHandler == null)
-            return;
-
         string text = string.Empty;
 
         foreach (PlayerInfo player in GameManager.Instance.usersHandler.usersLeaderBoard)
