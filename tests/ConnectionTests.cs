@@ -1,7 +1,6 @@
 // Job 14 (connection health) and job 15 (the Photon transport), through the example's scenes.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using ExitGames.Client.Photon;
@@ -10,6 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Steps;
 using Message = System.Collections.Generic.Dictionary<byte, object>;
 using T = NetworkBase.Serialization.MessageTypeFlag;
 using F = NetworkBase.Serialization.DataContentFlag;
@@ -18,34 +18,12 @@ using Object = UnityEngine.Object;
 [Collection("Game")]
 public class ConnectionTests
 {
-    // Past the tutorial, on the connected main menu.
-    private static GameRun Menu(Action<Example.Options> setup = null)
-    {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-        File.WriteAllText(prefs, "{\"tutorial\":\"s:true\",\"userName\":\"s:Alice\"}");
-        var game = new GameRun(prefs, setup);
-        game.Until(() => NetworkingBase.Instance.isConnected && game.Shows("Canvas/LoginView/Battery/Charges/Text: 5"));
-        return game;
-    }
-
     // A room for two created from the menu; bob (a second client) joins it and the race is on.
     private static GameRun Race(out TestPlayer bob)
     {
         GameRun game = Menu();
-        bob = CreateRoomWithBob(game);
+        bob = RoomWithBob(game, out _);
         return game;
-    }
-
-    private static TestPlayer CreateRoomWithBob(GameRun game)
-    {
-        EngineHost.Click("Canvas/LoginView/CreateRoom");
-        EngineHost.Click("Canvas/CreateRoom/Create");
-        game.Until(() => NetworkingBase.Instance.me != null);
-        var bob = new TestPlayer(game.Server.Port, "bob");
-        bob.WaitFor(T.Service, F.Connect);
-        bob.Join("Bob", "Meadow");
-        game.Until(() => game.Shows("2. Bob"));
-        return bob;
     }
 
     private static GameServer.ServerPeer Alice(GameRun game)
@@ -161,7 +139,7 @@ public class ConnectionTests
             EngineHost.Click("Canvas/GameEnd/MainMenu");
             Assert.Equal(initial, Key(Get(NetworkingBase.Instance, "network", "client")));
             game.Until(() => initial.SequenceEqual(Key(Alice(game))) && game.Shows("Canvas/LoginView/Battery"));
-            bob = CreateRoomWithBob(game);
+            bob = RoomWithBob(game, out _);
             EngineHost.Shutdown();
             bob.WaitFor(T.Event, F.LeaveRoom);
             game.Until(() => Alice(game) == null);
@@ -223,18 +201,16 @@ public class ConnectionTests
     [Fact]
     public void OnPhotonTheGameAndASecondPeerShareARoomExchangeViewDataAndFinish()
     {
-        using (GameRun game = Menu(options => options.Photon = true))
+        using (GameRun game = Menu(setup: options => options.Photon = true))
         {
             Assert.IsType<PhotonServer>(NetworkingBase.Instance);
-            EngineHost.Click("Canvas/LoginView/Play");
-            game.Until(() => game.Shows("Canvas/Play/Text: Play"));
-            EngineHost.Click("Canvas/Play");
+            Play(game);
             game.Until(() => NetworkingBase.Instance.me != null);
 
             var bob = new PhotonPlayer();
             bob.peer.OpCustom(0, new Message { { 1, "Bob" } }, true);
             bob.peer.OpCustom(1, new Message { { 4, SceneManager.GetActiveScene().name } }, true);
-            game.Until(() => bob.Got(6, m => true) && GameManager.Instance.gameState == GameManager.GameState.ActiveGame);
+            game.Until(() => bob.Got(6, m => true) && Racing);
             int me = NetworkingBase.Instance.me.id, bobId = (int)bob.joined.Parameters[0];
             Assert.Equal("Alice", ((Message)((Message)bob.joined.Parameters[13])[(byte)me])[1]);
             Assert.True(game.Shows("2. Bob"));

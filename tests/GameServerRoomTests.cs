@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
-using Client;
-using NetworkBase;
-using NetworkBase.Serialization;
 using Xunit;
 using Message = System.Collections.Generic.Dictionary<byte, object>;
-using Entry = System.Tuple<NetworkBase.Serialization.MessageTypeFlag, NetworkBase.Serialization.DataContentFlag, object>;
 using T = NetworkBase.Serialization.MessageTypeFlag;
 using F = NetworkBase.Serialization.DataContentFlag;
 

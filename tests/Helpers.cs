@@ -65,10 +65,15 @@ public class TestPlayer : INetworkPeerListener
         throw new TimeoutException(type + " " + flag);
     }
 
-    public int Join(string name, string map = "Track_Test")
+    public void Login(string name)
     {
         Send(F.Login, new Message { { 1, name }, { 23, 2 } });
         Assert.Equal(name, (string)WaitFor(T.Service, F.Login)[1]);
+    }
+
+    public int Join(string name, string map = "Track_Test")
+    {
+        Login(name);
         Send(F.JoinRandomOrCreateRoom, new Message { { 5, 2 }, { 6, map } });
         Message response = WaitFor(T.Service, F.JoinRoomResponse);
         client.InitSessionKey(DataHandler.ToBytes(response[21]));
@@ -103,7 +108,8 @@ public sealed class GameRun : IDisposable
         EngineHost.LoadFirstScene(Example.Scenes.StartScene);
     }
 
-    // Frames about twenty times faster than the clock, so that the server's answers arrive in game time.
+    // Frames about twenty times faster than the clock once connected, so that the server's answers arrive in game time;
+    // at the clock's pace until then, as the menu gives the first connection one second.
     public void Until(Func<bool> condition, double seconds = 20)
     {
         DateTime deadline = DateTime.Now.AddSeconds(seconds);
@@ -111,7 +117,7 @@ public sealed class GameRun : IDisposable
         {
             Assert.True(DateTime.Now < deadline, "time-out");
             EngineHost.Step();
-            Thread.Sleep(1);
+            Thread.Sleep(NetworkingBase.Instance != null && NetworkingBase.Instance.isConnected ? 1 : 20);
         }
     }
 
@@ -125,5 +131,50 @@ public sealed class GameRun : IDisposable
         EngineHost.Reset();
         Server.Stop();
         File.Delete(PrefsFile);
+    }
+}
+
+// Steps the game's tests share.
+public static class Steps
+{
+    // Past the tutorial, as Alice, on the connected main menu.
+    public static GameRun Menu(string prefsFile = null, Action<Example.Options> setup = null)
+    {
+        var game = new GameRun(prefsFile, setup);
+        PlayerInfoKeeper.tutorial = true;
+        PlayerInfoKeeper.userName = "Alice";
+        game.Until(() => game.Shows("Canvas/LoginView/Battery/Charges/Text: 5") && NetworkingBase.Instance.isConnected);
+        return game;
+    }
+
+    // Play on the menu, then Play in the boosters scene.
+    public static void Play(GameRun game)
+    {
+        EngineHost.Click("Canvas/LoginView/Play");
+        game.Until(() => game.Shows("Canvas/Play/Text: Play"));
+        EngineHost.Click("Canvas/Play");
+    }
+
+    // A room for two created from the menu; bob (a second client) joins it.
+    public static TestPlayer RoomWithBob(GameRun game, out int bobId)
+    {
+        EngineHost.Click("Canvas/LoginView/CreateRoom");
+        EngineHost.Click("Canvas/CreateRoom/Create");
+        game.Until(() => NetworkingBase.Instance.me != null);
+        var bob = new TestPlayer(game.Server.Port, "bob");
+        bob.WaitFor(T.Service, F.Connect);
+        bobId = bob.Join("Bob", "Meadow");
+        game.Until(() => game.Shows("2. Bob"));
+        return bob;
+    }
+
+    public static bool Racing
+    {
+        get { return GameManager.Instance != null && GameManager.Instance.gameState == GameManager.GameState.ActiveGame; }
+    }
+
+    public static Character Me
+    {
+        get { return NetworkingBase.Instance != null && NetworkingBase.Instance.me != null ? NetworkingBase.Instance.me.GetComponent<Character>() : null; }
     }
 }

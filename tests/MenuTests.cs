@@ -1,29 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NetworkBase;
-using NetworkBase.Serialization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Steps;
 using Object = UnityEngine.Object;
 using Message = System.Collections.Generic.Dictionary<byte, object>;
-using T = NetworkBase.Serialization.MessageTypeFlag;
-using F = NetworkBase.Serialization.DataContentFlag;
 
 // Jobs 10 (energy, ads, boosters), 11 (shop, skins), 12 (leaderboards), 13 (settings, console), through the main menu.
 [Collection("Game")]
 public class MenuTests
 {
-    // Past the tutorial, connected, on the main menu with the account's data.
-    private static GameRun Menu(string prefsFile = null)
-    {
-        var game = new GameRun(prefsFile);
-        PlayerInfoKeeper.tutorial = true;
-        game.Until(() => game.Shows("Canvas/LoginView/Battery/Charges/Text: ") && Singleton<NetworkingBase>.Instance.isConnected);
-        return game;
-    }
-
     private static DataOperationsHandler Data()
     {
         return Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>();
@@ -39,7 +27,8 @@ public class MenuTests
         return Object.FindObjectOfType<CharacterSettings>().avatarsList[id];
     }
 
-    // The slider opened; the first skin (skin.dragon) is given for free on the first opening.
+    // The slider opened; the first skin (skin.dragon) is given for free on the first opening, through the server's
+    // purchase flow (its token turned into the purchase key by DataOperationsHandler).
     private static void OpenSlider(GameRun game)
     {
         Click("Canvas/LoginView/Character");
@@ -66,7 +55,6 @@ public class MenuTests
     {
         using (var game = Menu())
         {
-            game.Until(() => game.Shows("Battery/Charges/Text: 5"));
             Click("Canvas/LoginView/WatchAd");
             game.Until(() => game.Shows("Battery/Charges/Text: 6"));
             Singleton<NetworkingBase>.Instance.RecieveCoinsReward(100);
@@ -88,7 +76,7 @@ public class MenuTests
             Click("Canvas/Play");
             Assert.Equal(5, GameEnergyManager.currentEnergy);
 
-            game.Until(() => GameManager.Instance != null && GameManager.Instance.gameState == GameManager.GameState.ActiveGame);
+            game.Until(() => Racing);
             Assert.Equal(0, PlayerInfoKeeper.lifeBoostersAmount);
             Assert.Equal(0, PlayerInfoKeeper.shieldBoostersAmount);
             Assert.Equal(Object.FindObjectOfType<CharacterSettings>().ManaCharges + 1, Singleton<NetworkingBase>.Instance.me.GetComponent<ManaHandler>().manaCharges);
@@ -120,8 +108,6 @@ public class MenuTests
 
             PlayerInfoKeeper.fullEnergyRestoreTime = DateTime.Now.AddSeconds(3000);
             Assert.Equal(0, GameEnergyManager.currentEnergy);
-            Click("Canvas/LoginView/Play");
-            Assert.True(game.Shows("Canvas/InsufficienceEnergyWindow/Text: Not enough energy"));
             Click("Canvas/LoginView/WatchAd");
             Assert.Equal(1, GameEnergyManager.currentEnergy);
 
@@ -206,34 +192,12 @@ public class MenuTests
     }
 
     [Fact]
-    public void PurchaseDataUnderTheTokensKeyIsAcceptedAndUnderAnotherRefused()
-    {
-        using (var game = Menu())
-        {
-            var bob = new TestPlayer(game.Server.Port, "bob-device");
-            bob.WaitFor(T.Service, F.Connect);
-            bob.Send(F.BeginPurchase, new Message());
-            bob.WaitFor(T.Service, F.InitPurchase);
-            var free = new Message { { 38, (int)PurchaseType.NonConsumable }, { 37, "skin.dragon" } };
-            bob.Send(F.EndPurchase, new Message { { 35, DataHandler.SerializePurchaseData(free, new KeyController().GeneratePurchaseKey(new byte[16])) } });
-            bob.WaitFor(T.Warning, F.EndPurchase);
-            bob.Buy("skin.dragon");
-            Assert.Equal(new List<object> { "skin.dragon" }, bob.WaitFor(T.Service, F.RefreshNonConsumablePurchases, m => (m[37] as List<object>).Count > 0)[37]);
-            bob.client.ShutDownSocket();
-
-            // The game's own flow: the server's token turned into the key by DataOperationsHandler.
-            OpenSlider(game);
-        }
-    }
-
-    [Fact]
     public void LeaderboardsListTheServersScoresAndMine()
     {
         using (var game = Menu())
         {
             var bob = new TestPlayer(game.Server.Port, "bob-device");
-            bob.Send(F.Login, new Message { { 1, "Bob" }, { 23, 2 } });
-            bob.WaitFor(T.Service, F.Login);
+            bob.Login("Bob");
             Click("Canvas/LoginView/Leaderboard");
             game.Until(() => game.Shows("Canvas/Leaderboard/Content/Row(Clone)/Name: Bob") && game.Shows("Canvas/Leaderboard/Me/Score: 0"));
             Click("Canvas/Leaderboard/Friends");

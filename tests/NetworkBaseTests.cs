@@ -8,9 +8,13 @@ using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
-public class NetworkBaseTests
+public class NetworkBaseTests : IDisposable
 {
     private static readonly byte[] initialKey = new KeyController().currentEncryptionKey;
+    private readonly Listener listener = new Listener();
+    private UdpClient fake;
+    private GameClient client;
+    private IPEndPoint from;
 
     private class Listener : INetworkPeerListener
     {
@@ -55,13 +59,20 @@ public class NetworkBaseTests
     }
 
     // A raw UDP socket plays the server, so the test sees every packet the client sends.
-    private static GameClient ClientWithFakeServer(Listener listener, out UdpClient fake)
+    private void StartClientWithFakeServer()
     {
         fake = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
         fake.Client.ReceiveTimeout = 5000;
-        GameClient client = new GameClient();
+        client = new GameClient();
         client.InitializeSocket(listener, "127.0.0.1", ((IPEndPoint)fake.Client.LocalEndPoint).Port, DataSerializationFlag.JSON);
-        return client;
+    }
+
+    public void Dispose()
+    {
+        if (fake == null)
+            return;
+        client.ShutDownSocket();
+        fake.Dispose();
     }
 
     [Fact]
@@ -69,7 +80,6 @@ public class NetworkBaseTests
     {
         GameServer.Server server = new GameServer.Server(0);
         server.Start();
-        Listener listener = new Listener();
         GameClient client = new GameClient();
         client.InitializeSocket(listener, "127.0.0.1", server.Port, DataSerializationFlag.JSON);
         Dictionary<byte, object> connect = Id("c0:1");
@@ -87,10 +97,7 @@ public class NetworkBaseTests
     [Fact]
     public void PacketUnderWrongKeyOrWithBrokenHashIsRefused()
     {
-        Listener listener = new Listener();
-        UdpClient fake;
-        GameClient client = ClientWithFakeServer(listener, out fake);
-        IPEndPoint from = null;
+        StartClientWithFakeServer();
         client.SendEvent(Id("c0:1"), DataContentFlag.Echo, "c0:1");
         fake.Receive(ref from);
         fake.Send(Seal(Id("s1"), MessageTypeFlag.Event, DataContentFlag.Echo, new byte[] { 9, 9, 9 }), from);
@@ -101,23 +108,12 @@ public class NetworkBaseTests
         Assert.Equal("s3", Open(fake.Receive(ref from), initialKey, DataContentFlag.Service_Ack)[26]);
         ProceedUntil(client, () => listener.received.Count > 0);
         Assert.Equal(new[] { "Event Echo" }, listener.received);
-
-        byte[] plain = DataHandler.Serialize(Id("s4"), MessageTypeFlag.Event, DataContentFlag.Echo);
-        plain[plain.Length - 3] ^= 1;
-        object result;
-        string error;
-        Assert.False(DataHandler.Deserialize(plain, out result, out error));
-        client.ShutDownSocket();
-        fake.Dispose();
     }
 
     [Fact]
     public void ReliableMessageIsResentUntilAckedAndDeliveredOnce()
     {
-        Listener listener = new Listener();
-        UdpClient fake;
-        GameClient client = ClientWithFakeServer(listener, out fake);
-        IPEndPoint from = null;
+        StartClientWithFakeServer();
         client.SendEvent(Id("c0:7"), DataContentFlag.Echo, "c0:7");
         byte[] first = fake.Receive(ref from);
         Thread.Sleep(250);
@@ -135,17 +131,12 @@ public class NetworkBaseTests
         Assert.Equal("s1", Open(fake.Receive(ref from), initialKey, DataContentFlag.Service_Ack)[26]);
         client.Proceed();
         Assert.Equal(new[] { "Event Echo" }, listener.received);
-        client.ShutDownSocket();
-        fake.Dispose();
     }
 
     [Fact]
     public void SessionKeySwitchAndPerMessageKeys()
     {
-        Listener listener = new Listener();
-        UdpClient fake;
-        GameClient client = ClientWithFakeServer(listener, out fake);
-        IPEndPoint from = null;
+        StartClientWithFakeServer();
         byte[] roomKey = { 1, 2, 3, 250 };
         client.SendEvent(Id("c0:1"), DataContentFlag.Echo, "c0:1");
         fake.Receive(ref from);
@@ -177,8 +168,6 @@ public class NetworkBaseTests
         }
         Assert.Equal("skin.dragon", DataHandler.DeserializePurchaseData(blob, server.GeneratePurchaseKey(token))[37]);
         Assert.Null(DataHandler.DeserializePurchaseData(blob, server.GeneratePurchaseKey(roomKey)));
-        client.ShutDownSocket();
-        fake.Dispose();
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,17 +17,9 @@ public class OtherPlayersTests
 
     private GameRun Start()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-        File.WriteAllText(prefs, "{\"tutorial\":\"s:true\",\"userName\":\"s:Alice\"}");
-        game = new GameRun(prefs);
-        game.Until(() => NetworkingBase.Instance.isConnected && game.Shows("Canvas/LoginView/Coins/Text: 0"));
-        EngineHost.Click("Canvas/LoginView/CreateRoom");
-        EngineHost.Click("Canvas/CreateRoom/Create");
-        game.Until(() => Me != null);
-        bob = new TestPlayer(game.Server.Port, "bob");
-        bob.WaitFor(T.Service, F.Connect);
-        bobId = bob.Join("Bob", "Meadow");
-        Until(() => Players.ContainsKey(bobId) && game.Shows("2. Bob"));
+        game = Steps.Menu();
+        bob = Steps.RoomWithBob(game, out bobId);
+        Until(() => Players.ContainsKey(bobId));
         return game;
     }
 

@@ -15,21 +15,9 @@ public class PlayAndRoomsTests
 {
     private const string Map = "Meadow";
 
-    // Started past the tutorial (unless firstTime), connected, on the main menu.
-    private static GameRun Menu(bool firstTime = false)
-    {
-        var game = new GameRun();
-        if (!firstTime)
-            PlayerInfoKeeper.tutorial = true;
-        game.Until(() => game.Shows("Canvas/LoginView/Battery/Charges/Text: 5") && Singleton<NetworkingBase>.Instance.isConnected);
-        return game;
-    }
-
     private static bool Racing(string scene, int players)
     {
-        return SceneManager.GetActiveScene().name == scene && GameManager.Instance != null
-            && GameManager.Instance.gameState == GameManager.GameState.ActiveGame
-            && GameManager.Instance.usersHandler.usersLeaderBoard.Count == players;
+        return SceneManager.GetActiveScene().name == scene && Steps.Racing && GameManager.Instance.usersHandler.usersLeaderBoard.Count == players;
     }
 
     private static string[] Names()
@@ -41,8 +29,7 @@ public class PlayAndRoomsTests
     private static TestPlayer Bob(GameRun game)
     {
         var bob = new TestPlayer(game.Server.Port, "bob-device");
-        bob.Send(DataContentFlag.Login, new Message { { 1, "Bob" }, { 23, 2 } });
-        bob.WaitFor(MessageTypeFlag.Service, DataContentFlag.Login);
+        bob.Login("Bob");
         return bob;
     }
 
@@ -58,16 +45,14 @@ public class PlayAndRoomsTests
     [Fact]
     public void PlayJoinsTheRandomRoomWithThoseAlreadyInItAndTheRaceStarts()
     {
-        using (var game = Menu())
+        using (var game = Steps.Menu())
         {
             Object.FindObjectOfType<RoomSettings>().maxPlayers = 2;
             var bob = new TestPlayer(game.Server.Port, "bob-device");
             bob.Join("Bob", Map);
 
             EngineHost.TypeText("Canvas/LoginView/UserName", "Alice");
-            EngineHost.Click("Canvas/LoginView/Play");
-            game.Until(() => game.Shows("Canvas/Play/Text: Play"));
-            EngineHost.Click("Canvas/Play");
+            Steps.Play(game);
             game.Until(() => game.Shows("Canvas/LoadingText: Loading..."));
             game.Until(() => Racing(Map, 2));
 
@@ -80,21 +65,9 @@ public class PlayAndRoomsTests
     }
 
     [Fact]
-    public void FirstTimePlayGoesToTheTutorialAlone()
-    {
-        using (var game = Menu(firstTime: true))
-        {
-            Assert.True(game.Shows("Canvas/LoginView/Play/Text: Tutorial"));
-            EngineHost.Click("Canvas/LoginView/Play");
-            game.Until(() => Racing("Run Tutor", 1));
-            Assert.Equal(1, Object.FindObjectOfType<RoomSettings>().maxPlayers);
-        }
-    }
-
-    [Fact]
     public void WithoutEnergyPlayShowsTheWindowAndStaysOnTheMenu()
     {
-        using (var game = Menu())
+        using (var game = Steps.Menu())
         {
             PlayerInfoKeeper.fullEnergyRestoreTime = DateTime.Now.AddHours(1);
             Assert.False(game.Shows("Not enough energy"));
@@ -110,7 +83,7 @@ public class PlayAndRoomsTests
     [Fact]
     public void ARoomTheGameCreatesIsListedToASecondClientAndJoinedByIt()
     {
-        using (var game = Menu())
+        using (var game = Steps.Menu())
         {
             EngineHost.Click("Canvas/LoginView/CreateRoom");
             EngineHost.TypeText("Canvas/CreateRoom/Name", "Den");
@@ -136,7 +109,7 @@ public class PlayAndRoomsTests
     [Fact]
     public void TheGameJoinsAListedRoomWithItsPasswordButNotWithAWrongOne()
     {
-        using (var game = Menu())
+        using (var game = Steps.Menu())
         {
             TestPlayer bob = RoomOf(game, "Den", "pw");
             var errors = new List<string>();

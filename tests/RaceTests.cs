@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static Steps;
 using Message = System.Collections.Generic.Dictionary<byte, object>;
 using T = NetworkBase.Serialization.MessageTypeFlag;
 using F = NetworkBase.Serialization.DataContentFlag;
@@ -11,11 +12,6 @@ using F = NetworkBase.Serialization.DataContentFlag;
 [Collection("Game")]
 public class RaceTests
 {
-    private static Character Me
-    {
-        get { return NetworkingBase.Instance.me.GetComponent<Character>(); }
-    }
-
     private static CheckPointHandler Track
     {
         get { return GameManager.Instance.checkpointHandler; }
@@ -24,15 +20,10 @@ public class RaceTests
     // Past the tutorial: Play, BoostersBuy's Play, the race on (alone in the room unless bob joined first).
     private static GameRun Race(Action<GameRun> beforePlay = null)
     {
-        var game = new GameRun();
-        PlayerInfoKeeper.tutorial = true;
-        game.Until(() => game.Shows("Canvas/LoginView/Battery/Charges/Text: 5") && NetworkingBase.Instance.isConnected);
+        GameRun game = Menu();
         beforePlay?.Invoke(game);
-        EngineHost.TypeText("Canvas/LoginView/UserName", "Alice");
-        EngineHost.Click("Canvas/LoginView/Play");
-        game.Until(() => game.Shows("Canvas/Play/Text: Play"));
-        EngineHost.Click("Canvas/Play");
-        game.Until(() => GameManager.Instance != null && GameManager.Instance.gameState == GameManager.GameState.ActiveGame);
+        Play(game);
+        game.Until(() => Racing);
         return game;
     }
 

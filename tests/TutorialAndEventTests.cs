@@ -3,22 +3,17 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Steps;
 
 [Collection("Game")]
 public class TutorialAndEventTests
 {
-    private static Character Me()
-    {
-        NetworkingBase net = Singleton<NetworkingBase>.Instance;
-        return net != null && net.me != null ? net.me.GetComponent<Character>() : null;
-    }
-
     // Waits until the step's screen shows and the runner stands, then gives the input and waits until it runs again.
     private static void TutorialStep(GameRun game, string screen, Action input)
     {
-        game.Until(() => game.Shows("Canvas/TutorialUI/" + screen + "/Text") && Me().state == Character.State.Idle);
+        game.Until(() => game.Shows("Canvas/TutorialUI/" + screen + "/Text") && Me.state == Character.State.Idle);
         input();
-        game.Until(() => Me().state != Character.State.Idle && Me().enabled);
+        game.Until(() => Me.state != Character.State.Idle && Me.enabled);
     }
 
     [Fact]
@@ -29,13 +24,17 @@ public class TutorialAndEventTests
             DevToDev.Analytics.Events.Clear();
             game.Until(() => game.Shows("Canvas/LoginView/Play/Text: Tutorial") && Singleton<NetworkingBase>.Instance.isConnected);
             EngineHost.Click("Canvas/LoginView/Play");
-            game.Until(() => Me() != null && Me().transform.position.x > 5);
+            game.Until(() => Me != null && Me.transform.position.x > 5);
+            // A first-time Play: the tutorial map, alone in its room.
+            Assert.Equal("Run Tutor", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(1, GameManager.Instance.usersHandler.usersLeaderBoard.Count);
+            Assert.Equal(1, UnityEngine.Object.FindObjectOfType<RoomSettings>().maxPlayers);
             EngineHost.PressKey(KeyCode.Space);
             TutorialStep(game, "SecondJump", () => EngineHost.Click("Canvas/TutorialUI/SecondJump/Jump"));
             TutorialStep(game, "Slide", () => EngineHost.PressKey(KeyCode.DownArrow));
             TutorialStep(game, "Sprint", () => EngineHost.Click("Canvas/TutorialUI/Sprint/Sprint"));
             TutorialStep(game, "SwipeLeft", () => EngineHost.PressKey(KeyCode.LeftArrow));
-            game.Until(() => Me().direction == -1);
+            game.Until(() => Me.direction == -1);
             TutorialStep(game, "SwipeRight", () => EngineHost.PressKey(KeyCode.RightArrow));
             TutorialStep(game, "WallJump", () => EngineHost.Click("Canvas/TutorialUI/WallJump/Jump"));
             game.Until(() => game.Shows("Canvas/TutorialFinish/Text: Tutorial complete!"));
@@ -61,7 +60,7 @@ public class TutorialAndEventTests
         EngineHost.Click("Canvas/SpecialEvent/Day1/Fight");
         game.Until(() => game.Shows("Canvas/Play/Text: Play"));
         EngineHost.Click("Canvas/Play");
-        game.Until(() => Me() != null && Bot() != null);
+        game.Until(() => Me != null && Bot() != null);
     }
 
     private static Character Bot()
@@ -90,7 +89,7 @@ public class TutorialAndEventTests
         using (var game = new GameRun())
         {
             StartEventRace(game);
-            game.Until(() => GameManager.Instance.gameState == GameManager.GameState.ActiveGame);
+            game.Until(() => Racing);
             game.Until(() => Bot().GetComponent<TacklingHandler>().isTackle); // its path point at x 20
             RunLaps(Bot());
             game.Until(() => game.Shows("Canvas/Rewards/Text: You lost"));
@@ -103,8 +102,8 @@ public class TutorialAndEventTests
             EngineHost.Click("Canvas/SpecialEvent/Day1/Fight");
             game.Until(() => game.Shows("Canvas/Play/Text: Play"));
             EngineHost.Click("Canvas/Play");
-            game.Until(() => Me() != null && Bot() != null && GameManager.Instance.gameState == GameManager.GameState.ActiveGame);
-            RunLaps(Me());
+            game.Until(() => Me != null && Bot() != null && Racing);
+            RunLaps(Me);
             game.Until(() => game.Shows("Canvas/Rewards/Text: You won!"));
             Assert.True(PlayerInfoKeeper.IsDayEventWon(0));
             Assert.False(PlayerInfoKeeper.IsCurrentDayEventActive);
@@ -160,7 +159,7 @@ public class TutorialAndEventTests
         {
             UnityEngine.Object.FindObjectOfType<AISettings>().sprintProbability = 100;
             StartEventRace(game);
-            game.Until(() => GameManager.Instance.gameState == GameManager.GameState.ActiveGame);
+            game.Until(() => Racing);
             CharacterAI ai = Bot().GetComponent<CharacterAI>();
             SprintHandler sprint = Bot().GetComponent<SprintHandler>();
             game.Until(() => Bot().GetComponent<TacklingHandler>().isTackle); // x 20: tackle
