@@ -72,6 +72,11 @@ namespace Example
                     }
                     waitUntil = Run(command);
                 }
+                if (EngineHost.QuitRequested)
+                {
+                    EngineHost.Shutdown();
+                    return 0;
+                }
                 EngineHost.Step();
                 frames++;
                 double ahead = frames * frameTime - clock.Elapsed.TotalSeconds;

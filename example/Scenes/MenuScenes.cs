@@ -111,6 +111,8 @@ namespace Example
             Button(login, "CreateRoom", "Create room", () => menu.CreateRoom(map));
             Button(login, "Rooms", "Rooms", () => menu.SelectRoom(map));
             Button(login, "Lobby", "Enter by map name", () => menu.ShowLobby());
+            Button quit = Button(login, "Quit", "Quit", null);
+            quit.onClick.AddListener(quit.gameObject.AddComponent<CloseGameButton>().OnClick);
 
             GameObject selectChar = Window(canvas, "SelectCharacter", "Select character");
             Button character = Button(login, "Character", null, null);
