@@ -95,6 +95,13 @@ public sealed class GameRun : IDisposable
     public readonly GameServer.Server Server = new GameServer.Server(0);
     public readonly string PrefsFile;
 
+    // The client's socket callbacks run on the thread pool, whose new threads come one each half second: at twenty
+    // frames a millisecond, a wait of that kind outlasts the game's ten-second receive time-out.
+    static GameRun()
+    {
+        ThreadPool.SetMinThreads(64, 64);
+    }
+
     public GameRun(string prefsFile = null, Action<Example.Options> setup = null)
     {
         EngineHost.Reset();
