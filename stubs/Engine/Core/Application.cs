@@ -30,6 +30,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get { return "p2s-" + System.Environment.MachineName.ToLowerInvariant(); } }
+        // The device is its storage: the prefs file the host chose (the machine name while there is none).
+        public static string deviceUniqueIdentifier { get { return "p2s-" + System.Environment.MachineName.ToLowerInvariant() + (PlayerPrefs.file == null ? "" : ":" + System.IO.Path.GetFullPath(PlayerPrefs.file)); } }
     }
 }
