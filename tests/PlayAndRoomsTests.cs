@@ -85,6 +85,7 @@ public class PlayAndRoomsTests
     {
         using (var game = Steps.Menu())
         {
+            Assert.True(EngineHost.Click("Canvas/LoginView/Lobby") && EngineHost.Click("Canvas/Lobby/Back"));
             EngineHost.Click("Canvas/LoginView/CreateRoom");
             EngineHost.TypeText("Canvas/CreateRoom/Name", "Den");
             EngineHost.TypeText("Canvas/CreateRoom/Password", "pw");

@@ -159,7 +159,7 @@ namespace Example
             GameObject lobby = Go("Lobby", canvas);
             InputField trackId = Input(lobby, "Map", map);
             EnterGameButton enter = Button(lobby, "Enter", "Enter", null).gameObject.AddComponent<EnterGameButton>();
-            Set(enter, "userInput", userName);
+            Set(enter, "userInput", Input(lobby, "UserName"));
             Set(enter, "trackId", trackId);
             enter.GetComponent<Button>().onClick.AddListener(enter.OnButtonPressed);
             Button(lobby, "Back", "Back", menu.ShowLoginView);

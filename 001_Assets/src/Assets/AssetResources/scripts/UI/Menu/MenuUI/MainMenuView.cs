@@ -55,7 +55,10 @@ public class MainMenuView : MonoBehaviour {
     }
 
     public void ShowLobby(){
-
+		createRoom.SetActive (false);
+		findRoomView.SetActive (false);
+		lobbyView.SetActive (true);
+		loginView.SetActive (false);
 	}
 
 	public void ShowLoginView(){
