@@ -129,10 +129,11 @@ namespace Example
             Set(batteryView, "timeLeftForRestore", Label(Go("RestoreTime", battery), "Text", ""));
 
             GameObject icon = Go("ConnectionIcon", login);
-            icon.AddComponent<Image>();
+            Sprite notConnected = Blank("not connected");
+            icon.AddComponent<Image>().sprite = notConnected;
             ConnectionIconView iconView = icon.AddComponent<ConnectionIconView>();
             Set(iconView, "connected", Blank("connected"));
-            Set(iconView, "notConnected", Blank("not connected"));
+            Set(iconView, "notConnected", notConnected);
 
             GameObject coins = Go("Coins", login);
             Set(coins.AddComponent<CoinsUpdate>(), "coinsAmount", Label(coins, "Text", ""));
