@@ -105,10 +105,10 @@ namespace Example
                         foreach (string text in EngineHost.ScreenTexts())
                             Console.WriteLine("| " + text);
                         foreach (UnityEngine.UI.InputField field in Object.FindObjectsOfType(typeof(UnityEngine.UI.InputField)))
-                            Console.WriteLine("| " + PathOf(field.transform) + ": [" + field.text + "]");
+                            Console.WriteLine("| " + EngineHost.PathOf(field.transform) + ": [" + field.text + "]");
                         foreach (UnityEngine.UI.Image image in Object.FindObjectsOfType(typeof(UnityEngine.UI.Image)))
                             if (image.enabled && image.sprite != null)
-                                Console.WriteLine("| " + PathOf(image.transform) + ": <" + image.sprite.name + ">");
+                                Console.WriteLine("| " + EngineHost.PathOf(image.transform) + ": <" + image.sprite.name + ">");
                         break;
                     default: Console.WriteLine(Usage); break;
                 }
@@ -118,11 +118,6 @@ namespace Example
                 Console.WriteLine("! " + e.Message);
             }
             return 0;
-        }
-
-        private static string PathOf(Transform t)
-        {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
         private static KeyCode Key(string name)

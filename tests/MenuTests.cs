@@ -131,8 +131,8 @@ public class MenuTests
             Click("Canvas/SelectCharacter/Back");
             Click("Canvas/LoginView/Shop");
             game.Until(() => game.Shows("Canvas/Shop/Content/AvatarBuyButton(Clone)/Name: Knight"));
-            Assert.True(game.Shows("AvatarBuyButton(Clone)/Cost: 500") && game.Shows("AvatarBuyButton(Clone)/Cost: 1200"));
-            Assert.True(game.Shows("GoldBuyButton(Clone)/Price: $3.99") && game.Shows("GoldBuyButton(Clone)/Name: 500"));
+            Assert.True(game.Shows("AvatarBuyButton(Clone)/Cost: 500") && game.Shows("AvatarBuyButton(Clone)[2]/Cost: 1200"));
+            Assert.True(game.Shows("GoldBuyButton(Clone)[1]/Price: $3.99") && game.Shows("GoldBuyButton(Clone)[1]/Name: 500"));
 
             Click("Canvas/Shop/Content/AvatarBuyButton(Clone)");
             Assert.True(game.Shows("Canvas/NotEnoughMoney/Text: Not enough coins"));
@@ -144,7 +144,7 @@ public class MenuTests
 
             Click("Canvas/Shop/Back");
             Click("Canvas/LoginView/Character");
-            game.Until(() => game.Shows("Slider/Mask/Content/Icon(Clone)/Text: Select"));
+            game.Until(() => game.Shows("Slider/Mask/Content/Icon(Clone)[1]/Text: Select"));
             Click("Canvas/SelectCharacter/Next");
             game.Until(() => EngineHost.Click("Canvas/SelectCharacter/Activate"));
             Assert.Equal(1, PlayerInfoKeeper.avatarId);
@@ -199,16 +199,16 @@ public class MenuTests
             var bob = new TestPlayer(game.Server.Port, "bob-device");
             bob.Login("Bob");
             Click("Canvas/LoginView/Leaderboard");
-            game.Until(() => game.Shows("Canvas/Leaderboard/Content/Row(Clone)/Name: Bob") && game.Shows("Canvas/Leaderboard/Me/Score: 0"));
+            game.Until(() => game.Shows("Canvas/Leaderboard/Content/Row(Clone)[1]/Name: Bob") && game.Shows("Canvas/Leaderboard/Me/Score: 0"));
             Click("Canvas/Leaderboard/Friends");
-            game.Until(() => game.Shows("Canvas/Leaderboard/FacebookConnect/Text") && !game.Shows("Row(Clone)/Name: Bob"));
+            game.Until(() => game.Shows("Canvas/Leaderboard/FacebookConnect/Text") && !game.Shows("Name: Bob"));
             bob.client.ShutDownSocket();
 
             // Parallel lists of names, model ids and scores become the rows in order.
             var board = new Message { { 1, new List<object> { "Ann", "Cid" } }, { 23, new List<object> { 3L, 0L } }, { 32, new List<object> { 300L, 100L } } };
             Singleton<NetworkingBase>.Instance.OnCommonLeaderboard(new Message { { 29, board } });
             Assert.Equal(new[] { "Ann:3:300", "Cid:0:100" }, Data().commonLeaderboard.Select(i => i.userName + ":" + i.modelID + ":" + i.scores));
-            Assert.True(game.Shows("Content/Row(Clone)/Score: 300") && game.Shows("Content/Row(Clone)/Position: 2"));
+            Assert.True(game.Shows("Content/Row(Clone)/Score: 300") && game.Shows("Content/Row(Clone)[1]/Position: 2"));
         }
     }
 
@@ -233,7 +233,7 @@ public class MenuTests
 
             Click("Console/Open");
             Debug.Log("one");
-            Assert.True(game.Shows("Console/Panel/Content/Log: <color=black> Log </color> \none"));
+            Assert.True(game.Shows(": <color=black> Log </color> \none"));
             int warnings = Count(game, "Warning");
             Debug.LogWarning("two");
             Assert.Equal(warnings + 1, Count(game, "Warning"));

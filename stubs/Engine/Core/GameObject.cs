@@ -73,6 +73,7 @@ namespace UnityEngine
         }
 
         // A name, or a path "a/b/c" matched against the names of the object and its parents; active objects only.
+        // A name may carry the index the host's paths give a sibling after the first of its name: "Item[1]".
         public static GameObject Find(string name)
         {
             string[] parts = name.TrimStart('/').Split('/');
@@ -81,7 +82,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 Transform t = go.tf;
                 int i = parts.Length - 1;
-                while (i >= 0 && t != null && t.go.objName == parts[i]) { t = t.parentTf; i--; }
+                while (i >= 0 && t != null && (t.go.objName == parts[i] || EngineHost.PathName(t) == parts[i])) { t = t.parentTf; i--; }
                 if (i < 0 && (!name.StartsWith("/") || t == null)) return go;
             }
             return null;

@@ -44,7 +44,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>The screen: "path: text" for every enabled Text on an active object, in hierarchy order
+        /// <summary>The screen: "path: text" for every enabled Text on an active object (path as PathOf gives it), in hierarchy order
         /// (root objects in creation order, then their children depth first in sibling order).</summary>
         public static List<string> ScreenTexts()
         {
@@ -62,7 +62,20 @@ namespace UnityEngine
                     lines.Add(path + ": " + text.text);
             foreach (Transform child in t.children)
                 if (child.go.active)
-                    AddTexts(child, path + "/" + child.go.objName, lines);
+                    AddTexts(child, path + "/" + PathName(child), lines);
+        }
+
+        /// <summary>The path of t from its root, as Click and TypeText take it.</summary>
+        public static string PathOf(Transform t)
+        {
+            return t.parentTf == null ? t.go.objName : PathOf(t.parentTf) + "/" + PathName(t);
+        }
+
+        // The name of t in a path: a sibling after the first of the same name gets its index, "Item[1]".
+        internal static string PathName(Transform t)
+        {
+            int i = t.parentTf == null ? 0 : t.parentTf.children.FindAll(c => c.go.objName == t.go.objName).IndexOf(t);
+            return i > 0 ? t.go.objName + "[" + i + "]" : t.go.objName;
         }
     }
 }
