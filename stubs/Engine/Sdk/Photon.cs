@@ -117,6 +117,7 @@ namespace ExitGames.Client.Photon
         // Delivers what arrived before this call; answers to requests sent from inside the callbacks wait for the next call.
         public void Service()
         {
+            PhotonRoom.Wait(this);
             Action[] due;
             lock (incoming)
             {
@@ -147,8 +148,10 @@ namespace ExitGames.Client.Photon
     // The in-process game room: keeps its members and relays between them.
     public class PhotonRoom
     {
-        // Members needed before the room reports ready (event 6) and takes nobody else.
+        // The room reports ready (event 6) and takes nobody else when it has Size members, or with the members it has
+        // when WaitTime seconds of game time have passed since it opened.
         private const int Size = 2;
+        private const float WaitTime = 3;
 
         // Keys of the current NetworkBase.ParameterCode order used in answers.
         private const byte UserID = 0, UserName = 1, RoomTrackName = 6, UserList = 13, AbilityData = 15, Token = 21, ModelID = 23;
@@ -159,6 +162,7 @@ namespace ExitGames.Client.Photon
         private readonly List<PhotonPeer> members = new List<PhotonPeer>();
         private readonly List<object> key = new List<object>();
         private string track;
+        private float opened;
         private bool ready;
 
         internal static void Receive(PhotonPeer peer, byte operationCode, Dictionary<byte, object> request)
@@ -212,13 +216,24 @@ namespace ExitGames.Client.Photon
             }
         }
 
+        // Called as a member is serviced: the room whose wait is over gets ready.
+        internal static void Wait(PhotonPeer peer)
+        {
+            lock (rooms)
+            {
+                PhotonRoom room = peer.room;
+                if (room != null && !room.ready && UnityEngine.Time.time >= room.opened + WaitTime)
+                    room.Ready();
+            }
+        }
+
         private static void Join(PhotonPeer peer, string track)
         {
             Leave(peer);
             PhotonRoom room = rooms.Find(r => r.track == track && !r.ready);
             if (room == null)
             {
-                room = new PhotonRoom { track = track };
+                room = new PhotonRoom { track = track, opened = UnityEngine.Time.time };
                 var bytes = new byte[16];
                 random.NextBytes(bytes);
                 foreach (byte b in bytes)
@@ -242,11 +257,14 @@ namespace ExitGames.Client.Photon
             room.Relay(peer, 0, new Dictionary<byte, object> { { UserName, peer.userName }, { ModelID, 0 } });
 
             if (room.members.Count >= Size)
-            {
-                room.ready = true;
-                foreach (var member in room.members)
-                    member.Raise(6, new Dictionary<byte, object>());
-            }
+                room.Ready();
+        }
+
+        private void Ready()
+        {
+            ready = true;
+            foreach (var member in members)
+                member.Raise(6, new Dictionary<byte, object>());
         }
 
         // Sends an event to every member but the sender, stamped with the sender's id; each gets its own copy.
