@@ -198,6 +198,17 @@ public class ConnectionTests
         public void OnEvent(EventData eventData) { events.Add(eventData); }
     }
 
+    // Alone in its room, the game races once the room's wait is over.
+    [Fact]
+    public void OnPhotonAPlayerAloneRacesAfterTheRoomsWait()
+    {
+        using (GameRun game = Menu(setup: options => options.Photon = true))
+        {
+            Play(game);
+            game.Until(() => Racing);
+        }
+    }
+
     [Fact]
     public void OnPhotonTheGameAndASecondPeerShareARoomExchangeViewDataAndFinish()
     {
