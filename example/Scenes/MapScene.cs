@@ -69,9 +69,9 @@ namespace Example
 
             GameObject powerups = Go("Powerups");
             SpawnPoint<AbilitySpawnPoint>(Go("Ability Spawner Group", powerups), 15);
-            SpawnPoint<BaseSpawnPoint>(Go("ManaSpawns", powerups), 45);
+            SpawnPoint<ManaSpawnPoint>(Go("ManaSpawns", powerups), 45);
             Set(SpawnPoint<StaminaSpawnPoint>(Go("StaminaSpawns", powerups), 60), "staminaRestoreValue", 1f);
-            SpawnPoint<BaseSpawnPoint>(Go("Gamelifes", powerups), 95);
+            SpawnPoint<LifeSpawnPoint>(Go("Gamelifes", powerups), 95);
             powerups.AddComponent<PowerupSpawnManager>();
 
             FinishPlacer placer = Go("Finish", null, new Vector3(0, 10, 0)).AddComponent<FinishPlacer>();
