@@ -60,6 +60,7 @@ namespace Example
 
             GameObject floating = Block("FloatingPlatform", obstacles, new Vector3(100, 3, 0), new Vector3(4, 0.5f, 4));
             floating.tag = "Obstacle";
+            floating.AddComponent<Rigidbody>().isKinematic = true; // moved by its script; its trigger messages turn it at the stops
             FloatingPlatform platform = floating.AddComponent<FloatingPlatform>();
             Set(platform, "speed", 1f);
             Set(platform, "directionType", System.Enum.Parse(Get(platform, "directionType").GetType(), "Up"));

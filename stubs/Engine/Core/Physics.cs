@@ -109,6 +109,7 @@ namespace UnityEngine
     // Only marks a body for triggers: nothing is simulated.
     public class Rigidbody : Component
     {
+        public bool isKinematic;
         public void AddForce(Vector3 force) { }
     }
 
