@@ -237,7 +237,7 @@ namespace GameServer
 
         private void CheckEndOfGame(Room room)
         {
-            if (room.isOver || !room.isReady || room.finishedCount == 0 || !room.members.All(m => m.finishOrder >= 0 || m.isDisqualified))
+            if (room.isOver || !room.isReady || !room.members.All(m => m.finishOrder >= 0 || m.isDisqualified))
                 return;
             List<ServerPeer> order = room.members.OrderBy(m => m.isDisqualified).ThenBy(m => m.isLateFinish)
                 .ThenBy(m => m.isLateFinish ? -m.reportedDistance : m.finishOrder).ToList();
