@@ -8,7 +8,7 @@ using Message = System.Collections.Generic.Dictionary<byte, object>;
 using T = NetworkBase.Serialization.MessageTypeFlag;
 using F = NetworkBase.Serialization.DataContentFlag;
 
-// The race on the example's map "Meadow": spawn x 2, ability spawn 15, crate 25, CP0 40, stamina 60, CP1 120, CP2 0.
+// The race on the example's map "Meadow": spawn x 2, ability spawn 15, crate 25, CP0 40, stamina 60, life 95, CP1 120, CP2 0.
 [Collection("Game")]
 public class RaceTests
 {
@@ -71,10 +71,14 @@ public class RaceTests
     }
 
     [Fact]
-    public void ThreeCrateHitsTakeAllLivesDisqualifySendItAndShowTheSpectatorView()
+    public void TheLifePointRestoresLivesAndThreeCrateHitsDisqualifyTheLonePlayerAndEndTheGame()
     {
         using (var game = Race())
         {
+            Put(20);
+            Run(() => Lifes() == 2, slideAtCrate: false);
+            Run(() => Lifes() == 3, slideAtCrate: false); // the life point, x 95
+            Assert.True(game.Shows("Canvas/InGameUI/Lifes/Life2: <3"));
             for (int hit = 1; hit <= 3; hit++)
             {
                 Put(20);
@@ -85,6 +89,7 @@ public class RaceTests
             Assert.True(GameManager.Instance.usersHandler.usersLeaderBoard[0].IsPlayerDisqualified);
             game.Until(() => game.Server.Peers[0].isDisqualified);
             Assert.True(game.Shows("Canvas/Spectator/Next/Text: Next"));
+            game.Until(() => game.Shows("Canvas/GameEnd/MainMenu/Text: Main menu"));
         }
     }
 
