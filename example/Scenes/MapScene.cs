@@ -60,6 +60,7 @@ namespace Example
 
             GameObject floating = Block("FloatingPlatform", obstacles, new Vector3(100, 3, 0), new Vector3(4, 0.5f, 4));
             floating.tag = "Obstacle";
+            floating.AddComponent<Rigidbody>().isKinematic = true; // moved by its script; its trigger messages turn it at the stops
             FloatingPlatform platform = floating.AddComponent<FloatingPlatform>();
             Set(platform, "speed", 1f);
             Set(platform, "directionType", System.Enum.Parse(Get(platform, "directionType").GetType(), "Up"));
@@ -69,9 +70,9 @@ namespace Example
 
             GameObject powerups = Go("Powerups");
             SpawnPoint<AbilitySpawnPoint>(Go("Ability Spawner Group", powerups), 15);
-            SpawnPoint<BaseSpawnPoint>(Go("ManaSpawns", powerups), 45);
+            SpawnPoint<ManaSpawnPoint>(Go("ManaSpawns", powerups), 45);
             Set(SpawnPoint<StaminaSpawnPoint>(Go("StaminaSpawns", powerups), 60), "staminaRestoreValue", 1f);
-            SpawnPoint<BaseSpawnPoint>(Go("Gamelifes", powerups), 95);
+            SpawnPoint<LifeSpawnPoint>(Go("Gamelifes", powerups), 95);
             powerups.AddComponent<PowerupSpawnManager>();
 
             FinishPlacer placer = Go("Finish", null, new Vector3(0, 10, 0)).AddComponent<FinishPlacer>();
