@@ -37,7 +37,7 @@ public class SpecialCollisionTrigger : CharacterComponentHandler
             {
                 return;
             }
-            else if (missile.IsMine)
+            else if (missile.IsMine && missile.behaviour.GetCurrent().transform.parent.parent != transform.parent)
             {
                 character.ReceiveExplosion(Vector3.zero, 0);
             }
