@@ -32,10 +32,11 @@ public class AI_PathFinger : MonoBehaviour
         SetCurrentPoint(ai, index);
     }
 
+    //The nearest of the points left in the runner's current lap and direction: from its current point to the next turn.
     public void RecalculateCheckPoint(CharacterAI ai)
     {
-        int nearestIndex = 0;
-        for (int i = 1; i < pathPoints.Count; i++)
+        int nearestIndex = currentPoints[ai];
+        for (int i = nearestIndex + 1; i < pathPoints.Count && pathPoints[i].direction == pathPoints[nearestIndex].direction; i++)
         {
             if (Vector3.Distance(pathPoints[i].transform.position, ai.transform.position)
                 < Vector3.Distance(pathPoints[nearestIndex].transform.position, ai.transform.position))

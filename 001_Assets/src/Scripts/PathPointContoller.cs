@@ -16,8 +16,7 @@ public class PathPointContoller : MonoBehaviour
     private ActionType actionType;
 
     //The direction (+1 right, -1 left) the runner must face to perform the action.
-    [SerializeField]
-    private float direction = 1;
+    public float direction = 1;
 
     private void OnTriggerEnter(Collider other)
     {
