@@ -89,10 +89,9 @@ public class TutorialAndEventTests
         using (var game = new GameRun())
         {
             StartEventRace(game);
-            game.Until(() => Racing);
-            game.Until(() => Bot().GetComponent<TacklingHandler>().isTackle); // its path point at x 20
-            RunLaps(Bot());
-            game.Until(() => game.Shows("Canvas/Rewards/Text: You lost"));
+            game.Until(() => Bot().transform.position.x > 92); // past its x 70 point, before CP1 (x 120)
+            Bot().ReceiveExplosion(Vector3.zero, 0); // knocked down as a hit does
+            game.Until(() => game.Shows("Canvas/Rewards/Text: You lost"), 60); // it runs on along its path, both laps
             Assert.True(PlayerInfoKeeper.IsCurrentDayEventActive);
             Assert.False(PlayerInfoKeeper.IsDayEventWon(0));
             EngineHost.Click("Canvas/Rewards/MainMenu");
