@@ -233,7 +233,7 @@ public class MenuTests
 
             Click("Console/Open");
             Debug.Log("one");
-            Assert.True(game.Shows(": <color=black> Log </color> \none"));
+            Assert.Contains(EngineHost.ScreenTexts(), line => line.StartsWith("Console/Panel/Content/Log") && line.Contains(": <color=black> Log </color> \none"));
             int warnings = Count(game, "Warning");
             Debug.LogWarning("two");
             Assert.Equal(warnings + 1, Count(game, "Warning"));
