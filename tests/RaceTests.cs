@@ -148,6 +148,21 @@ public class RaceTests
     }
 
     [Fact]
+    public void TheShieldFromTheManaPointBreaksTheCrateBeforeTheCrateCostsALife()
+    {
+        using (var game = Race())
+        {
+            Put(44);
+            EngineHost.RunFrames(10); // past the mana point, x 45
+            EngineHost.PressKey(KeyCode.LeftArrow);
+            EngineHost.PressKey(KeyCode.E);
+            Run(() => Me.transform.position.x < 20, slideAtCrate: false);
+            Assert.Null(GameObject.Find("Crate"));
+            Assert.Equal(3, Lifes());
+        }
+    }
+
+    [Fact]
     public void LauncherAmmoAndFireRateLimitTheShots()
     {
         using (var game = Race())

@@ -196,6 +196,7 @@ namespace Example
 
             GameObject shield = Missile<AbilityShield>("Shield");
             shield.tag = "Shield";
+            shield.transform.localScale = Vector3.one * 2.5f; // a sphere around the runner, larger than its capsule, so it meets crates and missiles first
             shield.AddComponent<CapsuleCollider>().enabled = false;
             charges.Add(Charge(AbilityType.Shield, shield));
 
