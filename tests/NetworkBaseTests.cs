@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
@@ -168,6 +169,28 @@ public class NetworkBaseTests : IDisposable
         }
         Assert.Equal("skin.dragon", DataHandler.DeserializePurchaseData(blob, server.GeneratePurchaseKey(token))[37]);
         Assert.Null(DataHandler.DeserializePurchaseData(blob, server.GeneratePurchaseKey(roomKey)));
+    }
+
+    // Packets under one key: each has a keystream of its own (a repeated nonce would repeat the keystream).
+    [Fact]
+    public void NoTwoPacketsUnderOneKeyShareAKeystream()
+    {
+        HashSet<string> packets = new HashSet<string>();
+        for (int i = 0; i < 300000; i++)
+            Assert.True(packets.Add(Convert.ToBase64String(EncryptionHandler.Encrypt(new byte[8], initialKey))));
+    }
+
+    // The client's socket closed under it (not by Disconnect): the receive loop ends instead of retrying itself.
+    [Fact]
+    public void ASocketClosedUnderTheClientEndsItsReceiveLoop()
+    {
+        StartClientWithFakeServer();
+        BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+        object clientSocket = typeof(ApplicationBase).GetField("socket", hidden).GetValue(client);
+        ((Socket)typeof(SocketBase).GetProperty("socket", hidden).GetValue(clientSocket)).Close();
+        Thread.Sleep(500);
+        client.Proceed();
+        Assert.Empty(listener.received);
     }
 
     [Fact]

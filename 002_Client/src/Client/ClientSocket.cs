@@ -67,7 +67,8 @@ namespace Client
             {
                 Logger.WriteLog(e);
 
-                ReceiveDataLoop();
+                if (!(e is ObjectDisposedException)) // a closed socket receives no more: retrying it would recurse without end
+                    ReceiveDataLoop();
             }
         }
         

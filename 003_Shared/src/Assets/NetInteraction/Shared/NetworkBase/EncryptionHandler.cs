@@ -6,11 +6,11 @@ namespace NetworkBase
     using System.Security.Cryptography;
     using System.Text;
 
-    // Keyed XOR stream: a 4-byte random nonce, then the data XOR blocks of SHA-256(key | nonce | block number).
+    // Keyed XOR stream: a 16-byte random nonce (so no two packets under one key share a keystream), then the data XOR blocks of SHA-256(key | nonce | block number).
     // A wrong key gives garbage, which DataHandler's hash check refuses.
     public static class EncryptionHandler
     {
-        private const int NonceSize = 4;
+        private const int NonceSize = 16;
 
         public static byte[] Encrypt(byte[] data, byte[] key)
         {
