@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -119,6 +120,27 @@ public class MenuTests
             GameEnergyManager.DecreaseEnergy();
             Assert.Equal(5, GameEnergyManager.currentEnergy);
             Assert.Equal(0, PlayerInfoKeeper.additionalEnergyPoints);
+
+            // A run of 2 from 6 leaves one point missing, so one point's time to restore.
+            Click("Canvas/LoginView/WatchAd");
+            Object.FindObjectOfType<GameEnergySettings>().runCost = 2;
+            GameEnergyManager.DecreaseEnergy();
+            Assert.Equal(4, GameEnergyManager.currentEnergy);
+            Assert.InRange(GameEnergyManager.energyRestoreTime.TotalSeconds, 590, 600);
+
+            // The restore time saved under one locale is read the same under another.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+                PlayerInfoKeeper.fullEnergyRestoreTime = DateTime.Now.AddSeconds(650);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal(3, GameEnergyManager.currentEnergy);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class PlayerInfoKeeper
@@ -142,13 +143,14 @@ public class PlayerInfoKeeper
             DateTime date = DateTime.Now;
             if (!PlayerPrefs.HasKey("restoreTime"))
             {
-                PlayerPrefs.SetString("restoreTime", Convert.ToString(date));
+                PlayerPrefs.SetString("restoreTime", date.ToString("o", CultureInfo.InvariantCulture));
             }
-            return Convert.ToDateTime(PlayerPrefs.GetString("restoreTime"));
+            //Round-trip text; text saved before in the device's culture is read as it was.
+            return DateTime.TryParseExact(PlayerPrefs.GetString("restoreTime"), "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date) ? date : Convert.ToDateTime(PlayerPrefs.GetString("restoreTime"));
         }
         set
         {
-            PlayerPrefs.SetString("restoreTime", Convert.ToString(value));
+            PlayerPrefs.SetString("restoreTime", value.ToString("o", CultureInfo.InvariantCulture));
         }
     }
 
@@ -345,13 +347,13 @@ public class PlayerInfoKeeper
             var time = DateTime.Now;
             if (PlayerPrefs.HasKey("AdsBlockTime"))
             {
-                time = Convert.ToDateTime(PlayerPrefs.GetString("AdsBlockTime"));
+                time = DateTime.TryParseExact(PlayerPrefs.GetString("AdsBlockTime"), "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time) ? time : Convert.ToDateTime(PlayerPrefs.GetString("AdsBlockTime"));
             }
             return time;
         }
         set
         {
-            PlayerPrefs.SetString("AdsBlockTime", Convert.ToString(value));
+            PlayerPrefs.SetString("AdsBlockTime", value.ToString("o", CultureInfo.InvariantCulture));
         }
     }
 
