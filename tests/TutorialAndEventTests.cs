@@ -32,7 +32,7 @@ public class TutorialAndEventTests
             EngineHost.PressKey(KeyCode.Space);
             TutorialStep(game, "SecondJump", () => EngineHost.Click("Canvas/TutorialUI/SecondJump/Jump"));
             TutorialStep(game, "Slide", () => EngineHost.PressKey(KeyCode.DownArrow));
-            TutorialStep(game, "Sprint", () => EngineHost.Click("Canvas/TutorialUI/Sprint/Sprint"));
+            TutorialStep(game, "Sprint", () => { EngineHost.RunFrames(20); EngineHost.Click("Canvas/TutorialUI/Sprint/Sprint"); }); // one step however long it waits
             TutorialStep(game, "SwipeLeft", () => EngineHost.PressKey(KeyCode.LeftArrow));
             game.Until(() => Me.direction == -1);
             TutorialStep(game, "SwipeRight", () => EngineHost.PressKey(KeyCode.RightArrow));
@@ -110,10 +110,12 @@ public class TutorialAndEventTests
 
             game.Until(() => game.Shows("Canvas/SpecialEvent/Day1/Claim/Text: Claim"));
             float coins = Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().coins;
+            int handlers = Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().OnUserDataUpdated.GetInvocationList().Length;
             EngineHost.Click("Canvas/SpecialEvent/Day1/Claim");
             Assert.Equal(DayStatus.unclaimedWin, Day(1)); // with coins: claimed once the server's update comes
             game.Until(() => Day(1) == DayStatus.claimedWin && game.Shows("Canvas/SpecialEvent/Day1/Claimed: Claimed"));
             Assert.Equal(coins + 100, Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().coins);
+            Assert.Equal(handlers, Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().OnUserDataUpdated.GetInvocationList().Length); // the claim's own is gone
             Assert.Equal(1, PlayerInfoKeeper.additionalEnergyPoints);
             Assert.True(PlayerInfoKeeper.IsDayRewardAlreadyClaimed(0));
         }
@@ -152,13 +154,16 @@ public class TutorialAndEventTests
     }
 
     [Fact]
-    public void BotPathPointsMakeItJumpTackleAndSprintAndItCastsLightning()
+    public void BotPathPointsMakeItJumpTackleAndSprintAndItCastsLightningButTakesNoBoosters()
     {
         using (var game = new GameRun())
         {
             UnityEngine.Object.FindObjectOfType<AISettings>().sprintProbability = 100;
+            PlayerInfoKeeper.lifeBoostersAmount = PlayerInfoKeeper.shieldBoostersAmount = 2;
+            PlayerInfoKeeper.isLifeBoostersActivated = PlayerInfoKeeper.isShieldBoostersActivated = true;
             StartEventRace(game);
             game.Until(() => Racing);
+            Assert.Equal(new[] { 1, 1 }, new[] { PlayerInfoKeeper.lifeBoostersAmount, PlayerInfoKeeper.shieldBoostersAmount }); // the player's only
             CharacterAI ai = Bot().GetComponent<CharacterAI>();
             SprintHandler sprint = Bot().GetComponent<SprintHandler>();
             game.Until(() => Bot().GetComponent<TacklingHandler>().isTackle); // x 20: tackle

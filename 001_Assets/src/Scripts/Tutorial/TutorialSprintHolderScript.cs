@@ -8,7 +8,7 @@ public class TutorialSprintHolderScript : MonoBehaviour
     {
         if (isInSprintZone)
         {
-            if (!InputController.current.isSprint)
+            if (!InputController.current.isSprint && NetworkingBase.Instance.me.GetComponent<Character>().state != Character.State.Idle)
             {
                 NetworkingBase.Instance.me.GetComponent<Character>().StopRunning();
                 TutorialManager.Instance.ActivateEvent("Sprint");

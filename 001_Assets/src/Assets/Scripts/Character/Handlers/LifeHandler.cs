@@ -73,7 +73,7 @@ public class LifeHandler : CharacterComponentHandler
 
     public void UseLifeBooster()
     {
-        if (PlayerInfoKeeper.isLifeBoostersActivated)
+        if (PlayerInfoKeeper.isLifeBoostersActivated && !character.isSpecialBot)
         {
             if (PlayerInfoKeeper.lifeBoostersAmount > 0)
             {

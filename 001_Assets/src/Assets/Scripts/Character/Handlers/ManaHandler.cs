@@ -53,7 +53,7 @@ public class ManaHandler : CharacterComponentHandler
 
     public void UseShieldBooster()
     {
-        if (PlayerInfoKeeper.isShieldBoostersActivated)
+        if (PlayerInfoKeeper.isShieldBoostersActivated && !character.isSpecialBot)
         {
             if (PlayerInfoKeeper.shieldBoostersAmount > 0)
             {

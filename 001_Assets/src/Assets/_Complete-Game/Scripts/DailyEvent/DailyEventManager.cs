@@ -84,8 +84,10 @@ public class DailyEventManager : MonoBehaviour
         if (specialEventData.coinsReward > 0)
         {
             Singleton<NetworkingBase>.Instance.RecieveCoinsReward(specialEventData.coinsReward);
-            Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().OnUserDataUpdated += () =>
+            System.Action onClaimed = null;
+            Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().OnUserDataUpdated += onClaimed = () =>
             {
+                Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().OnUserDataUpdated -= onClaimed;
                 days[day].CurrentDayStatus = DayStatus.claimedWin;
                 PlayerInfoKeeper.SetDayReward(day, true);
             };
