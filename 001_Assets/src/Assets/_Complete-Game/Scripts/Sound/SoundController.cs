@@ -106,6 +106,10 @@ public class SoundController : MonoBehaviour
         {
             audioSource.mute = !PlayerInfoKeeper.sound;
         }
+        else
+        {
+            audioSource.mute = !PlayerInfoKeeper.music;
+        }
         audioSource.loop = playbackType == PlaybackType.Loop;
         audioSource.playOnAwake = false;
         audioSource.minDistance = 1;
@@ -186,6 +190,9 @@ public class SoundController : MonoBehaviour
             if (fadeTime > 0 && audioSource.volume > 0)
             {
                 audioSource.volume = Mathf.SmoothDamp(audioSource.volume, 0, ref fadeVelocity, fadeTime);
+            }
+            else
+            {
                 soundState = SoundState.Stoped;
             }
         }

@@ -63,7 +63,7 @@ internal class StartBoostButton : MonoBehaviour
             return;
         }
 
-        currentTime += Time.fixedDeltaTime;
+        currentTime += Time.deltaTime;
         if (currentTime >= settings.overchargeIncreaseTime)
         {
             currentTime = 0;
