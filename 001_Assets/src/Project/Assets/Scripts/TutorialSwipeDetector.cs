@@ -24,6 +24,8 @@ public class TutorialSwipeDetector : MonoBehaviour
 
 	void FixedUpdate()
     {
+		if (isCoroutineStarted)
+			return;
 		switch (currentSwipeState)
         {
 			case SwipeState.Tackle:
@@ -51,6 +53,7 @@ public class TutorialSwipeDetector : MonoBehaviour
 
 	IEnumerator waitFrame() 
 	{
+		isCoroutineStarted = true;
 		NetworkingBase.Instance.me.GetComponent<Character>().StartRunning();
 
         float startTime = Time.time;
@@ -71,6 +74,7 @@ public class TutorialSwipeDetector : MonoBehaviour
         yield return new WaitForSeconds(timeAnimationDisable);
         if(animation != null)
 	        animation.SetActive(false);
+		isCoroutineStarted = false;
 		this.gameObject.SetActive(false);
 	}
 }

@@ -234,6 +234,9 @@ public class CharacterSoundView : NetworkViewBehaviour
                 case SoundController.AssetName.damage:
                     this.PlayDamage();
                     break;
+                case SoundController.AssetName.death:
+                    this.PlayDeath();
+                    break;
                 case SoundController.AssetName.wallRichochet:
                     PlayWallRichochet();
                     break;
