@@ -139,6 +139,12 @@ public class RaceTests
             Assert.Equal(238, Me.currentDistance);
             Assert.False(GameManager.Instance.isFinished);
 
+            // Taken back past the last checkpoint (x 0) before it is hit, as a teleport does: it is still the one owed.
+            Track.HandleCheckPointHit(cps[0]);
+            Track.HandleCheckPointHit(cps[1]);
+            Put(-3);
+            Track.RecalculateCurrentCheckPoint();
+            Assert.Equal(2, Track.GetCurrentCheckPoint());
             foreach (CheckPointController cp in cps)
                 Track.HandleCheckPointHit(cp);
             Assert.True(GameManager.Instance.isFinished);

@@ -157,7 +157,7 @@ public class CheckPointHandler : MonoBehaviour
 		}
 		else
 		{
-			currentCheckPoint = minDistanceIndex + 1;
+			currentCheckPoint = Math.Min(minDistanceIndex + 1, checkPoints.Count - 1);
 		}
 	}
 	
@@ -195,7 +195,7 @@ public class CheckPointHandler : MonoBehaviour
 		}
 		else
 		{
-			resultIndex = minDistanceIndex + 1;
+			resultIndex = Math.Min(minDistanceIndex + 1, checkPoints.Count - 1);
 		}
 		return resultIndex;
 	}
