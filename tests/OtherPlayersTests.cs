@@ -170,6 +170,14 @@ public class OtherPlayersTests
             SendView(new Message { { 0, At(2) } });
             SendView(new Message { { 0, At(60) } });
             Until(() => game.Shows("Text: 1. Bob\n2. Alice"));
+
+            // The teleport puts Alice before Bob, who faces right (model scale 1), at the teleport's x offset 2.
+            SendView(new Message { { 0, At(60) } });
+            Until(() => Math.Abs(Players[bobId].transform.position.x - 60) < 0.1f);
+            Me.GetComponent<Character>().abilityHandler.AddAbility(AbilityType.Teleport);
+            Me.GetComponent<Character>().abilityHandler.TryUseCurrentAbility();
+            Until(() => Math.Abs(Me.transform.position.x - 60) < 3);
+            Assert.True(Me.transform.position.x > 61, "x " + Me.transform.position.x);
         }
     }
 }

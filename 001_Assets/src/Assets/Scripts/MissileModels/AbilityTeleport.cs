@@ -38,7 +38,7 @@ public class AbilityTeleport : Missile
             Transform anotherChar = Singleton<GameManager>.Instance.usersHandler.FindCharTransformWithId(charId);
 
             float charDirection = anotherChar.Find("ModelView").GetComponent<ModelView>().currentAvatar.localScale.x;
-            targetPosition = anotherChar.position + new Vector3(charDirection > 1 ? config.XOffset : config.XOffset * -1, config.YOffset, 0);
+            targetPosition = anotherChar.position + new Vector3(charDirection > 0 ? config.XOffset : config.XOffset * -1, config.YOffset, 0);
             GameLogger.WriteLog(charDirection);
             Teleport();
         }
