@@ -246,6 +246,14 @@ public class RaceTests
             Put(60);
             EngineHost.RunFrames(2);
             Assert.Equal(100f, sprint.currStamina);
+            // A direction key held sprints after the long-press time, 0.5 s (25 frames), not before.
+            Put(28);
+            EngineHost.HoldKey(KeyCode.RightArrow);
+            EngineHost.RunFrames(20);
+            Assert.Equal(Character.State.Normal, Me.state);
+            EngineHost.RunFrames(10);
+            Assert.Equal(Character.State.Fast, Me.state);
+            EngineHost.ReleaseKey(KeyCode.RightArrow);
 
             // Jumps: a second one in the air, no third.
             Put(28);

@@ -58,8 +58,9 @@ public class SprintHandler : CharacterComponentHandler
             return;
         }
 
+        bool pressed = isSprint();
         bool sprint = true;
-        if (!isSprint())
+        if (!pressed)
         {
             sprint = false;
         }
@@ -82,7 +83,7 @@ public class SprintHandler : CharacterComponentHandler
 
         if (sprint)
         {
-            if(currStamina < config.minStaminaToStartSprint && previousPressState != isSprint())
+            if(currStamina < config.minStaminaToStartSprint && previousPressState != pressed)
             {
                 RestoreStamina();
                 return;
@@ -145,7 +146,7 @@ public class SprintHandler : CharacterComponentHandler
 
 
 
-        previousPressState = isSprint();
+        previousPressState = pressed;
     }
 
     public void RestoreStaminaPercent(float restoreFromMaxValuePercent)
