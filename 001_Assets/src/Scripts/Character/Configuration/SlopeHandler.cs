@@ -108,7 +108,10 @@ public class SlopeHandler : CharacterComponentHandler
                 {
                     float delta = (transform.position.y - (environmentCollisionDetector.hit.point.y + constOffset *  character.gravityDirection));
                     transform.position -= new Vector3(0, delta, 0);
-                    character.animator.SetFloat("PositionY", tacklingHandler.modelOffset + 0.2f);
+                    if (tacklingHandler != null)
+                    {
+                        character.animator.SetFloat("PositionY", tacklingHandler.modelOffset + 0.2f);
+                    }
                 }
             }
 
