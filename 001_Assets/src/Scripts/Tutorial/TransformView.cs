@@ -202,7 +202,10 @@ public class TransformView : NetworkViewBehaviour
                     }
                     break;
                 case InterpolationTypeEnum.Slerp:
-                    transform.position = Vector3.Slerp(transform.position, syncEndPosition, positionInterpolation);
+                    if (positionSpace == CoordinatesSpaceTypeEnum.Space.WorldSpace)
+                        transform.position = Vector3.Slerp(transform.position, syncEndPosition, positionInterpolation);
+                    else
+                        transform.localPosition = Vector3.Slerp(transform.localPosition, syncEndPosition, positionInterpolation);
                     break;
             }
         }
