@@ -22,7 +22,11 @@ public class PlayerControlls : MonoBehaviour
 			  return;
 
 			transform.position += new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"))  * Time.fixedDeltaTime * 5;
-			if (Input.GetKeyDown(KeyCode.Space))
-				  animator.SetTrigger("ChangeColor");
+	}
+
+	void Update()
+	{
+		if (networkView.IsMine && Input.GetKeyDown(KeyCode.Space))
+			animator.SetTrigger("ChangeColor");
 	}
 }
