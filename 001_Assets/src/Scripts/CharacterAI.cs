@@ -92,7 +92,7 @@ public class CharacterAI : CharacterComponentHandler
                 break;
 
             case PathPointContoller.ActionType.StartSprint:
-                if (Random.Range(0, 100) <= Singleton<SettingsManager>.Instance.AISettings.sprintProbability)
+                if (Random.Range(0, 100) < Singleton<SettingsManager>.Instance.AISettings.sprintProbability)
                 {
                     float minSprintDelay = Singleton<SettingsManager>.Instance.AISettings.minSprintDelay;
                     float maxSprintDelay = Singleton<SettingsManager>.Instance.AISettings.maxSprintDelay;
