@@ -122,12 +122,12 @@ public class TransformView : NetworkViewBehaviour
 
             if (positionSpace == CoordinatesSpaceTypeEnum.Space.WorldSpace)
             {
-                if ((transform.position - syncEndPosition).sqrMagnitude >= teleportDistance)
+                if ((transform.position - syncEndPosition).sqrMagnitude >= teleportDistance * teleportDistance)
                     transform.position = syncEndPosition;
             }
             else
             {
-                if ((transform.localPosition - syncEndPosition).sqrMagnitude >= teleportDistance)
+                if ((transform.localPosition - syncEndPosition).sqrMagnitude >= teleportDistance * teleportDistance)
                     transform.localPosition = syncEndPosition;
             }
         }
