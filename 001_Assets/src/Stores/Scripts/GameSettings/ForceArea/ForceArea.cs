@@ -43,7 +43,7 @@ public class ForceArea : MonoBehaviour
             transform.Find("Sound").GetComponent<SoundController>().Play(false);
         }
 
-        if (target == null)
+        if (target == null || other.GetComponent<ForceAreaHandler>() != target)
             return;
 
         currentSpeed += force * Time.fixedDeltaTime * 1f / Time.fixedDeltaTime;
@@ -88,7 +88,7 @@ public class ForceArea : MonoBehaviour
             return;
 
         if (other.tag == "Player" &&
-          other.GetComponent<ForceAreaHandler>())
+          other.GetComponent<ForceAreaHandler>() == target)
         {
             target.Stop(fadeSpeed);
             target = null;
