@@ -12,6 +12,7 @@ public class OneSideCollisionActivator : MonoBehaviour
         if (other.tag == "Player" && other.GetComponent<NetworkView>().id == Singleton<NetworkingBase>.Instance.me.id)
         {
             player = other.transform;
+            StopAllCoroutines();
             transform.parent.GetComponent<BoxCollider>().enabled = false;
         }
     }
