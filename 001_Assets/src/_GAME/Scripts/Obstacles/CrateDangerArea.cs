@@ -32,7 +32,7 @@ class CrateDangerArea : MonoBehaviour
             players.Remove(other.gameObject);
         }
     
-        if (players.Count == 0)
+        if (players.Count == 0 && other.CompareTag("Player"))
         {
             foreach (var cratesListener in crateListeners)
             {
