@@ -73,6 +73,8 @@ public class Bullet : MonoBehaviour
         if(behaviour.ListenerId == 56)
         {
             Debug.Log(other.name);
+            other.material.bounceCombine = PhysicMaterialCombine.Maximum;
+            other.tag = "Collided";
         }
         
         if (other.tag == "Transparent")
