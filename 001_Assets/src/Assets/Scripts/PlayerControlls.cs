@@ -22,11 +22,7 @@ public class PlayerControlls : MonoBehaviour
 			  return;
 
 			transform.position += new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"))  * Time.fixedDeltaTime * 5;
-	}
-
-	void Update()
-	{
-		if (networkView.IsMine && Input.GetKeyDown(KeyCode.Space))
-			animator.SetTrigger("ChangeColor");
+			if (Input.GetKeyDown(KeyCode.Space))
+				  animator.SetTrigger("ChangeColor");
 	}
 }
