@@ -139,6 +139,12 @@ public class RaceTests
             Assert.Equal(238, Me.currentDistance);
             Assert.False(GameManager.Instance.isFinished);
 
+            // Taken back past the last checkpoint (x 0) before it is hit, as a teleport does: it is still the one owed.
+            Track.HandleCheckPointHit(cps[0]);
+            Track.HandleCheckPointHit(cps[1]);
+            Put(-3);
+            Track.RecalculateCurrentCheckPoint();
+            Assert.Equal(2, Track.GetCurrentCheckPoint());
             foreach (CheckPointController cp in cps)
                 Track.HandleCheckPointHit(cp);
             Assert.True(GameManager.Instance.isFinished);
@@ -240,6 +246,14 @@ public class RaceTests
             Put(60);
             EngineHost.RunFrames(2);
             Assert.Equal(100f, sprint.currStamina);
+            // A direction key held sprints after the long-press time, 0.5 s (25 frames), not before.
+            Put(28);
+            EngineHost.HoldKey(KeyCode.RightArrow);
+            EngineHost.RunFrames(20);
+            Assert.Equal(Character.State.Normal, Me.state);
+            EngineHost.RunFrames(10);
+            Assert.Equal(Character.State.Fast, Me.state);
+            EngineHost.ReleaseKey(KeyCode.RightArrow);
 
             // Jumps: a second one in the air, no third.
             Put(28);

@@ -122,12 +122,12 @@ public class TransformView : NetworkViewBehaviour
 
             if (positionSpace == CoordinatesSpaceTypeEnum.Space.WorldSpace)
             {
-                if ((transform.position - syncEndPosition).sqrMagnitude >= teleportDistance)
+                if ((transform.position - syncEndPosition).sqrMagnitude >= teleportDistance * teleportDistance)
                     transform.position = syncEndPosition;
             }
             else
             {
-                if ((transform.localPosition - syncEndPosition).sqrMagnitude >= teleportDistance)
+                if ((transform.localPosition - syncEndPosition).sqrMagnitude >= teleportDistance * teleportDistance)
                     transform.localPosition = syncEndPosition;
             }
         }
@@ -202,7 +202,10 @@ public class TransformView : NetworkViewBehaviour
                     }
                     break;
                 case InterpolationTypeEnum.Slerp:
-                    transform.position = Vector3.Slerp(transform.position, syncEndPosition, positionInterpolation);
+                    if (positionSpace == CoordinatesSpaceTypeEnum.Space.WorldSpace)
+                        transform.position = Vector3.Slerp(transform.position, syncEndPosition, positionInterpolation);
+                    else
+                        transform.localPosition = Vector3.Slerp(transform.localPosition, syncEndPosition, positionInterpolation);
                     break;
             }
         }
