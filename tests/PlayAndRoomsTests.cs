@@ -98,7 +98,8 @@ public class PlayAndRoomsTests
             Message list = bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.GetRoomsList);
             KeyValuePair<byte, object> room = list.Single(r => r.Value is Message);
             var properties = (Message)room.Value;
-            Assert.Equal(new object[] { 1, 2, "pw", "Den" }, new[] { properties[4], properties[5], properties[7], properties[8] }.Select(v => v is string ? v : Convert.ToInt32(v)));
+            Assert.Equal(new object[] { 1, 2, "Den" }, new[] { properties[4], properties[5], properties[8] }.Select(v => v is string ? v : Convert.ToInt32(v)));
+            Assert.False(properties.ContainsKey(7));
 
             bob.Send(DataContentFlag.JoinRoom, new Message { { 9, (int)room.Key }, { 7, "pw" } });
             bob.WaitFor(MessageTypeFlag.Service, DataContentFlag.JoinRoomResponse);
@@ -107,8 +108,12 @@ public class PlayAndRoomsTests
         }
     }
 
-    [Fact]
-    public void TheGameJoinsAListedRoomWithItsPasswordButNotWithAWrongOne()
+    // The list shows no password: the server checks the typed one. A wrong one joins nothing (its refusal shows the
+    // connection-lost window), the room's own joins the room.
+    [Theory]
+    [InlineData("wrong")]
+    [InlineData("pw")]
+    public void TheGameJoinsAListedRoomWithItsPasswordButNotWithAWrongOne(string password)
     {
         using (var game = Steps.Menu())
         {
@@ -116,17 +121,19 @@ public class PlayAndRoomsTests
             var errors = new List<string>();
             Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) errors.Add(text); };
             EngineHost.Click("Canvas/LoginView/Rooms");
-            game.Until(() => game.Shows("Canvas/FindRoom/Rooms/JoinRoomButton(Clone)/Text: name: Den roomId: 1  1/2 password: pw"));
+            game.Until(() => game.Shows("Canvas/FindRoom/Rooms/JoinRoomButton(Clone)/Text: name: Den roomId: 1  1/2 "));
             EngineHost.RunFrames(5);
             Assert.Empty(errors);
+            Assert.False(game.Shows("pw"));
 
-            EngineHost.TypeText("Canvas/FindRoom/Password", "wrong");
+            EngineHost.TypeText("Canvas/FindRoom/Password", password);
             EngineHost.Click("Canvas/FindRoom/Rooms/JoinRoomButton(Clone)");
-            EngineHost.RunFrames(10);
-            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-
-            EngineHost.TypeText("Canvas/FindRoom/Password", "pw");
-            EngineHost.Click("Canvas/FindRoom/Rooms/JoinRoomButton(Clone)");
+            if (password == "wrong")
+            {
+                game.Until(() => game.Shows("Canvas/ConnectionLost/Text: Connection lost"));
+                Assert.Single(game.Server.Peers.Single(p => p.account != null && p.account.userName == "Bob").room.members);
+                return;
+            }
             game.Until(() => Racing(Map, 2));
             Assert.Equal(new[] { "Bob", PlayerInfoKeeper.userName }.OrderBy(n => n), Names());
             bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.RoomIsReady);

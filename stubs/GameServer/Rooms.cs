@@ -124,7 +124,8 @@ namespace GameServer
                 CheckEndOfGame(room);
         }
 
-        // Rooms of the map that can still be joined: {roomId: {4 current, 5 max, 7 password, 8 name}}; a datagram is 1 KB.
+        // Rooms of the map that can still be joined: {roomId: {4 current, 5 max, 8 name}}; a datagram is 1 KB. The password
+        // stays here: a join checks it.
         private void SendRoomsList(ServerPeer peer, Dictionary<byte, object> message)
         {
             string map = Convert.ToString(message[(byte)ParameterCode.Map]);
@@ -134,7 +135,7 @@ namespace GameServer
                 list.Add((byte)room.id, new Dictionary<byte, object>
                 {
                     { (byte)ParameterCode.CurrentPlayers, room.members.Count }, { (byte)ParameterCode.MaxPlayers, room.maxPlayers },
-                    { (byte)ParameterCode.RoomPassword, room.password }, { (byte)ParameterCode.RoomName, room.name },
+                    { (byte)ParameterCode.RoomName, room.name },
                 });
             }
             peer.SendEvent(DataContentFlag.GetRoomsList, list);
