@@ -50,6 +50,22 @@ public class MenuTests
         return int.Parse(System.Text.RegularExpressions.Regex.Match(header, type + @":<color=\w+> (\d+)").Groups[1].Value);
     }
 
+    // The debug keys are out of a shipped build: F wipes no preferences, M asks the server for no coins.
+    [Fact]
+    public void TheDebugKeysDoNothingInAShippedBuild()
+    {
+        using (var game = Menu())
+        {
+            EngineHost.PressKey(KeyCode.M);
+            EngineHost.PressKey(KeyCode.F);
+            EngineHost.RunFrames(2);
+            Singleton<NetworkingBase>.Instance.RecieveCoinsReward(1);
+            game.Until(() => Data().coins > 0);
+            Assert.Equal(1, Data().coins);
+            Assert.True(PlayerInfoKeeper.tutorial);
+        }
+    }
+
     [Fact]
     public void ARunCostsEnergyAnAdAddsItAndBoostersAreUsedAtTheRaceStart()
     {

@@ -56,8 +56,10 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         network.SendEvent(eventData, DataContentFlag.Connect, messageKey);
 	}
 
+    // Debug keys, in the editor and development builds only.
     void Update()
     {
+#if UNITY_EDITOR || DEVELOPMENT_BUILD
         if (Input.GetKeyDown(KeyCode.L))
         {
             SendFinishEvent();
@@ -72,6 +74,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         {
             Singleton<NetworkingBase>.Instance.RecieveCoinsReward(UnityEngine.Random.Range(1, 100));
         }
+#endif
     }
 
     public override void SendLogOut()
