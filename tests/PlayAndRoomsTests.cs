@@ -140,6 +140,26 @@ public class PlayAndRoomsTests
         }
     }
 
+    // The menu loaded again (the push emulation reloads it): its new rooms list shows the room once, the old list gets none.
+    [Fact]
+    public void ARoomsListOfTheMenuLoadedAgainShowsTheRoomOnce()
+    {
+        using (var game = Steps.Menu())
+        {
+            RoomOf(game, "Den", "pw");
+            EngineHost.Click("Canvas/LoginView/Rooms");
+            game.Until(() => game.Shows("JoinRoomButton(Clone)/Text: name: Den"));
+            EngineHost.Click("Canvas/FindRoom/Back");
+            EngineHost.Click("Canvas/LoginView/PushEmulation");
+            game.Until(() => SceneManager.GetActiveScene().name == "LoadScene");
+            game.Until(() => SceneManager.GetActiveScene().name == "MainMenu" && game.Shows("Canvas/LoginView/Rooms"));
+            EngineHost.Click("Canvas/LoginView/Rooms");
+            game.Until(() => game.Shows("JoinRoomButton(Clone)/Text: name: Den"));
+            EngineHost.RunFrames(10);
+            Assert.Single(EngineHost.ScreenTexts(), line => line.Contains("JoinRoomButton(Clone)/Text"));
+        }
+    }
+
     [Fact]
     public void FindServerTurnsTheServerNameIntoAnAddress()
     {

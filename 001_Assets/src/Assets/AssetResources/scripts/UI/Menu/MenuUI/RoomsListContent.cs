@@ -19,6 +19,12 @@ public class RoomsListContent : MonoBehaviour
         Singleton<NetworkingBase>.Instance.OnRoomsList += OnRoomsListRecieved;
     }
 
+    void OnDestroy()
+    {
+        if (Singleton<NetworkingBase>.Instance != null)
+            Singleton<NetworkingBase>.Instance.OnRoomsList -= OnRoomsListRecieved;
+    }
+
     private void OnRoomsListRecieved(Dictionary<byte, object> roomsData)
     {
         foreach (var room in roomsData)
