@@ -312,6 +312,7 @@ public class PingCallback
     public double ping;
     public System.Action<double> callback;
     public byte[] bytes;
+    public System.Net.Sockets.Socket socket;
 
     public bool isEmpty()
     {

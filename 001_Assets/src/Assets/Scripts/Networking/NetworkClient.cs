@@ -719,6 +719,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
 		try
 		{
 			Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			state.socket = socket;
 			IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(IP), port);
 			socket.Connect(endPoint);
 			socket.ReceiveTimeout = 500;
@@ -727,10 +728,14 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
 			byte[] bytes = new byte[16];
 			EndPoint remote = new IPEndPoint(IPAddress.Parse(IP), port);
 			state.bytes = bytes;
-			socket.BeginReceiveFrom(bytes, 0, bytes.Length, SocketFlags.None, ref remote, ReceiveCallback, state);
+			IAsyncResult receive = socket.BeginReceiveFrom(bytes, 0, bytes.Length, SocketFlags.None, ref remote, ReceiveCallback, state);
+			// The receive time-out holds for blocking receives only: closing the socket ends this one (ReceiveCallback).
+			System.Threading.ThreadPool.RegisterWaitForSingleObject(receive.AsyncWaitHandle, (waitState, timedOut) => { if (timedOut) socket.Close(); }, null, socket.ReceiveTimeout, true);
 		}
 		catch
 		{
+			if (state.socket != null)
+				state.socket.Close();
 			state.ping = -1;
 			state.callback(state.ping);
 		}
@@ -740,6 +745,16 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
 	{
 		PingCallback state = (PingCallback)result.AsyncState;
 		state.ping = (System.DateTime.Now - state.startTime).TotalMilliseconds;
+		try
+		{
+			EndPoint remote = new IPEndPoint(IPAddress.Any, 0);
+			state.socket.EndReceiveFrom(result, ref remote);
+		}
+		catch
+		{
+			// Closed at the time-out or refused: nothing was received, the bytes stay empty.
+		}
+		state.socket.Close();
 		if (state.isEmpty())
 		{
 			state.ping = -1;
