@@ -254,6 +254,11 @@ public class NetworkOperaionsHandler : MonoBehaviour
             GameManager.Instance.usersHandler.RemovePlayer(id);
         }
 
+        if (players.ContainsKey(id) && players[id] == null)
+        {
+            players.Remove(id);
+        }
+
         if (players.ContainsKey(id))
         {
             players[id].GetComponent<TransformView>().enabled = false;
@@ -379,6 +384,8 @@ public class NetworkOperaionsHandler : MonoBehaviour
         int userID = Convert.ToInt32(parameters[SerializationKeys.USER_ID]);
         string message = parameters[SerializationKeys.CHAT_MESSAGE].ToString();
         PlayerInfo player = GameManager.Instance.usersHandler.usersLeaderBoard.Find(user => user.UserId == userID);
+        if (player == null)
+            return;
         string userName = player.UserName;
         IngameUIManager.Instance.OnMessageReecieved(userName, message, userID);
     }
@@ -391,9 +398,9 @@ public class NetworkOperaionsHandler : MonoBehaviour
             if (player != null)
             {
                 username = username + player.UserName + '\n';
+                player.GetComponent<NetworkView>().userNameText.text = username;
+                player.GetComponent<NetworkView>().userAbilityView.SetNextAbility(player.UsersNextAbility);
             }
-            player.GetComponent<NetworkView>().userNameText.text = username;
-            player.GetComponent<NetworkView>().userAbilityView.SetNextAbility(player.UsersNextAbility);
 
         }
     }

@@ -86,9 +86,12 @@ public class UsersProgressMapView : MonoBehaviour {
 
     public void OnMessageRecieved(string userName, string message) {
         var leaderBoard = Singleton<GameManager>.Instance.usersHandler.usersLeaderBoard;
-        int userId = leaderBoard.Find((user) => {
+        PlayerInfo sender = leaderBoard.Find((user) => {
             return user.UserName == userName;
-        }).UserId;
+        });
+        if (sender == null)
+            return;
+        int userId = sender.UserId;
 
         if (userIcons.ContainsKey(userId)) {
             Transform messageView = userIcons[userId].transform.GetChild(0);

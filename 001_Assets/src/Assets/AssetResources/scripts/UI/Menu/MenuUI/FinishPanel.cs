@@ -38,7 +38,7 @@ public class FinishPanel : MonoBehaviour {
 
     public void ShowChatMessage (string userName, string message, int userId) {
         for (int u = 0; u < leaderBoard.Count; u++) {
-            if (leaderBoard [u].UserId == userId) {
+            if (leaderBoard [u] != null && leaderBoard [u].UserId == userId) {
                 MessageView view = charsPlacedImages[u].transform.Find("Comment").GetComponent<MessageView>();
                 view.OnMessageRecieved(message);
             }
