@@ -48,7 +48,7 @@ public class SingleCamera : MonoBehaviour {
     }
 
 	void FixedUpdate () {
-		if (Singleton<NetworkingBase>.Instance.me == null)
+		if (Singleton<NetworkingBase>.Instance == null || Singleton<NetworkingBase>.Instance.me == null)
 			return;
         
 		if(player == null)

@@ -18,7 +18,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
                 var singletonPrefab = Resources.Load(typeof(T).Name);
                 if (singletonPrefab != null)
                 {
-                    Instantiate(singletonPrefab);
+                    instance = (Instantiate(singletonPrefab) as GameObject).GetComponent<T>();
                 }
             }
 
