@@ -21,7 +21,9 @@ public class CreateRoomButton : MonoBehaviour
     {
         string name = this.name.text;
         string password = this.password.text;
-        this.roomPlayersCount = System.Convert.ToInt32(playersCount.text);
+        // No room without a players count: an empty or non-numeric one leaves the form as it is.
+        if (!int.TryParse(playersCount.text, out this.roomPlayersCount))
+            return;
 
         Singleton<SettingsManager>.Instance.roomSettings.maxPlayers = roomPlayersCount;
         Singleton<SettingsManager>.Instance.roomSettings.mapName = trackName;
