@@ -136,6 +136,13 @@ public class PlayerInfoKeeper
     }
 
 
+    //Round-trip text; text saved before in the device's culture is read as it was.
+    private static DateTime ReadDate(string key)
+    {
+        DateTime date;
+        return DateTime.TryParseExact(PlayerPrefs.GetString(key), "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date) ? date : Convert.ToDateTime(PlayerPrefs.GetString(key));
+    }
+
     public static DateTime fullEnergyRestoreTime
     {
         get
@@ -145,8 +152,7 @@ public class PlayerInfoKeeper
             {
                 PlayerPrefs.SetString("restoreTime", date.ToString("o", CultureInfo.InvariantCulture));
             }
-            //Round-trip text; text saved before in the device's culture is read as it was.
-            return DateTime.TryParseExact(PlayerPrefs.GetString("restoreTime"), "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date) ? date : Convert.ToDateTime(PlayerPrefs.GetString("restoreTime"));
+            return ReadDate("restoreTime");
         }
         set
         {
@@ -347,7 +353,7 @@ public class PlayerInfoKeeper
             var time = DateTime.Now;
             if (PlayerPrefs.HasKey("AdsBlockTime"))
             {
-                time = DateTime.TryParseExact(PlayerPrefs.GetString("AdsBlockTime"), "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time) ? time : Convert.ToDateTime(PlayerPrefs.GetString("AdsBlockTime"));
+                time = ReadDate("AdsBlockTime");
             }
             return time;
         }
