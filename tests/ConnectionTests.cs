@@ -83,10 +83,10 @@ public class ConnectionTests
     // NetworkClient's codes on the menu: not connected (icon), the disconnection window; the first two also disconnect.
     [Theory]
     [InlineData(ErrorCode.None, false)]
-    [InlineData(ErrorCode.YouAreNotExistOnServer, true)]
-    [InlineData(ErrorCode.NoExistingRoomsForThisMap, true)]
-    [InlineData(ErrorCode.DisconnectedByGameTimeOut, false)]
-    [InlineData(ErrorCode.DisconnectedByIdleTimeOut, false)]
+    [InlineData(ErrorCode.ClientIsNotExistOnServerSide, true)]
+    [InlineData(ErrorCode.RoomIsNotExistOrWasDispiosed, true)]
+    [InlineData(ErrorCode.DisconnectedByGameTimeout, false)]
+    [InlineData(ErrorCode.DisconnectedByIdleTimeout, false)]
     public void MenuErrorCodesShowTheDisconnectionWindow(ErrorCode code, bool disconnects)
     {
         using (GameRun game = Menu())
@@ -117,7 +117,7 @@ public class ConnectionTests
         {
             foreach (CharacterSettings settings in Object.FindObjectsOfType(typeof(CharacterSettings)))
                 settings.isAI = true;
-            Alice(game).SendError(ErrorCode.DisconnectedByIdleTimeOut);
+            Alice(game).SendError(ErrorCode.DisconnectedByIdleTimeout);
             game.Until(() => !NetworkingBase.Instance.isConnected && game.Shows("Canvas/LoadingScreeBackground/Text: Loading..."));
             game.Until(() => NetworkingBase.Instance.isConnected);
         }
@@ -131,7 +131,7 @@ public class ConnectionTests
         TestPlayer bob;
         using (GameRun game = Race(out bob))
         {
-            bob.Send(F.someoneFinished, new Message { { 0, 0 }, { 27, 10 }, { 16, 100 } });
+            bob.Send(F.Finish, new Message { { 0, 0 }, { 27, 10 }, { 16, 100 } });
             FinishTheRace();
             game.Until(() => game.Shows("Canvas/GameEnd/MainMenu/Text: Main menu"));
             byte[] initial = new KeyController().currentEncryptionKey;

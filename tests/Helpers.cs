@@ -42,7 +42,7 @@ public class TestPlayer : INetworkPeerListener
     public void Send(F flag, Message message)
     {
         string id = "c0:" + Interlocked.Increment(ref lastId);
-        message[(byte)ParameterCode.Key] = id;
+        message[(byte)ParameterCode.MessageID] = id;
         client.SendEvent(message, flag, id);
     }
 
@@ -74,8 +74,8 @@ public class TestPlayer : INetworkPeerListener
     public int Join(string name, string map = "Track_Test")
     {
         Login(name);
-        Send(F.JoinRandomOrCreateRoom, new Message { { 5, 2 }, { 6, map } });
-        Message response = WaitFor(T.Service, F.JoinRoomResponse);
+        Send(F.JoinRandomRoom, new Message { { 5, 2 }, { 6, map } });
+        Message response = WaitFor(T.Service, F.CreateOrJoinRoom);
         client.InitSessionKey(DataHandler.ToBytes(response[21]));
         return Convert.ToInt32(response[0]);
     }

@@ -29,7 +29,7 @@ public class NetworkBaseTests : IDisposable
 
     private static Dictionary<byte, object> Id(string id)
     {
-        return new Dictionary<byte, object> { { (byte)ParameterCode.Key, id } };
+        return new Dictionary<byte, object> { { (byte)ParameterCode.MessageID, id } };
     }
 
     private static byte[] Seal(object data, MessageTypeFlag type, DataContentFlag flag, byte[] key)
@@ -84,7 +84,7 @@ public class NetworkBaseTests : IDisposable
         GameClient client = new GameClient();
         client.InitializeSocket(listener, "127.0.0.1", server.Port, DataSerializationFlag.JSON);
         Dictionary<byte, object> connect = Id("c0:1");
-        connect.Add((byte)ParameterCode.DeviceID, "device-1");
+        connect.Add((byte)ParameterCode.DeviceId, "device-1");
         connect.Add((byte)ParameterCode.IsBot, false);
         client.SendEvent(connect, DataContentFlag.Connect, "c0:1");
         client.SendEvent(Id("c0:2"), DataContentFlag.Echo, "c0:2");
@@ -106,7 +106,7 @@ public class NetworkBaseTests : IDisposable
         broken[broken.Length - 2] ^= 1;
         fake.Send(broken, from);
         fake.Send(Seal(Id("s3"), MessageTypeFlag.Event, DataContentFlag.Echo, initialKey), from);
-        Assert.Equal("s3", Open(fake.Receive(ref from), initialKey, DataContentFlag.Service_Ack)[26]);
+        Assert.Equal("s3", Open(fake.Receive(ref from), initialKey, DataContentFlag.MessageReceived)[26]);
         ProceedUntil(client, () => listener.received.Count > 0);
         Assert.Equal(new[] { "Event Echo" }, listener.received);
     }
@@ -120,16 +120,16 @@ public class NetworkBaseTests : IDisposable
         Thread.Sleep(250);
         client.Proceed();
         Assert.Equal(first, fake.Receive(ref from));
-        fake.Send(Seal(Id("c0:7"), MessageTypeFlag.Service, DataContentFlag.Service_Ack, initialKey), from);
+        fake.Send(Seal(Id("c0:7"), MessageTypeFlag.Service, DataContentFlag.MessageReceived, initialKey), from);
         // The client handles datagrams in order: the ack of s1 shows that c0:7's ack was handled; a resend of c0:7
         // after that would arrive before the ack of the second s1.
         byte[] echo = Seal(Id("s1"), MessageTypeFlag.Event, DataContentFlag.Echo, initialKey);
         fake.Send(echo, from);
-        Assert.Equal("s1", Open(fake.Receive(ref from), initialKey, DataContentFlag.Service_Ack)[26]);
+        Assert.Equal("s1", Open(fake.Receive(ref from), initialKey, DataContentFlag.MessageReceived)[26]);
         Thread.Sleep(250);
         client.Proceed();
         fake.Send(echo, from);
-        Assert.Equal("s1", Open(fake.Receive(ref from), initialKey, DataContentFlag.Service_Ack)[26]);
+        Assert.Equal("s1", Open(fake.Receive(ref from), initialKey, DataContentFlag.MessageReceived)[26]);
         client.Proceed();
         Assert.Equal(new[] { "Event Echo" }, listener.received);
     }
@@ -143,10 +143,10 @@ public class NetworkBaseTests : IDisposable
         fake.Receive(ref from);
         Dictionary<byte, object> join = Id("s1");
         join.Add((byte)ParameterCode.Token, roomKey);
-        fake.Send(Seal(join, MessageTypeFlag.Service, DataContentFlag.JoinRoomResponse, initialKey), from);
+        fake.Send(Seal(join, MessageTypeFlag.Service, DataContentFlag.CreateOrJoinRoom, initialKey), from);
         byte[] ack = fake.Receive(ref from);
         Assert.False(DataHandler.CheckHash(EncryptionHandler.Decrypt(ack, initialKey)));
-        Assert.Equal("s1", Open(ack, new KeyController().GenerateKey(roomKey), DataContentFlag.Service_Ack)[26]);
+        Assert.Equal("s1", Open(ack, new KeyController().GenerateKey(roomKey), DataContentFlag.MessageReceived)[26]);
 
         client.InitSessionKey(roomKey);
         client.SendEvent(Id("c0:2"), DataContentFlag.Echo, "c0:2");

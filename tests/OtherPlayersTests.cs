@@ -50,13 +50,13 @@ public class OtherPlayersTests
 
     private void SendView(Message listeners)
     {
-        bob.client.SendData(new Message { { 0, bobId }, { 12, listeners } }, F.TransformView);
+        bob.client.SendData(new Message { { 0, bobId }, { 12, listeners } }, F.UserData);
     }
 
     private void Shoot(byte missile, int target)
     {
-        bob.Send(F.AbilityStart, new Message { { 0, bobId }, { 14, (byte)AbilityType.Rocket }, { 2, missile }, { 11, new Message { { 0, At(Me.transform.position.x - 2) } } } });
-        bob.Send(F.AbilityAction, new Message { { 0, bobId }, { 14, (byte)AbilityType.Rocket }, { 2, missile }, { 15, new Message { { 0, target } } } });
+        bob.Send(F.AbilityStartEvent, new Message { { 0, bobId }, { 14, (byte)AbilityType.Rocket }, { 2, missile }, { 11, new Message { { 0, At(Me.transform.position.x - 2) } } } });
+        bob.Send(F.AbilityActionEvent, new Message { { 0, bobId }, { 14, (byte)AbilityType.Rocket }, { 2, missile }, { 15, new Message { { 0, target } } } });
     }
 
     [Fact]
@@ -72,14 +72,14 @@ public class OtherPlayersTests
 
             EngineHost.TypeText("Canvas/Chat/Message", "hi Bob");
             EngineHost.Click("Canvas/Chat/Send");
-            Assert.Equal("hi Bob", (string)bob.WaitFor(T.Event, F.Message)[25]);
-            bob.Send(F.Message, new Message { { 0, bobId }, { 25, "hello" } });
+            Assert.Equal("hi Bob", (string)bob.WaitFor(T.Event, F.ChatMessage)[25]);
+            bob.Send(F.ChatMessage, new Message { { 0, bobId }, { 25, "hello" } });
             Until(() => game.Shows("UserIcon(Clone)/Message/Text: hello") && game.Shows("UserIcon(Clone)/Message/Name: Bob"));
 
             // Bob finishes; at the end of the final countdown the game ends and the finish panel takes the chat.
-            bob.Send(F.someoneFinished, new Message { { 0, bobId }, { 27, 1 }, { 16, 500 } });
+            bob.Send(F.Finish, new Message { { 0, bobId }, { 27, 1 }, { 16, 500 } });
             Until(() => game.Shows("Canvas/GameEnd/Place1/UserName: Bob"));
-            bob.Send(F.Message, new Message { { 0, bobId }, { 25, "gg" } });
+            bob.Send(F.ChatMessage, new Message { { 0, bobId }, { 25, "gg" } });
             Until(() => game.Shows("Canvas/GameEnd/Place1/Comment/Text: gg"));
 
             bob.Send(F.LeaveRoom, new Message());
@@ -96,7 +96,7 @@ public class OtherPlayersTests
             Shoot(0, Me.id);
             Until(() => UnityEngine.Object.FindObjectOfType<Missile>() != null);
             Until(() => Me.GetComponent<ExplosionReceiver>().isKnokedOut && !game.Shows("Lifes/Life2"));
-            bob.Send(F.AbilityStop, new Message { { 0, bobId }, { 14, (byte)AbilityType.Rocket }, { 2, (byte)0 }, { 15, new Message { { 0, -1 } } } });
+            bob.Send(F.AbilityEndEvent, new Message { { 0, bobId }, { 14, (byte)AbilityType.Rocket }, { 2, (byte)0 }, { 15, new Message { { 0, -1 } } } });
             Until(() => UnityEngine.Object.FindObjectOfType<Missile>() == null);
         }
     }
@@ -134,7 +134,7 @@ public class OtherPlayersTests
             Until(() => Me.GetComponent<Character>().state == Character.State.Normal);
             EngineHost.PressKey(KeyCode.Space);
             EngineHost.RunFrames(10);
-            Message data = bob.WaitFor(T.Data, F.TransformView, m => (m[12] as Message).Values.OfType<List<object>>()
+            Message data = bob.WaitFor(T.Data, F.UserData, m => (m[12] as Message).Values.OfType<List<object>>()
                 .Any(sounds => sounds.Contains((int)SoundController.AssetName.jump)));
             Message listeners = data[12] as Message;
             SendView(listeners);
@@ -154,7 +154,7 @@ public class OtherPlayersTests
         using (Start())
         {
             NetworkView view = Players[bobId];
-            (NetworkingBase.Instance as NetworkClient).OnEventReceived(new Message { { 0, bobId }, { 1, "Bob" }, { 23, 2 } }, F.JoinRoom);
+            (NetworkingBase.Instance as NetworkClient).OnEventReceived(new Message { { 0, bobId }, { 1, "Bob" }, { 23, 2 } }, F.JoinTheRoom);
             Assert.Same(view, Players[bobId]);
             Assert.Equal(2, GameManager.Instance.usersHandler.usersLeaderBoard.Count);
         }

@@ -38,7 +38,7 @@ public class PlayAndRoomsTests
     {
         TestPlayer bob = Bob(game);
         bob.Send(DataContentFlag.CreateRoom, new Message { { 5, 2 }, { 6, Map }, { 7, password }, { 8, name } });
-        bob.client.InitSessionKey(DataHandler.ToBytes(bob.WaitFor(MessageTypeFlag.Service, DataContentFlag.JoinRoomResponse)[21]));
+        bob.client.InitSessionKey(DataHandler.ToBytes(bob.WaitFor(MessageTypeFlag.Service, DataContentFlag.CreateOrJoinRoom)[21]));
         return bob;
     }
 
@@ -58,7 +58,7 @@ public class PlayAndRoomsTests
 
             Assert.Equal(new[] { "Alice", "Bob" }, Names());
             Assert.True(NetworkingBase.Instance.me.IsMine);
-            Assert.Equal("Alice", bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.JoinRoom)[1]);
+            Assert.Equal("Alice", bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.JoinTheRoom)[1]);
             bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.RoomIsReady);
             Assert.Equal(4, GameEnergyManager.currentEnergy);
         }
@@ -94,15 +94,15 @@ public class PlayAndRoomsTests
             game.Until(() => SceneManager.GetActiveScene().name == Map && NetworkingBase.Instance.me != null);
 
             TestPlayer bob = Bob(game);
-            bob.Send(DataContentFlag.GetRoomList, new Message { { 6, Map } });
+            bob.Send(DataContentFlag.GetRoomsList, new Message { { 6, Map } });
             Message list = bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.GetRoomsList);
             KeyValuePair<byte, object> room = list.Single(r => r.Value is Message);
             var properties = (Message)room.Value;
             Assert.Equal(new object[] { 1, 2, "Den" }, new[] { properties[4], properties[5], properties[8] }.Select(v => v is string ? v : Convert.ToInt32(v)));
             Assert.False(properties.ContainsKey(7));
 
-            bob.Send(DataContentFlag.JoinRoom, new Message { { 9, (int)room.Key }, { 7, "pw" } });
-            bob.WaitFor(MessageTypeFlag.Service, DataContentFlag.JoinRoomResponse);
+            bob.Send(DataContentFlag.JoinTheRoom, new Message { { 9, (int)room.Key }, { 7, "pw" } });
+            bob.WaitFor(MessageTypeFlag.Service, DataContentFlag.CreateOrJoinRoom);
             game.Until(() => Racing(Map, 2));
             Assert.Contains("Bob", Names());
         }

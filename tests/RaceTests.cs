@@ -107,7 +107,7 @@ public class RaceTests
             Run(() => Me.abilityHandler.usersCurrentAbility != AbilityType.None);
             AbilityType type = Me.abilityHandler.usersCurrentAbility;
             EngineHost.Click("Canvas/InGameUI/Ability");
-            Message start = bob.WaitFor(T.Event, F.AbilityStart);
+            Message start = bob.WaitFor(T.Event, F.AbilityStartEvent);
             Assert.Equal((int)type, Convert.ToInt32(start[14]));
         }
     }

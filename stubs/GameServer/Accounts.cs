@@ -48,7 +48,7 @@ namespace GameServer
 
         private void OnConnect(ServerPeer peer, Dictionary<byte, object> message)
         {
-            string deviceId = Convert.ToString(message[(byte)ParameterCode.DeviceID]);
+            string deviceId = Convert.ToString(message[(byte)ParameterCode.DeviceId]);
             Account account;
             if (!accounts.TryGetValue(deviceId, out account))
             {
@@ -62,7 +62,7 @@ namespace GameServer
         private void OnLogin(ServerPeer peer, Dictionary<byte, object> message)
         {
             peer.account.userName = Convert.ToString(message[(byte)ParameterCode.UserName]);
-            peer.account.modelId = Convert.ToInt32(message[(byte)ParameterCode.AvatarID]);
+            peer.account.modelId = Convert.ToInt32(message[(byte)ParameterCode.ModelID]);
             peer.SendService(DataContentFlag.Login, new Dictionary<byte, object> { { (byte)ParameterCode.UserName, peer.account.userName } });
             RefreshAccount(peer);
         }
@@ -91,10 +91,10 @@ namespace GameServer
             Account account = peer.account;
             switch (dataContentFlag)
             {
-                case DataContentFlag.AttachFacebookIdToCurrentDevice:
+                case DataContentFlag.AttachFacebookID:
                     account.facebookId = Convert.ToString(message[(byte)ParameterCode.FacebookID]);
                     break;
-                case DataContentFlag.DetachFacebookId:
+                case DataContentFlag.DetachFacebookID:
                     account.facebookId = null;
                     break;
                 case DataContentFlag.ResetAccount:
@@ -103,20 +103,20 @@ namespace GameServer
                     account.skins.Clear();
                     RefreshAccount(peer);
                     break;
-                case DataContentFlag.RefreshCommonLeaderboard:
+                case DataContentFlag.CommonLeaderboard:
                     peer.SendService(dataContentFlag, new Dictionary<byte, object> { { (byte)ParameterCode.CommonLeaderboard, Leaderboard(accounts.Values) } });
                     break;
-                case DataContentFlag.RefreshFriendsLeaderboard:
-                    List<string> friends = (message[(byte)ParameterCode.FriendsFacebookIds] as List<object>).ConvertAll(Convert.ToString);
+                case DataContentFlag.FriendsLeaderboard:
+                    List<string> friends = (message[(byte)ParameterCode.FriendsList] as List<object>).ConvertAll(Convert.ToString);
                     IEnumerable<Account> board = accounts.Values.Where(a => a == account || (a.facebookId != null && friends.Contains(a.facebookId)));
                     peer.SendService(dataContentFlag, new Dictionary<byte, object> { { (byte)ParameterCode.FriendsLeaderboard, Leaderboard(board) } });
                     break;
-                case DataContentFlag.RecieveCoinsReward:
-                    account.coins += Convert.ToInt32(message[(byte)ParameterCode.RewardValue]);
+                case DataContentFlag.AddCoins:
+                    account.coins += Convert.ToInt32(message[(byte)ParameterCode.Coins]);
                     RefreshUserData(peer);
                     break;
-                case DataContentFlag.RecieveSkinReward:
-                    AddSkin(account, Convert.ToString(message[(byte)ParameterCode.AvatarID]));
+                case DataContentFlag.AddSkin:
+                    AddSkin(account, Convert.ToString(message[(byte)ParameterCode.ModelID]));
                     RefreshPurchases(peer);
                     break;
                 case DataContentFlag.TransactionPauseStarted:

@@ -18,7 +18,7 @@ namespace GameServer
             }
             if (peer.account == null)
             {
-                peer.SendError(ErrorCode.YouAreNotExistOnServer);
+                peer.SendError(ErrorCode.ClientIsNotExistOnServerSide);
                 return;
             }
             switch (dataContentFlag)
@@ -29,25 +29,25 @@ namespace GameServer
                 case DataContentFlag.LogOut:
                     LeaveRoom(peer);
                     return;
-                case DataContentFlag.JoinRandomOrCreateRoom:
+                case DataContentFlag.JoinRandomRoom:
                     JoinRandomOrCreateRoom(peer, message);
                     return;
                 case DataContentFlag.CreateRoom:
-                    JoinRoom(peer, CreateRoom(Convert.ToString(message[(byte)ParameterCode.Map]), Convert.ToInt32(message[(byte)ParameterCode.MaxPlayers]),
+                    JoinRoom(peer, CreateRoom(Convert.ToString(message[(byte)ParameterCode.RoomTrackName]), Convert.ToInt32(message[(byte)ParameterCode.MaxPlayers]),
                         Convert.ToString(message[(byte)ParameterCode.RoomName]), Convert.ToString(message[(byte)ParameterCode.RoomPassword])));
                     return;
-                case DataContentFlag.JoinRoom:
+                case DataContentFlag.JoinTheRoom:
                     Room room;
                     if (rooms.TryGetValue(Convert.ToInt32(message[(byte)ParameterCode.RoomId]), out room) && room.IsOpen
                         && room.password == Convert.ToString(message[(byte)ParameterCode.RoomPassword]))
                         JoinRoom(peer, room);
                     else
-                        peer.SendError(ErrorCode.NoExistingRoomsForThisMap);
+                        peer.SendError(ErrorCode.RoomIsNotExistOrWasDispiosed);
                     return;
-                case DataContentFlag.GetRoomList:
+                case DataContentFlag.GetRoomsList:
                     SendRoomsList(peer, message);
                     return;
-                case DataContentFlag.FindRoom:
+                case DataContentFlag.FindFreeRoom:
                     FindRoom(peer, message);
                     return;
             }
@@ -57,11 +57,11 @@ namespace GameServer
                 return;
             }
             // In a room: relays, keyed by the sender's member id.
-            if (message.ContainsKey((byte)ParameterCode.Id))
-                message[(byte)ParameterCode.Id] = peer.memberId;
+            if (message.ContainsKey((byte)ParameterCode.UserID))
+                message[(byte)ParameterCode.UserID] = peer.memberId;
             switch (dataContentFlag)
             {
-                case DataContentFlag.TransformView:
+                case DataContentFlag.UserData:
                     RelayViewData(peer, message);
                     break;
                 case DataContentFlag.LeaveRoom:
@@ -69,23 +69,23 @@ namespace GameServer
                     if (!peer.isDisqualified)
                         LeaveRoom(peer);
                     break;
-                case DataContentFlag.AbilityStart:
-                case DataContentFlag.AbilityAction:
-                case DataContentFlag.AbilityStop:
-                case DataContentFlag.ReportImmortalityTimeEnd:
-                case DataContentFlag.ObstacleInteract:
+                case DataContentFlag.AbilityStartEvent:
+                case DataContentFlag.AbilityActionEvent:
+                case DataContentFlag.AbilityEndEvent:
+                case DataContentFlag.UserImmortality:
+                case DataContentFlag.ObstacleInteractEvent:
                     SendToRoom(peer.room, peer, dataContentFlag, message);
                     break;
-                case DataContentFlag.Message:
+                case DataContentFlag.ChatMessage:
                     SendToRoom(peer.room, null, dataContentFlag, message);
                     break;
-                case DataContentFlag.PlayerDisqualified:
+                case DataContentFlag.PlayersDisqalificationEvent:
                     OnDisqualified(peer, message);
                     break;
-                case DataContentFlag.CheckPointChecked:
+                case DataContentFlag.UserHitCheckPoint:
                     OnCheckPoint(peer, message);
                     break;
-                case DataContentFlag.someoneFinished:
+                case DataContentFlag.Finish:
                     OnFinish(peer, message);
                     break;
                 default:

@@ -57,7 +57,7 @@ namespace GameServer
         private void JoinRandomOrCreateRoom(ServerPeer peer, Dictionary<byte, object> message)
         {
             int maxPlayers = Convert.ToInt32(message[(byte)ParameterCode.MaxPlayers]);
-            string map = Convert.ToString(message[(byte)ParameterCode.Map]);
+            string map = Convert.ToString(message[(byte)ParameterCode.RoomTrackName]);
             Room room = rooms.Values.FirstOrDefault(r => r.IsOpen && r.map == map && r.maxPlayers == maxPlayers && r.password == "");
             if (room == null)
                 room = CreateRoom(map, maxPlayers, "", "");
@@ -83,7 +83,7 @@ namespace GameServer
                 members.Add((byte)member.memberId, new Dictionary<byte, object>
                 {
                     { (byte)ParameterCode.UserName, member.account.userName }, { (byte)ParameterCode.ModelID, member.account.modelId },
-                    { (byte)ParameterCode.ActiveAbilities, new Dictionary<byte, object>() },
+                    { (byte)ParameterCode.AbilityData, new Dictionary<byte, object>() },
                 });
             }
             peer.room = room;
@@ -93,14 +93,14 @@ namespace GameServer
             peer.finishOrder = -1;
             peer.isLateFinish = false;
             peer.isDisqualified = false;
-            peer.SendService(DataContentFlag.JoinRoomResponse, new Dictionary<byte, object>
+            peer.SendService(DataContentFlag.CreateOrJoinRoom, new Dictionary<byte, object>
             {
-                { (byte)ParameterCode.Id, peer.memberId }, { (byte)ParameterCode.UserList, members }, { (byte)ParameterCode.Token, room.key },
+                { (byte)ParameterCode.UserID, peer.memberId }, { (byte)ParameterCode.UserList, members }, { (byte)ParameterCode.Token, room.key },
             });
             peer.InitSessionKey(room.key);
-            SendToRoom(room, peer, DataContentFlag.JoinRoom, new Dictionary<byte, object>
+            SendToRoom(room, peer, DataContentFlag.JoinTheRoom, new Dictionary<byte, object>
             {
-                { (byte)ParameterCode.Id, peer.memberId }, { (byte)ParameterCode.UserName, peer.account.userName }, { (byte)ParameterCode.ModelID, peer.account.modelId },
+                { (byte)ParameterCode.UserID, peer.memberId }, { (byte)ParameterCode.UserName, peer.account.userName }, { (byte)ParameterCode.ModelID, peer.account.modelId },
             });
             room.members.Add(peer);
             if (room.members.Count == room.maxPlayers)
@@ -117,7 +117,7 @@ namespace GameServer
                 return;
             room.members.Remove(peer);
             peer.room = null;
-            SendToRoom(room, null, DataContentFlag.LeaveRoom, new Dictionary<byte, object> { { (byte)ParameterCode.Id, peer.memberId } });
+            SendToRoom(room, null, DataContentFlag.LeaveRoom, new Dictionary<byte, object> { { (byte)ParameterCode.UserID, peer.memberId } });
             if (room.members.Count == 0 && !room.isOver)
                 rooms.Remove(room.id);
             else
@@ -128,7 +128,7 @@ namespace GameServer
         // stays here: a join checks it.
         private void SendRoomsList(ServerPeer peer, Dictionary<byte, object> message)
         {
-            string map = Convert.ToString(message[(byte)ParameterCode.Map]);
+            string map = Convert.ToString(message[(byte)ParameterCode.RoomTrackName]);
             Dictionary<byte, object> list = new Dictionary<byte, object>();
             foreach (Room room in rooms.Values.Where(r => r.IsOpen && r.map == map).Take(10))
             {
@@ -148,10 +148,10 @@ namespace GameServer
             Dictionary<byte, object> answer = new Dictionary<byte, object>();
             if (room != null)
             {
-                answer.Add((byte)ParameterCode.Map, room.map);
+                answer.Add((byte)ParameterCode.RoomTrackName, room.map);
                 answer.Add((byte)ParameterCode.RoomId, room.id);
             }
-            peer.SendEvent(DataContentFlag.FindRoom, answer);
+            peer.SendEvent(DataContentFlag.FindFreeRoom, answer);
         }
 
         private static void SendToRoom(Room room, ServerPeer except, DataContentFlag dataContentFlag, Dictionary<byte, object> message)
@@ -185,16 +185,16 @@ namespace GameServer
                 .ThenByDescending(m => m.distance).ToList().IndexOf(peer);
             Dictionary<byte, object> relay = new Dictionary<byte, object>
             {
-                { (byte)ParameterCode.Id, peer.memberId }, { (byte)ParameterCode.ListenerData, viewData }, { (byte)ParameterCode.PlayerTrackLenght, place },
+                { (byte)ParameterCode.UserID, peer.memberId }, { (byte)ParameterCode.ListenerData, viewData }, { (byte)ParameterCode.PlayerTrackLenght, place },
             };
             foreach (ServerPeer member in room.members)
             {
                 if (member != peer)
-                    member.SendData(DataContentFlag.TransformView, relay);
+                    member.SendData(DataContentFlag.UserData, relay);
             }
             // Alone in the room, the player still needs in-room traffic for its receive time-out; no listener matches {}.
             if (room.members.Count == 1)
-                peer.SendData(DataContentFlag.TransformView, new Dictionary<byte, object> { { (byte)ParameterCode.Id, peer.memberId }, { (byte)ParameterCode.ListenerData, new Dictionary<byte, object>() } });
+                peer.SendData(DataContentFlag.UserData, new Dictionary<byte, object> { { (byte)ParameterCode.UserID, peer.memberId }, { (byte)ParameterCode.ListenerData, new Dictionary<byte, object>() } });
         }
 
         private void OnCheckPoint(ServerPeer peer, Dictionary<byte, object> message)
@@ -203,14 +203,14 @@ namespace GameServer
             if (room.isRushTime)
                 return;
             room.isRushTime = true;
-            room.rushTimeEnd = DateTime.UtcNow.AddSeconds(Convert.ToInt32(message[(byte)ParameterCode.StartRushTime]));
-            SendToRoom(room, null, DataContentFlag.BeginRushTime, new Dictionary<byte, object>());
+            room.rushTimeEnd = DateTime.UtcNow.AddSeconds(Convert.ToInt32(message[(byte)ParameterCode.RushTimeSeconds]));
+            SendToRoom(room, null, DataContentFlag.StartRushTime, new Dictionary<byte, object>());
         }
 
         private void OnDisqualified(ServerPeer peer, Dictionary<byte, object> message)
         {
-            int playerId = Convert.ToInt32(message[(byte)ParameterCode.DisqualifiedPlayer]);
-            SendToRoom(peer.room, peer, DataContentFlag.PlayerDisqualified, new Dictionary<byte, object> { { (byte)ParameterCode.DisqualifiedPlayer, playerId } });
+            int playerId = Convert.ToInt32(message[(byte)ParameterCode.PlayersDisqalification]);
+            SendToRoom(peer.room, peer, DataContentFlag.PlayersDisqalificationEvent, new Dictionary<byte, object> { { (byte)ParameterCode.PlayersDisqalification, playerId } });
             ServerPeer player = peer.room.members.Find(m => m.memberId == playerId);
             if (player != null)
                 player.isDisqualified = true;
@@ -226,12 +226,12 @@ namespace GameServer
                 return;
             peer.finishOrder = room.finishedCount++;
             peer.isLateFinish = room.isCountdownOver;
-            peer.reportedDistance = Convert.ToInt32(message[(byte)ParameterCode.Distance]);
-            SendToRoom(room, peer, DataContentFlag.someoneFinished, new Dictionary<byte, object> { { (byte)ParameterCode.Id, peer.memberId } });
+            peer.reportedDistance = Convert.ToInt32(message[(byte)ParameterCode.PlayerTrackLenght]);
+            SendToRoom(room, peer, DataContentFlag.Finish, new Dictionary<byte, object> { { (byte)ParameterCode.UserID, peer.memberId } });
             if (peer.finishOrder == 0)
             {
-                room.countdownEnd = DateTime.UtcNow.AddSeconds(Convert.ToInt32(message[(byte)ParameterCode.FinalCountdownTime]));
-                SendToRoom(room, null, DataContentFlag.FinalCoundownStart, new Dictionary<byte, object>());
+                room.countdownEnd = DateTime.UtcNow.AddSeconds(Convert.ToInt32(message[(byte)ParameterCode.FinalCoundownSeconds]));
+                SendToRoom(room, null, DataContentFlag.StartFinalCountdown, new Dictionary<byte, object>());
             }
             CheckEndOfGame(room);
         }
@@ -242,7 +242,7 @@ namespace GameServer
                 return;
             List<ServerPeer> order = room.members.OrderBy(m => m.isDisqualified).ThenBy(m => m.isLateFinish)
                 .ThenBy(m => m.isLateFinish ? -m.reportedDistance : m.finishOrder).ToList();
-            SendToRoom(room, null, DataContentFlag.ServerForceGameEnd, new Dictionary<byte, object>
+            SendToRoom(room, null, DataContentFlag.EndOfGame, new Dictionary<byte, object>
             {
                 { (byte)ParameterCode.RoomLeaderboard, order.Select(m => m.memberId).ToArray() },
             });
@@ -269,7 +269,7 @@ namespace GameServer
                 if (room.finishedCount > 0 && !room.isCountdownOver && now >= room.countdownEnd)
                 {
                     room.isCountdownOver = true;
-                    SendToRoom(room, null, DataContentFlag.FinalCoundownEnd, new Dictionary<byte, object>());
+                    SendToRoom(room, null, DataContentFlag.EndFinalCountdown, new Dictionary<byte, object>());
                 }
                 if (room.isRushTime && now >= room.rushTimeEnd)
                 {

@@ -110,14 +110,14 @@ namespace GameServer
             object messageId;
             if (isReliable && message != null && message.TryGetValue(0x1a, out messageId))
             {
-                if (dataContentFlag == DataContentFlag.Service_Ack)
+                if (dataContentFlag == DataContentFlag.MessageReceived)
                 {
                     reliableMessagesHandler.MarkAsReceived(messageId.ToString());
                     return;
                 }
                 // Every copy is acked (sent once: acks are not acked); only the first is delivered. Client ids repeat
                 // within a millisecond, so the flag is part of the handled-id key.
-                SendMessage(new Dictionary<byte, object> { { 0x1a, messageId } }, MessageTypeFlag.Service, DataContentFlag.Service_Ack, null, null);
+                SendMessage(new Dictionary<byte, object> { { 0x1a, messageId } }, MessageTypeFlag.Service, DataContentFlag.MessageReceived, null, null);
                 string handledId = messageId + "/" + (byte)dataContentFlag;
                 if (!reliableMessagesHandler.IsUnhandledMessage(handledId))
                     return;

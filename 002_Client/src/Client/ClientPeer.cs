@@ -48,14 +48,14 @@ namespace Client
 
         protected void SendConnect()
         {
-            byte[] data = DataHandler.Serialize("", Serialization.MessageTypeFlag.Service, Serialization.DataContentFlag.Service_Connect);
+            byte[] data = DataHandler.Serialize("", Serialization.MessageTypeFlag.Service, Serialization.DataContentFlag.Connect);
             data = EncryptionHandler.Encrypt(data, base.keyController.currentEncryptionKey);
             DataSender.Send(data, base.endPoint);
         }
 
         public void SendDisconnect()
         {
-            byte[] data = DataHandler.Serialize("", Serialization.MessageTypeFlag.Service, Serialization.DataContentFlag.Service_Disconnect);
+            byte[] data = DataHandler.Serialize("", Serialization.MessageTypeFlag.Service, Serialization.DataContentFlag.Disconnect);
             data = EncryptionHandler.Encrypt(data, base.keyController.currentEncryptionKey);
             DataSender.Send(data, base.endPoint);
         }
@@ -118,7 +118,7 @@ namespace Client
                     Dictionary<byte, object> dictArray = deserialized as Dictionary<byte, object>;
                     string messageId = dictArray[0x1a].ToString();
 
-                    if (dataContentFlag == Serialization.DataContentFlag.Service_Ack)
+                    if (dataContentFlag == Serialization.DataContentFlag.MessageReceived)
                     {
                         base.reliableMessagesHandler.MarkAsReceived(messageId);
                         return null;
@@ -142,11 +142,11 @@ namespace Client
                     {
                         base.reliableMessagesHandler.TryAddMessage(new byte[0], messageId);
                         base.reliableMessagesHandler.MarkAsReceived(messageId);
-                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.Service_Ack, messageId, encrKey);
+                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.MessageReceived, messageId, encrKey);
                     }
                     else
                     {
-                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.Service_Ack, messageId, encrKey);
+                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.MessageReceived, messageId, encrKey);
                         return null;
                     }
                 }

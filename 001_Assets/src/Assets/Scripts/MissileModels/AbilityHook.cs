@@ -88,7 +88,7 @@ public class AbilityHook : AbilityBehaviour
 
         if (initiatorTransform.position == destination)
         {
-            NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.TargetID, -1 } });
+            NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, -1 } });
             Destroy();
         }
     }
@@ -121,7 +121,7 @@ public class AbilityHook : AbilityBehaviour
         if (trailEndPoint.magnitude > shootDistance)
         {
             SendAbilityAnaliticsEvent(abilityType, AbilityView.AbilityCollisionType.Empty);
-            NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.TargetID, -1 } });
+            NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, -1 } });
             Destroy();
         }
     }
@@ -189,7 +189,7 @@ public class AbilityHook : AbilityBehaviour
                 s.ReceiveExplosion(Vector3.zero, 0);
         }
 
-        Dictionary<byte, object> eventData = new Dictionary<byte, object>() { { (byte)ParameterCode.TargetID, targetUserId } };
+        Dictionary<byte, object> eventData = new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, targetUserId } };
         NetworkingBase.Instance.SendAbilityAction(abilityType, (byte)ListenerID, eventData);
         SendAbilityAnaliticsEvent(abilityType, resultCollision);
     }
@@ -197,7 +197,7 @@ public class AbilityHook : AbilityBehaviour
     protected virtual void OnTimeExpired()
     {
         Destroy();
-        NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.TargetID, -1 } });
+        NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, -1 } });
     }
 
     public override object GetData()

@@ -150,14 +150,14 @@ public class AbilityLauncher : AbilityBehaviour, IAbilityListContainer
     public override void ReceiveAction(Dictionary<byte, object> parameters)
     {
         byte listenerID = Convert.ToByte(parameters[(byte)ParameterCode.ListenerID]);
-        int targetID = Convert.ToInt32(parameters[(byte)ParameterCode.TargetID]);
+        int targetID = Convert.ToInt32(parameters[(byte)ParameterCode.UserID]);
 
         if (!listeners.ContainsKey(listenerID))
             return;
 
-        if (parameters.ContainsKey((byte)ParameterCode.Data))
+        if (parameters.ContainsKey((byte)ParameterCode.TransformData))
         {
-            object data = parameters[(byte)ParameterCode.Data];
+            object data = parameters[(byte)ParameterCode.TransformData];
             listeners[listenerID].ReceiveData(data);
         }
 

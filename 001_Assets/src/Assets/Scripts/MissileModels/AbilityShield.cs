@@ -68,7 +68,7 @@ public class AbilityShield : Missile
 
     public override void ReceiveAction(Dictionary<byte, object> parameters)
     {
-        int targetID = Convert.ToInt32(parameters[(byte)ParameterCode.TargetID]);
+        int targetID = Convert.ToInt32(parameters[(byte)ParameterCode.UserID]);
 
         if (targetID == NetworkingBase.Instance.me.id)
         {
@@ -100,7 +100,7 @@ public class AbilityShield : Missile
             int targetUserId = -1;
             Dictionary<byte, object> eventData = new Dictionary<byte, object>();
             targetUserId = other.GetComponent<NetworkView>().id;
-            eventData.Add((byte)ParameterCode.TargetID, targetUserId);
+            eventData.Add((byte)ParameterCode.UserID, targetUserId);
             NetworkingBase.Instance.SendAbilityAction(abilityType, (byte)ListenerID, eventData);
         }
     }

@@ -52,8 +52,8 @@ public class AbilityTeleport : Missile
     private void Teleport()
     {
         Dictionary<byte, object> eventData = new Dictionary<byte, object>();
-        eventData.Add((byte)ParameterCode.TargetID, -1);
-        eventData.Add((byte)ParameterCode.Data, GetData(targetPosition, Quaternion.identity));
+        eventData.Add((byte)ParameterCode.UserID, -1);
+        eventData.Add((byte)ParameterCode.TransformData, GetData(targetPosition, Quaternion.identity));
         NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, eventData);
         Destroy();
     }

@@ -61,7 +61,7 @@ public class AbilityTornado : Missile
 
     public override void ReceiveAction(Dictionary<byte, object> parameters)
     {
-        int targetID = Convert.ToInt32(parameters[(byte)ParameterCode.TargetID]);
+        int targetID = Convert.ToInt32(parameters[(byte)ParameterCode.UserID]);
 
         if (targetID == NetworkingBase.Instance.me.id)
         {
@@ -113,7 +113,7 @@ public class AbilityTornado : Missile
                     s.ReceiveExplosion(Vector3.zero, 0);
             }
 
-            Dictionary<byte, object> eventData = new Dictionary<byte, object>() { { (byte)ParameterCode.TargetID, targetUserId } };
+            Dictionary<byte, object> eventData = new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, targetUserId } };
             NetworkingBase.Instance.SendAbilityAction(abilityType, (byte)ListenerID, eventData);
             resultCollision = AbilityView.AbilityCollisionType.Character;
         }

@@ -65,7 +65,7 @@ public class Missile : AbilityBehaviour
 
     protected void SendStop()
     {
-        NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.TargetID, -1 } });
+        NetworkingBase.Instance.SendAbilityStop(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, -1 } });
     }
 
     public override void ReceiveAction(Dictionary<byte, object> parameters)
@@ -97,7 +97,7 @@ public class Missile : AbilityBehaviour
             if (targetUserId == NetworkingBase.Instance.me.id)
                 ReceiveAbitityHit(this);
             else
-                NetworkingBase.Instance.SendAbilityAction(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.TargetID, targetUserId } });
+                NetworkingBase.Instance.SendAbilityAction(abilityType, (byte)ListenerID, new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, targetUserId } });
 
             resultCollision = AbilityView.AbilityCollisionType.Character;
         }

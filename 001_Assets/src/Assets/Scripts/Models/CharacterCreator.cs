@@ -33,7 +33,7 @@ public class CharacterCreator : MonoBehaviour
         {
             int idEnemy = Convert.ToInt32(player.Key);
             var playerCache = player.Value as Dictionary<byte, object>;
-            var nickname = (string) playerCache[(byte) ParameterCode.UserData];
+            var nickname = (string) playerCache[(byte) ParameterCode.UserName];
 
             var view = CreateCharacter(idEnemy, nickname);
             players.Add(idEnemy, view);
@@ -46,9 +46,9 @@ public class CharacterCreator : MonoBehaviour
 
     public void CreateOtherCharacter(Dictionary<byte, object> parameters)
     {
-        int idEnemy = Convert.ToInt32(parameters[(byte) ParameterCode.MemberId]);
-        string nikname = Convert.ToString(parameters[(byte) ParameterCode.UserData]);
-        int enemyAvatarId = Convert.ToInt32(parameters[(byte) ParameterCode.AvatarId]);
+        int idEnemy = Convert.ToInt32(parameters[(byte) ParameterCode.UserID]);
+        string nikname = Convert.ToString(parameters[(byte) ParameterCode.UserName]);
+        int enemyAvatarId = Convert.ToInt32(parameters[(byte) ParameterCode.ModelID]);
 
         var view = CreateCharacter(idEnemy, nikname);
         view.transform.Find("ModelView").GetComponent<ModelView>().SetAvatar(enemyAvatarId);
@@ -77,7 +77,7 @@ public class CharacterCreator : MonoBehaviour
             GameLogger.WriteLog(string.Format("userId: {0}", userId));
             if (players[userId].listeners[i] is AbilityView)
             {
-                var avatarId = Convert.ToInt32(playerCache[(byte)ParameterCode.AvatarId]);
+                var avatarId = Convert.ToInt32(playerCache[(byte)ParameterCode.ModelID]);
                 players[userId].transform.Find("ModelView").GetComponent<ModelView>().SetAvatar(avatarId);
 
                 foreach (var k in playerCache)
@@ -85,7 +85,7 @@ public class CharacterCreator : MonoBehaviour
                     GameLogger.WriteLog(string.Format("K: {0} V: {1}", k.Key, k.Value));
                 }
 
-                var abilityContainer = playerCache[(byte)ParameterCode.ActiveAbilities] as Dictionary<byte, object>;
+                var abilityContainer = playerCache[(byte)ParameterCode.AbilityData] as Dictionary<byte, object>;
                 foreach (var t in abilityContainer)
                 {
                     var type = (AbilityType)t.Key;

@@ -51,7 +51,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
             PlayerInfoKeeper.userName = StartArgumentsHolder.botName;
         }
 
-        var eventData = new Dictionary<byte, object> {{(byte)ParameterCode.Key, messageKey },{ (byte)ParameterCode.DeviceID, deviceId },{ (byte)ParameterCode.IsBot, isBot } };
+        var eventData = new Dictionary<byte, object> {{(byte)ParameterCode.MessageID, messageKey },{ (byte)ParameterCode.DeviceId, deviceId },{ (byte)ParameterCode.IsBot, isBot } };
 
         network.SendEvent(eventData, DataContentFlag.Connect, messageKey);
 	}
@@ -80,9 +80,9 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
     public override void SendLogOut()
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.LogOutRoom, messageKey);
+        network.SendEvent(eventData, DataContentFlag.LogOut, messageKey);
 
         network.ClearMessagesCache();
 
@@ -94,9 +94,9 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
     public override void SendDisconnect()
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.DisconnectFromGame, messageKey);
+        network.SendEvent(eventData, DataContentFlag.Disconnect, messageKey);
 
         network.ClearMessagesCache();
 
@@ -109,7 +109,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
     public override void Login(string name)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.UserName, name }, { (byte)ParameterCode.AvatarID, PlayerInfoKeeper.avatarId }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.UserName, name }, { (byte)ParameterCode.ModelID, PlayerInfoKeeper.avatarId }, { (byte)ParameterCode.MessageID, messageKey } };
 
         network.SendEvent(eventData, DataContentFlag.Login, messageKey);
 	}
@@ -117,16 +117,16 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
     public override void JoinRandomOrCreateRoom()
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MaxPlayers, PlayerInfoKeeper.tutorial ? Singleton<SettingsManager>.Instance.roomSettings.maxPlayers : 1 }, {(byte)ParameterCode.Map, Singleton<SettingsManager>.Instance.roomSettings.mapName } , { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MaxPlayers, PlayerInfoKeeper.tutorial ? Singleton<SettingsManager>.Instance.roomSettings.maxPlayers : 1 }, {(byte)ParameterCode.RoomTrackName, Singleton<SettingsManager>.Instance.roomSettings.mapName } , { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.JoinRandomOrCreateRoom, messageKey);
+        network.SendEvent(eventData, DataContentFlag.JoinRandomRoom, messageKey);
     }
 
     public override void CreateRoom(Dictionary<byte, object> parameters)
     {
         string messageKey = GenerateMessageKey();
 
-        parameters.Add((byte)ParameterCode.Key, messageKey);
+        parameters.Add((byte)ParameterCode.MessageID, messageKey);
 
         network.SendEvent(parameters, DataContentFlag.CreateRoom, messageKey);
     }
@@ -134,32 +134,32 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
     public override void JoinRoom(Dictionary<byte, object> roomData)
     {
         string messageKey = GenerateMessageKey();
-        roomData.Add((byte)ParameterCode.Key, messageKey);
+        roomData.Add((byte)ParameterCode.MessageID, messageKey);
 
-        network.SendEvent(roomData, DataContentFlag.JoinRoom, messageKey);
+        network.SendEvent(roomData, DataContentFlag.JoinTheRoom, messageKey);
     }
 
     public override void GetRoomsList(string trackName)
     {
         string messageKey = GenerateMessageKey();
 
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Map, trackName}, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.RoomTrackName, trackName}, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.GetRoomList, messageKey);
+        network.SendEvent(eventData, DataContentFlag.GetRoomsList, messageKey);
     }
 
     public override void SendFindRoom(List<string> mapsPool)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MapsPool, mapsPool }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MapsPool, mapsPool }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.FindRoom, messageKey);
+        network.SendEvent(eventData, DataContentFlag.FindFreeRoom, messageKey);
 	}
 
     public override void LeaveRoom()
     {
         string messageKey = GenerateMessageKey();
-        network.SendEvent(new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } }, DataContentFlag.LeaveRoom, messageKey);
+        network.SendEvent(new Dictionary<byte, object> { { (byte)ParameterCode.MessageID, messageKey } }, DataContentFlag.LeaveRoom, messageKey);
 	}
 
     public override void SendAbilityStart(AbilityType abilityType, byte abilityListenerId)
@@ -168,86 +168,86 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
 
         Dictionary<byte, object> eventData = new Dictionary<byte, object>();
         eventData.Add((byte)ParameterCode.AbilityType, (byte)abilityType);
-        eventData.Add((byte)ParameterCode.AbilityListener, abilityListenerId);
+        eventData.Add((byte)ParameterCode.ListenerID, abilityListenerId);
 
         Dictionary<byte, object> positionData = new Dictionary<byte, object>();
         positionData.Add(abilityListenerId, me.GetComponent<TransformView>().GetData());
-        eventData.Add((byte)ParameterCode.TransformView, positionData);
+        eventData.Add((byte)ParameterCode.TransformData, positionData);
 
-        eventData.Add((byte)ParameterCode.Id, me.id);
-        eventData.Add((byte)ParameterCode.Key, messageKey);
+        eventData.Add((byte)ParameterCode.UserID, me.id);
+        eventData.Add((byte)ParameterCode.MessageID, messageKey);
 
-        network.SendEvent(eventData, DataContentFlag.AbilityStart, messageKey);
+        network.SendEvent(eventData, DataContentFlag.AbilityStartEvent, messageKey);
     }
 
     public override void SendAbilityAction(AbilityType abilityType, byte abilityListenerId, Dictionary<byte, object> parameters)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.AbilityType, (byte)abilityType }, { (byte)ParameterCode.AbilityListener, abilityListenerId }, { (byte)ParameterCode.AbilityParameters, parameters }, { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.AbilityType, (byte)abilityType }, { (byte)ParameterCode.ListenerID, abilityListenerId }, { (byte)ParameterCode.AbilityData, parameters }, { (byte)ParameterCode.UserID, me.id }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.AbilityAction, messageKey);
+        network.SendEvent(eventData, DataContentFlag.AbilityActionEvent, messageKey);
     }
 
     public override void SendImmortalityTimeEnd(float endTime)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.AbilityParameters, endTime }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.UserID, me.id }, { (byte)ParameterCode.AbilityData, endTime }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.ReportImmortalityTimeEnd, messageKey);
+        network.SendEvent(eventData, DataContentFlag.UserImmortality, messageKey);
     }
 
     public override void SendAbilityStop(AbilityType abilityType, byte abilityListenerId, Dictionary<byte, object> parameters)
     {
         string messageKey = GenerateMessageKey();
-        Dictionary<byte, object> eventData = new Dictionary<byte, object> { { (byte)ParameterCode.AbilityType, (byte)abilityType }, { (byte)ParameterCode.AbilityListener, abilityListenerId }, { (byte)ParameterCode.AbilityParameters, parameters }, { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.Key, messageKey } };
+        Dictionary<byte, object> eventData = new Dictionary<byte, object> { { (byte)ParameterCode.AbilityType, (byte)abilityType }, { (byte)ParameterCode.ListenerID, abilityListenerId }, { (byte)ParameterCode.AbilityData, parameters }, { (byte)ParameterCode.UserID, me.id }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.AbilityStop, messageKey);
+        network.SendEvent(eventData, DataContentFlag.AbilityEndEvent, messageKey);
     }
 
     public override void SendCheckPointEvent()
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.StartRushTime, Singleton<SettingsManager>.Instance.roomSettings.rushTimeSeconds }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.RushTimeSeconds, Singleton<SettingsManager>.Instance.roomSettings.rushTimeSeconds }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.CheckPointChecked, messageKey);
+        network.SendEvent(eventData, DataContentFlag.UserHitCheckPoint, messageKey);
     }
 
     public override void SendChatMessage(string message)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Id, me.id} ,{ (byte)ParameterCode.Message, message }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.UserID, me.id} ,{ (byte)ParameterCode.ChatMessage, message }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.Message, messageKey);
+        network.SendEvent(eventData, DataContentFlag.ChatMessage, messageKey);
     }
 
     public override void SendObstacleInteraction(Dictionary<byte, object> data)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Obstacle, data }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.ObstacleInteractData, data }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.ObstacleInteract, messageKey);
+        network.SendEvent(eventData, DataContentFlag.ObstacleInteractEvent, messageKey);
     }
 
     public override void SendPlayerDisqualified(int playerId)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.DisqualifiedPlayer, playerId }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.PlayersDisqalification, playerId }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.PlayerDisqualified, messageKey);
+        network.SendEvent(eventData, DataContentFlag.PlayersDisqalificationEvent, messageKey);
     }
 
     public override void SendFinishEvent()
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Id, me.id }, { (byte)ParameterCode.FinalCountdownTime, Singleton<SettingsManager>.Instance.roomSettings.finalCountdownSeconds }, { (byte)ParameterCode.Distance, me.GetComponent<Character>().currentDistance }, { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.UserID, me.id }, { (byte)ParameterCode.FinalCoundownSeconds, Singleton<SettingsManager>.Instance.roomSettings.finalCountdownSeconds }, { (byte)ParameterCode.PlayerTrackLenght, me.GetComponent<Character>().currentDistance }, { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.someoneFinished, messageKey);
+        network.SendEvent(eventData, DataContentFlag.Finish, messageKey);
     }
 
     protected override void SendEcho()
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MessageID, messageKey } };
 
         network.SendEvent(eventData, DataContentFlag.Echo, messageKey);
     }
@@ -260,17 +260,17 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
     public override void AttachFacebookIdToCurrentDevice(string facebookId)
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey }, { (byte)ParameterCode.FacebookID, facebookId } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MessageID, messageKey }, { (byte)ParameterCode.FacebookID, facebookId } };
 
-        network.SendEvent(eventData, DataContentFlag.AttachFacebookIdToCurrentDevice, messageKey);
+        network.SendEvent(eventData, DataContentFlag.AttachFacebookID, messageKey);
     }
 
     public override void DetachFacebookId()
     {
         string messageKey = GenerateMessageKey();
-        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.Key, messageKey } };
+        var eventData = new Dictionary<byte, object> { { (byte)ParameterCode.MessageID, messageKey } };
 
-        network.SendEvent(eventData, DataContentFlag.DetachFacebookId, messageKey);
+        network.SendEvent(eventData, DataContentFlag.DetachFacebookID, messageKey);
     }
 
     public override void ResetAccount()
@@ -278,7 +278,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         string key = GenerateMessageKey();
 
         var eventData = new Dictionary<byte, object>() {
-			{ (byte)ParameterCode.Key, key }
+			{ (byte)ParameterCode.MessageID, key }
 		};
 
         network.SendEvent(eventData, DataContentFlag.ResetAccount, key);
@@ -289,10 +289,10 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         string key = GenerateMessageKey();
 
         var eventData = new Dictionary<byte, object>() {
-            { (byte)ParameterCode.Key, key }
+            { (byte)ParameterCode.MessageID, key }
         };
 
-        network.SendEvent(eventData, DataContentFlag.RefreshCommonLeaderboard, key);
+        network.SendEvent(eventData, DataContentFlag.CommonLeaderboard, key);
     }
 
     public override void SendRefreshFriendsLeaderboard(List<string> friendsFacebookIDs)
@@ -300,11 +300,11 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         string key = GenerateMessageKey();
 
         var eventData = new Dictionary<byte, object>() {
-            { (byte)ParameterCode.Key, key },
-            { (byte)ParameterCode.FriendsFacebookIds, friendsFacebookIDs }
+            { (byte)ParameterCode.MessageID, key },
+            { (byte)ParameterCode.FriendsList, friendsFacebookIDs }
         };
 
-        network.SendEvent(eventData, DataContentFlag.RefreshFriendsLeaderboard, key);
+        network.SendEvent(eventData, DataContentFlag.FriendsLeaderboard, key);
     }
 
     #region Purchases
@@ -323,7 +323,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         }
 
         var eventData = new Dictionary<byte, object>() {
-            { (byte)ParameterCode.Key, key }
+            { (byte)ParameterCode.MessageID, key }
         };
 
         network.SendEvent(eventData, DataContentFlag.BeginPurchase, key);
@@ -334,11 +334,11 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         string key = GenerateMessageKey();
 
         var eventData = new Dictionary<byte, object>() {
-            { (byte)ParameterCode.Key, key },
-            { (byte)ParameterCode.RewardValue, additionalCoins },
+            { (byte)ParameterCode.MessageID, key },
+            { (byte)ParameterCode.Coins, additionalCoins },
         };
 
-        network.SendEvent(eventData, DataContentFlag.RecieveCoinsReward, key);
+        network.SendEvent(eventData, DataContentFlag.AddCoins, key);
     }
 
     public override void RecieveSkinReward(string sku)
@@ -346,11 +346,11 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         string key = GenerateMessageKey();
 
         var eventData = new Dictionary<byte, object>() {
-            { (byte)ParameterCode.Key, key },
-            { (byte)ParameterCode.AvatarID, sku },
+            { (byte)ParameterCode.MessageID, key },
+            { (byte)ParameterCode.ModelID, sku },
         };
 
-        network.SendEvent(eventData, DataContentFlag.RecieveSkinReward, key);
+        network.SendEvent(eventData, DataContentFlag.AddSkin, key);
     }
 
     public override void EndPurchase(Dictionary<byte, object> purchaseData, byte[] purchseEncryptionKey)
@@ -359,7 +359,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
 
 
         var eventData = new Dictionary<byte, object>() {
-            { (byte)ParameterCode.Key, key },
+            { (byte)ParameterCode.MessageID, key },
             { (byte)ParameterCode.PurchaseValue, DataHandler.SerializePurchaseData(purchaseData, purchseEncryptionKey) },
         };
 
@@ -371,7 +371,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         string key = GenerateMessageKey();
 
         var eventData = new Dictionary<byte, object>() {
-            { (byte)ParameterCode.Key, key },
+            { (byte)ParameterCode.MessageID, key },
         };
 
         network.SendEvent(eventData, DataContentFlag.TransactionPauseStarted, key);
@@ -416,9 +416,9 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
             {
                 OnViewDataSend(message);
             }
-            message.Add((byte)ParameterCode.Id, me.id);
+            message.Add((byte)ParameterCode.UserID, me.id);
 
-            network.SendData(message, DataContentFlag.TransformView);
+            network.SendData(message, DataContentFlag.UserData);
             message = null;
             viewDataNextSendTime = Time.time + viewDataSendRate;
         }
@@ -431,13 +431,13 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
         switch (dataContentFlag)
         {
             // Room
-            case DataContentFlag.JoinRoom:
+            case DataContentFlag.JoinTheRoom:
                 {
                     OnSomeoneJoinRoom(message);
                     Singleton<GameManager>.Instance.SetLastReceiveTime();
                     break;
                 }
-			case DataContentFlag.FindRoom:
+			case DataContentFlag.FindFreeRoom:
 				{
 					OnFindRoomResponse(message);
 					break;
@@ -448,17 +448,17 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
 					break;
                 }
             // Ability
-            case DataContentFlag.AbilityStart:
+            case DataContentFlag.AbilityStartEvent:
                 {
                     OnSomeoneUseAbility(message);
                     break;
                 }
-            case DataContentFlag.AbilityStop:
+            case DataContentFlag.AbilityEndEvent:
                 {
                     OnSomeoneStopAbility(message);
                     break;
                 }
-            case DataContentFlag.AbilityAction:
+            case DataContentFlag.AbilityActionEvent:
                 {
                     OnSomeoneSendAbilityAction(message);
                     break;
@@ -476,18 +476,18 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
                     break;
                 }
             // Player
-            case DataContentFlag.PlayerDisqualified:      
+            case DataContentFlag.PlayersDisqalificationEvent:      
                 {
                     OnPlayerDisqalified(message);
 
                     break;
                 }
-            case DataContentFlag.someoneFinished:
+            case DataContentFlag.Finish:
                 {
                     OnSomeoneFinished(message);
                     break;
                 }
-            case DataContentFlag.BeginRushTime:
+            case DataContentFlag.StartRushTime:
                 {
                     OnBeginRushTime(message);
                     break;
@@ -497,12 +497,12 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
                     OnStopRushTime(message);
                     break;
                 }
-            case DataContentFlag.Message:
+            case DataContentFlag.ChatMessage:
                 {
                     OnChatMessage(message);
                     break;
                 }
-            case DataContentFlag.ObstacleInteract:
+            case DataContentFlag.ObstacleInteractEvent:
                 {
                     OnObstacleInteract(message);
                     break;
@@ -512,17 +512,17 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
                     OnUserImmortality(message);
                     break;
                 }
-            case DataContentFlag.FinalCoundownStart:
+            case DataContentFlag.StartFinalCountdown:
                 {
                     OnFinalCoundownStart(message);
                     break;
                 }
-            case DataContentFlag.FinalCoundownEnd:
+            case DataContentFlag.EndFinalCountdown:
                 {
                     OnFinalCoundownEnd(message);
                     break;
                 }
-            case DataContentFlag.ServerForceGameEnd:
+            case DataContentFlag.EndOfGame:
                 {
                     OnGameEnd(message);
                     break;
@@ -538,7 +538,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
                 }
             case DataContentFlag.ServerRejectTransaction:
                 {
-                    Singleton<SettingsManager>.Instance.roomSettings.mapName = message[((byte)ParameterCode.Map)].ToString();
+                    Singleton<SettingsManager>.Instance.roomSettings.mapName = message[((byte)ParameterCode.RoomTrackName)].ToString();
                     Singleton<SettingsManager>.Instance.roomSettings.initType = RoomSettings.RoomInitializationType.JoinRoom;
                     Application.LoadLevel(Singleton<SettingsManager>.Instance.roomSettings.mapName);
                     break;
@@ -573,7 +573,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
             return;
         }
 
-        if (dataContentFlag == DataContentFlag.TransformView)
+        if (dataContentFlag == DataContentFlag.UserData)
         {
             OnSomeoneUpdate(message);
         }
@@ -593,24 +593,24 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
 
         switch (errorCode)
         {
-            case ErrorCode.YouAreNotExistOnServer:
+            case ErrorCode.ClientIsNotExistOnServerSide:
                 {
                     GameLogger.WriteLog("<color=red>Error: Client is not exist on server side. Try to restart the game.</color>");
                     SendDisconnect();
                     break;
                 }
-            case ErrorCode.NoExistingRoomsForThisMap:
+            case ErrorCode.RoomIsNotExistOrWasDispiosed:
                 {
                     GameLogger.WriteLog("<color=red>Error: Room is not exist or was disposed. Try to restart the game.</color>");
                     SendDisconnect();
                     break;
                 }
-            case ErrorCode.DisconnectedByGameTimeOut:
+            case ErrorCode.DisconnectedByGameTimeout:
                 {
                     GameLogger.WriteLog("<color=red>Error: Disconnected by GAME timeout.</color>");
                     break;
                 }
-            case ErrorCode.DisconnectedByIdleTimeOut:
+            case ErrorCode.DisconnectedByIdleTimeout:
                 {
                     GameLogger.WriteLog("<color=red>Error: Disconnected by IDLE timeout.</color>");
                     break;
@@ -662,7 +662,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
                     }
                     break;
                 }
-            case DataContentFlag.RefreshCommonLeaderboard:
+            case DataContentFlag.CommonLeaderboard:
                 {
                     if (OnCommonLeaderboard != null)
                     {
@@ -670,7 +670,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
                     }
                     break;
                 }
-            case DataContentFlag.RefreshFriendsLeaderboard:
+            case DataContentFlag.FriendsLeaderboard:
                 {
                     if (OnFriendsLeaderboard != null)
                     {
@@ -695,7 +695,7 @@ public class NetworkClient : NetworkingBase, INetworkPeerListener
                     break;
                 }
             //Rooms
-            case DataContentFlag.JoinRoomResponse:
+            case DataContentFlag.CreateOrJoinRoom:
                 {
                     OnJoinRoomResponse(message);
                     this.isJoinedToRoom = true;

@@ -331,7 +331,7 @@ public class IngameUIManager : Singleton<IngameUIManager>
                 onDisconection();
                 break;
             
-            case NetworkBase.ErrorCode.NoExistingRoomsForThisMap:
+            case NetworkBase.ErrorCode.RoomIsNotExistOrWasDispiosed:
             case NetworkBase.ErrorCode.ROOM_IS_CLOSED:
 				onDisconection();
                 break;

@@ -43,11 +43,7 @@ namespace NetworkBase
     PurchaseType,
     Price,
     IsBot,
-    Key = MessageID, DeviceID = DeviceId, AvatarID = ModelID, AvatarId = ModelID, Map = RoomTrackName, Id = UserID, MemberId = UserID, TargetID = UserID,
-    AbilityListener = ListenerID, TransformView = TransformData, Data = TransformData, AbilityParameters = AbilityData, ActiveAbilities = AbilityData,
-    StartRushTime = RushTimeSeconds, Message = ChatMessage, Obstacle = ObstacleInteractData, DisqualifiedPlayer = PlayersDisqalification,
-    FinalCountdownTime = FinalCoundownSeconds, Distance = PlayerTrackLenght, FriendsFacebookIds = FriendsList, RewardValue = Coins,
-    PurchaseValue = SerializedPurchaseData, UserData = UserName,
+    PurchaseValue = SerializedPurchaseData,
   }
 
   public enum ErrorCode
@@ -58,8 +54,6 @@ namespace NetworkBase
     DisconnectedByGameTimeout,
     DisconnectedByIdleTimeout,
     Disconnected, ConnectivityError, CHECKPOINT_IS_ALREADY_ACTIVE, ROOM_IS_CLOSED, GAME_ALREADY_STARTED, GAME_ALREADY_FINISHED, UNDEFINED_ERROR,
-    YouAreNotExistOnServer = ClientIsNotExistOnServerSide, NoExistingRoomsForThisMap = RoomIsNotExistOrWasDispiosed,
-    DisconnectedByGameTimeOut = DisconnectedByGameTimeout, DisconnectedByIdleTimeOut = DisconnectedByIdleTimeout,
   }
 
   public enum DisconnectionReasonCode

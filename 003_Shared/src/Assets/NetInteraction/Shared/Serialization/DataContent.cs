@@ -48,14 +48,7 @@ namespace NetworkBase.Serialization
     AddSkin,
     AddCoins,
     ServerRejectTransaction,
-    Service_Connect = Connect, Service_Disconnect = Disconnect, DisconnectFromGame = Disconnect, Service_Ack = MessageReceived, LogOutRoom = LogOut,
-    JoinRandomOrCreateRoom = JoinRandomRoom, JoinRoomResponse = CreateOrJoinRoom, JoinRoom = JoinTheRoom, FindRoom = FindFreeRoom, GetRoomList = GetRoomsList,
-    TransformView = UserData, ReportImmortalityTimeEnd = UserImmortality, AbilityStart = AbilityStartEvent, AbilityAction = AbilityActionEvent,
-    AbilityStop = AbilityEndEvent, ObstacleInteract = ObstacleInteractEvent, PlayerDisqualified = PlayersDisqalificationEvent, CheckPointChecked = UserHitCheckPoint,
-    BeginRushTime = StartRushTime, Message = ChatMessage, someoneFinished = Finish, FinalCoundownStart = StartFinalCountdown, FinalCoundownEnd = EndFinalCountdown,
-    ServerForceGameEnd = EndOfGame, AttachFacebookIdToCurrentDevice = AttachFacebookID, DetachFacebookId = DetachFacebookID, RefreshCommonLeaderboard = CommonLeaderboard,
-    RefreshFriendsLeaderboard = FriendsLeaderboard, BeginPurchase = PurchaseBegin, InitPurchase = PurchaseBegin, EndPurchase = PurchaseEnd,
-    TransactionPauseStarted = StartTransactionPause, RecieveSkinReward = AddSkin, RecieveCoinsReward = AddCoins,
+    BeginPurchase = PurchaseBegin, InitPurchase = PurchaseBegin, EndPurchase = PurchaseEnd, TransactionPauseStarted = StartTransactionPause,
   }
 
   public enum MessageTypeFlag : byte
