@@ -42,10 +42,10 @@ public class CharacterAI : CharacterComponentHandler
         // для смены направления
         if (character.collisionMeshType == CollisionDetectionHandler.MeshType.Ground)
         {
-            var transform = this.pathfinder.currentPathPoint.transform;
-            if (Mathf.Abs(transform.position.x - this.transform.position.x) > 1)
+            var pathPointTransform = this.pathfinder.currentPathPoint.transform;
+            if (Mathf.Abs(pathPointTransform.position.x - this.transform.position.x) > 1)
             {
-                GetComponent<FlipHandler>().SetDirection(transform.position.x - this.transform.position.x < 0);
+                GetComponent<FlipHandler>().SetDirection(pathPointTransform.position.x - this.transform.position.x < 0);
             }
         }
         

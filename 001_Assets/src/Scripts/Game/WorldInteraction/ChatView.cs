@@ -10,8 +10,8 @@ public class ChatView : MonoBehaviour
 	
 	public void OnMessageRecieved (string userName, string message)
 	{
-        Text message2 = Instantiate(messageSample, transform);
-		message2.GetComponent<Text>().text = $"{userName}: {message}";
-        Destroy(message2.gameObject, messageFadeTime);
+        Text messageText = Instantiate(messageSample, transform);
+		messageText.GetComponent<Text>().text = $"{userName}: {message}";
+        Destroy(messageText.gameObject, messageFadeTime);
     }
 }

@@ -147,12 +147,12 @@ public class HighScoreViev : MonoBehaviour
 
 	public void DeleteElements(int elementCount)
 	{
-		int t = 0;
+		int childIndex = 0;
 		foreach (Transform child in content)
 		{
-			if(elementCount <= t)
+			if(elementCount <= childIndex)
 				Destroy(child.gameObject);
-			t++;
+			childIndex++;
 		}
 	}
 
