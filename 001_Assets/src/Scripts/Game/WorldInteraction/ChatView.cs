@@ -11,7 +11,7 @@ public class ChatView : MonoBehaviour
 	public void OnMessageRecieved (string userName, string message)
 	{
         Text messageText = Instantiate(messageSample, transform);
-		messageText.GetComponent<Text>().text = $"{userName}: {message}";
+		messageText.text = $"{userName}: {message}";
         Destroy(messageText.gameObject, messageFadeTime);
     }
 }

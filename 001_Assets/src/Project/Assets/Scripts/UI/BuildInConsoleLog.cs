@@ -135,7 +135,7 @@ public class BuildInConsoleLog : MonoBehaviour {
 
 
         message.name = nameType;
-        BuildInConsoleScrollRect.GetComponent<ScrollRect>().verticalNormalizedPosition = 0f;
+        BuildInConsoleScrollRect.verticalNormalizedPosition = 0f;
 
         messageAddCount(nameType);
         
