@@ -354,10 +354,9 @@ public class IngameUIManager : Singleton<IngameUIManager>
 	{
 		TimeSpan timeSpan = TimeSpan.FromSeconds(time);
 
-		var timeString = string.Format("{0:D2}:{1:D2}",
+		return string.Format("{0:D2}:{1:D2}",
     	timeSpan.Minutes, 
     	timeSpan.Seconds
 		);
-		return timeString;
 	}
 }

@@ -38,8 +38,7 @@ public class SprintHandler : CharacterComponentHandler
         {
             currentTime = 0;
         }
-        bool res = currentTime >= longPressTime || InputController.current.isSprint;
-        return res;
+        return currentTime >= longPressTime || InputController.current.isSprint;
     }
 
     protected override void Awake()
