@@ -147,7 +147,7 @@ public class IngameUIManager : Singleton<IngameUIManager>
 		if(time > 0)
 		{
 			string timeString = FormatTimeMMSS(time);
-			rushTime.text = "Checkpoint! <size=30>" + timeString + "</size>  to start from checkpoint";;
+			rushTime.text = "Checkpoint! <size=30>" + timeString + "</size>  to start from checkpoint";
 		}
 		else
 		{
