@@ -147,7 +147,7 @@ public class IngameUIManager : Singleton<IngameUIManager>
 		if(time > 0)
 		{
 			string timeString = FormatTimeMMSS(time);
-			rushTime.text = "Checkpoint! <size=30>" + timeString + "</size>  to start from checkpoint";;
+			rushTime.text = "Checkpoint! <size=30>" + timeString + "</size>  to start from checkpoint";
 		}
 		else
 		{
@@ -354,10 +354,9 @@ public class IngameUIManager : Singleton<IngameUIManager>
 	{
 		TimeSpan timeSpan = TimeSpan.FromSeconds(time);
 
-		var timeString = string.Format("{0:D2}:{1:D2}",
+		return string.Format("{0:D2}:{1:D2}",
     	timeSpan.Minutes, 
     	timeSpan.Seconds
 		);
-		return timeString;
 	}
 }
