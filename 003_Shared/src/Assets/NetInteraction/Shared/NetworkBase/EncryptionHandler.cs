@@ -48,7 +48,7 @@ namespace NetworkBase
     }
 
     // Keys: the initial key (a secret shared by client and server), the session key of a room, a key per message
-    // made from its token (0x15) for that message's ack, and the purchase key. All derived from the initial key,
+    // made from its token (ParameterCode.Token) for that message's ack, and the purchase key. All derived from the initial key,
     // so the server computes the same values. Used from the receive thread and the main thread.
     public class KeyController
     {

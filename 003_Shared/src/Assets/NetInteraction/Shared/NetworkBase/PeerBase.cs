@@ -84,12 +84,12 @@ namespace NetworkBase
         }
 
         // messageId null: sent once. Otherwise kept under the id (unless the id is known already) until MarkAsReceived.
-        // A null key means the current key. A token (byte[] under 0x15) makes the ack of this message come under GenerateKey(token).
+        // A null key means the current key. A token (byte[] under ParameterCode.Token) makes the ack of this message come under GenerateKey(token).
         protected void SendMessage(object data, MessageTypeFlag messageType, DataContentFlag dataContentFlag, string messageId, byte[] encryptionKey)
         {
             Dictionary<byte, object> message = data as Dictionary<byte, object>;
             object token;
-            if (message != null && message.TryGetValue(0x15, out token) && token is byte[])
+            if (message != null && message.TryGetValue((byte)ParameterCode.Token, out token) && token is byte[])
                 keyController.GenerateKey((byte[])token);
             byte[] packet = EncryptionHandler.Encrypt(DataHandler.Serialize(data, messageType, dataContentFlag), encryptionKey ?? keyController.currentEncryptionKey);
             if (messageId != null)
