@@ -115,8 +115,8 @@ namespace Client
                     Serialization.MessageTypeFlag messageType;
                     Serialization.DataContentFlag dataContentFlag;
                     DataHandler.ReadFlags(data, out messageType, out dataContentFlag);
-                    Dictionary<byte, object> dictArray = deserialized as Dictionary<byte, object>;
-                    string messageId = dictArray[0x1a].ToString();
+                    Dictionary<byte, object> messageData = deserialized as Dictionary<byte, object>;
+                    string messageId = messageData[(byte)ParameterCode.MessageID].ToString();
 
                     if (dataContentFlag == Serialization.DataContentFlag.MessageReceived)
                     {
@@ -125,28 +125,28 @@ namespace Client
                     }
                     
                     byte[] encrKey = null;
-                    if (dictArray.ContainsKey(0x15))
+                    if (messageData.ContainsKey((byte)ParameterCode.Token))
                     {
-                        List<object> boxedArray = dictArray[0x15] as List<object>;
-                        byte[] tempArray = new byte[boxedArray.Count];
+                        List<object> boxedArray = messageData[(byte)ParameterCode.Token] as List<object>;
+                        byte[] tokenBytes = new byte[boxedArray.Count];
 
                         for (int i = 0; i < boxedArray.Count; i++)
                         {
-                            tempArray[i] = Convert.ToByte(boxedArray[i]);
+                            tokenBytes[i] = Convert.ToByte(boxedArray[i]);
                         }
 
-                        encrKey = base.keyController.GenerateKey(tempArray);
+                        encrKey = base.keyController.GenerateKey(tokenBytes);
                     }
 
                     if (base.reliableMessagesHandler.IsUnhandledMessage(messageId))
                     {
                         base.reliableMessagesHandler.TryAddMessage(new byte[0], messageId);
                         base.reliableMessagesHandler.MarkAsReceived(messageId);
-                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.MessageReceived, messageId, encrKey);
+                        base.SendServiceMessage(new Dictionary<byte, object>() { { (byte)ParameterCode.MessageID, messageId } }, Serialization.DataContentFlag.MessageReceived, messageId, encrKey);
                     }
                     else
                     {
-                        base.SendServiceMessage(new Dictionary<byte, object>() { { 0x1a, messageId } }, Serialization.DataContentFlag.MessageReceived, messageId, encrKey);
+                        base.SendServiceMessage(new Dictionary<byte, object>() { { (byte)ParameterCode.MessageID, messageId } }, Serialization.DataContentFlag.MessageReceived, messageId, encrKey);
                         return null;
                     }
                 }

@@ -14,7 +14,6 @@ namespace Client
         public void InitializeSocket(INetworkPeerListener listener, string ip, int port, DataSerializationFlag serializationType)
         {
             NetworkBase.Logger.enableLogging = false;
-            socket = new ClientSocket();
             DataHandler.InitialiseSerializator(serializationType);
             socket = new ClientSocket();
             (socket as ClientSocket).Connect(listener, ip, port);
