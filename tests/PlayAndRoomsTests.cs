@@ -98,8 +98,7 @@ public class PlayAndRoomsTests
             Message list = bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.GetRoomsList);
             KeyValuePair<byte, object> room = list.Single(r => r.Value is Message);
             var properties = (Message)room.Value;
-            Assert.Equal(new object[] { 1, 2, "Den" }, new[] { properties[4], properties[5], properties[8] }.Select(v => v is string ? v : Convert.ToInt32(v)));
-            Assert.False(properties.ContainsKey(7));
+            Assert.Equal(new object[] { 1, 2, "pw", "Den" }, new[] { properties[4], properties[5], properties[7], properties[8] }.Select(v => v is string ? v : Convert.ToInt32(v)));
 
             bob.Send(DataContentFlag.JoinTheRoom, new Message { { 9, (int)room.Key }, { 7, "pw" } });
             bob.WaitFor(MessageTypeFlag.Service, DataContentFlag.CreateOrJoinRoom);
@@ -108,12 +107,10 @@ public class PlayAndRoomsTests
         }
     }
 
-    // The list shows no password: the server checks the typed one. A wrong one joins nothing (its refusal shows the
-    // connection-lost window), the room's own joins the room.
-    [Theory]
-    [InlineData("wrong")]
-    [InlineData("pw")]
-    public void TheGameJoinsAListedRoomWithItsPasswordButNotWithAWrongOne(string password)
+    // The button shows no password; the game checks the typed one against the listed one. A wrong one joins nothing and
+    // leaves the player at the rooms list, the room's own then joins the room.
+    [Fact]
+    public void TheGameJoinsAListedRoomWithItsPasswordButNotWithAWrongOne()
     {
         using (var game = Steps.Menu())
         {
@@ -126,14 +123,13 @@ public class PlayAndRoomsTests
             Assert.Empty(errors);
             Assert.False(game.Shows("pw"));
 
-            EngineHost.TypeText("Canvas/FindRoom/Password", password);
+            EngineHost.TypeText("Canvas/FindRoom/Password", "wrong");
             EngineHost.Click("Canvas/FindRoom/Rooms/JoinRoomButton(Clone)");
-            if (password == "wrong")
-            {
-                game.Until(() => game.Shows("Canvas/ConnectionLost/Text: Connection lost"));
-                Assert.Single(game.Server.Peers.Single(p => p.account != null && p.account.userName == "Bob").room.members);
-                return;
-            }
+            EngineHost.RunFrames(10);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+            EngineHost.TypeText("Canvas/FindRoom/Password", "pw");
+            EngineHost.Click("Canvas/FindRoom/Rooms/JoinRoomButton(Clone)");
             game.Until(() => Racing(Map, 2));
             Assert.Equal(new[] { "Bob", PlayerInfoKeeper.userName }.OrderBy(n => n), Names());
             bob.WaitFor(MessageTypeFlag.Event, DataContentFlag.RoomIsReady);

@@ -124,8 +124,7 @@ namespace GameServer
                 CheckEndOfGame(room);
         }
 
-        // Rooms of the map that can still be joined: {roomId: {4 current, 5 max, 8 name}}; a datagram is 1 KB. The password
-        // stays here: a join checks it.
+        // Rooms of the map that can still be joined: {roomId: {4 current, 5 max, 7 password, 8 name}}; a datagram is 1 KB.
         private void SendRoomsList(ServerPeer peer, Dictionary<byte, object> message)
         {
             string map = Convert.ToString(message[(byte)ParameterCode.RoomTrackName]);
@@ -135,7 +134,7 @@ namespace GameServer
                 list.Add((byte)room.id, new Dictionary<byte, object>
                 {
                     { (byte)ParameterCode.CurrentPlayers, room.members.Count }, { (byte)ParameterCode.MaxPlayers, room.maxPlayers },
-                    { (byte)ParameterCode.RoomName, room.name },
+                    { (byte)ParameterCode.RoomPassword, room.password }, { (byte)ParameterCode.RoomName, room.name },
                 });
             }
             peer.SendEvent(DataContentFlag.GetRoomsList, list);

@@ -9,21 +9,26 @@ public class JoinRoomButton : MonoBehaviour {
 	private InputField roomInput;
 	public Text buttonText;
     private int maxPlayers;
+    private string password;
 
-    public void Initialize(int roomId, string trackName, InputField roomInput, int maxPlayers){
+    public void Initialize(int roomId, string trackName, InputField roomInput, string roomPassword, int maxPlayers){
 		this.roomId = roomId;
 		this.trackName = trackName;
 		this.roomInput = roomInput;
+        this.password = roomPassword;
 		this.maxPlayers = maxPlayers;
 	}
 
-	// The typed password goes with the join; the server checks it and refuses a wrong one.
 	public void OnButtonPressed(){
-        Singleton<SettingsManager>.Instance.roomSettings.mapName = trackName;
-        Singleton<SettingsManager>.Instance.roomSettings.maxPlayers = maxPlayers;
-        Singleton<SettingsManager>.Instance.roomSettings.roomId = roomId;
-        Singleton<SettingsManager>.Instance.roomSettings.roomPassword = roomInput.text;
-        Singleton<SettingsManager>.Instance.roomSettings.initType = RoomSettings.RoomInitializationType.JoinRoom;
-        SceneManager.LoadScene(trackName);
+        if (roomInput.text == password)
+        {
+
+            Singleton<SettingsManager>.Instance.roomSettings.mapName = trackName;
+            Singleton<SettingsManager>.Instance.roomSettings.maxPlayers = maxPlayers;
+            Singleton<SettingsManager>.Instance.roomSettings.roomId = roomId;
+            Singleton<SettingsManager>.Instance.roomSettings.roomPassword = roomInput.text;
+            Singleton<SettingsManager>.Instance.roomSettings.initType = RoomSettings.RoomInitializationType.JoinRoom;
+            SceneManager.LoadScene(trackName);
+        }
     }
 }

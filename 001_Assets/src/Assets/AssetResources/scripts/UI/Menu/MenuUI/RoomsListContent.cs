@@ -36,13 +36,14 @@ public class RoomsListContent : MonoBehaviour
 
             int currentPlayers = System.Convert.ToInt32(roomProperties[4]); ;
             int maxPlayers = System.Convert.ToInt32(roomProperties[5]); ;
+            string pass = System.Convert.ToString(roomProperties[7]);
             string name = System.Convert.ToString(roomProperties[8]);
 
             var completetion = string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name); ;
             GameLogger.WriteLog(string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name));
             JoinRoomButton joinRoom = Instantiate(enterGameButton, transform);
             joinRoom.GetComponent<JoinRoomButton>().buttonText.text = completetion;
-            joinRoom.GetComponent<JoinRoomButton>().Initialize(roomId, trackName, passwordInput, maxPlayers);
+            joinRoom.GetComponent<JoinRoomButton>().Initialize(roomId, trackName, passwordInput, pass, maxPlayers);
         }
     }
 }
