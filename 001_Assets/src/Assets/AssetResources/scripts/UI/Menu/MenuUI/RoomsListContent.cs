@@ -34,12 +34,12 @@ public class RoomsListContent : MonoBehaviour
             int roomId = room.Key;
             Dictionary<byte, object> roomProperties = room.Value as Dictionary<byte, object>;
 
-            int currentPlayers = System.Convert.ToInt32(roomProperties[4]); ;
-            int maxPlayers = System.Convert.ToInt32(roomProperties[5]); ;
-            string pass = System.Convert.ToString(roomProperties[7]);
-            string name = System.Convert.ToString(roomProperties[8]);
+            int currentPlayers = System.Convert.ToInt32(roomProperties[(byte)NetworkBase.ParameterCode.CurrentPlayers]);
+            int maxPlayers = System.Convert.ToInt32(roomProperties[(byte)NetworkBase.ParameterCode.MaxPlayers]);
+            string pass = System.Convert.ToString(roomProperties[(byte)NetworkBase.ParameterCode.RoomPassword]);
+            string name = System.Convert.ToString(roomProperties[(byte)NetworkBase.ParameterCode.RoomName]);
 
-            var completetion = string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name); ;
+            var completetion = string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name);
             GameLogger.WriteLog(string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name));
             JoinRoomButton joinRoom = Instantiate(enterGameButton, transform);
             joinRoom.GetComponent<JoinRoomButton>().buttonText.text = completetion;
