@@ -42,8 +42,8 @@ public class RoomsListContent : MonoBehaviour
             var completetion = string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name);
             GameLogger.WriteLog(string.Format("name: {3} roomId: {0}  {1}/{2} ", roomId, currentPlayers, maxPlayers, name));
             JoinRoomButton joinRoom = Instantiate(enterGameButton, transform);
-            joinRoom.GetComponent<JoinRoomButton>().buttonText.text = completetion;
-            joinRoom.GetComponent<JoinRoomButton>().Initialize(roomId, trackName, passwordInput, pass, maxPlayers);
+            joinRoom.buttonText.text = completetion;
+            joinRoom.Initialize(roomId, trackName, passwordInput, pass, maxPlayers);
         }
     }
 }
