@@ -12,14 +12,14 @@ public class Bullet : MonoBehaviour
     [SerializeField] private float speed = 5f;
 
     private Vector3 movementVector;
-    private GunObstacle behaviour;
+    private GunObstacle gun;
 
-    public void Init(Vector3 movementVector, int id, float explosionForce, GunObstacle behaviour)
+    public void Init(Vector3 movementVector, int id, float explosionForce, GunObstacle gun)
     {
         this.id = id;
         this.movementVector = movementVector;
         this.explosionForce = explosionForce;
-        this.behaviour = behaviour;
+        this.gun = gun;
         StartCoroutine(ActivateCollider());
     }
 
@@ -64,13 +64,13 @@ public class Bullet : MonoBehaviour
     {
         float[] data = new float[] { id, transform.position.x, transform.position.y };
         var dict = new Dictionary<byte, object>();
-        dict.Add(behaviour.ListenerId, data);
+        dict.Add(gun.ListenerId, data);
         return dict;
     }
 
     private void OnTriggerEnter(Collider other)
     {
-        if(behaviour.ListenerId == 56)
+        if(gun.ListenerId == 56)
         {
             Debug.Log(other.name);
             other.material.bounceCombine = PhysicMaterialCombine.Maximum;
@@ -90,7 +90,7 @@ public class Bullet : MonoBehaviour
         {
            Character character = other.gameObject.GetComponent<Character>();
             if (character == null) return;
-            behaviour.obstacleHandler.onCharacterHit.Invoke(ObstacleTypeEnum.GunObstacle);
+            gun.obstacleHandler.onCharacterHit.Invoke(ObstacleTypeEnum.GunObstacle);
             character.ReceiveExplosion((other.transform.position - transform.position).normalized, explosionForce);
             Singleton<GameManager>.Instance.obstacleHandler.SendInteractionEvent(SerializeSendData());
             return;

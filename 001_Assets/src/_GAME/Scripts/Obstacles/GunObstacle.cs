@@ -10,13 +10,13 @@ public class GunObstacle : Obstacle
     [SerializeField] private Bullet bulletPrefab;
     [SerializeField] private Animation animation;
 
-    private int maximalBulletsOnScene;
+    private int nextBulletId;
     private int maxListenerId;
     private Vector3 bulletMovementVector;
     private Quaternion eulerBulletRotation;
     private float nextTime;
     private bool isActive;
-    private Dictionary<int, Bullet> listeners = new Dictionary<int, Bullet>();
+    private Dictionary<int, Bullet> bullets = new Dictionary<int, Bullet>();
 
     public Vector3 spawnOffset;
     public ObstacleHandler obstacleHandler;
@@ -70,24 +70,24 @@ public class GunObstacle : Obstacle
         float destroyPositionY = Convert.ToSingle(responseObjects[2]);
         Vector3 destroyPosition = new Vector3(destroyPositionX, destroyPositionY, 0);
 
-        if (!listeners.ContainsKey(bulletId))
+        if (!bullets.ContainsKey(bulletId))
         {
             return;
         }
 
-        if (listeners[bulletId] != null)
+        if (bullets[bulletId] != null)
         {
-            listeners[bulletId].Destroy(destroyPosition);
+            bullets[bulletId].Destroy(destroyPosition);
         }
         
-        listeners.Remove(bulletId);
+        bullets.Remove(bulletId);
     }
 
     private void FixedUpdate()
     {
         if (isActive && (Time.time >= nextTime))
         {
-            Instantiate();
+            FireBullet();
             nextTime = Time.time + rechargeTime;
         }
     }
@@ -104,16 +104,16 @@ public class GunObstacle : Obstacle
     }
 
 
-    private void Instantiate()
+    private void FireBullet()
     {
-        int maxId = maximalBulletsOnScene;
+        int bulletId = nextBulletId;
         Bullet bullet = Instantiate(bulletPrefab, transform.position + bulletMovementVector + spawnOffset,
             eulerBulletRotation);
         bullet.transform.SetParent(transform);
-        bullet.Init(bulletMovementVector, maxId, 0, this);
-        listeners.Add(maxId, bullet);
+        bullet.Init(bulletMovementVector, bulletId, 0, this);
+        bullets.Add(bulletId, bullet);
 
-        maximalBulletsOnScene++;
+        nextBulletId++;
 
         if (animation != null)
         {
