@@ -63,9 +63,9 @@ public class Bullet : MonoBehaviour
     private Dictionary<byte, object> SerializeSendData()
     {
         float[] data = new float[] { id, transform.position.x, transform.position.y };
-        var dict = new Dictionary<byte, object>();
-        dict.Add(gun.ListenerId, data);
-        return dict;
+        var sendData = new Dictionary<byte, object>();
+        sendData.Add(gun.ListenerId, data);
+        return sendData;
     }
 
     private void OnTriggerEnter(Collider other)

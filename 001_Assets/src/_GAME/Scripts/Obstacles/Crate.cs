@@ -78,8 +78,8 @@ class Crate : Obstacle
 
         if (animation != null)
         {
-            Collider[] col = GetComponents<Collider>();
-            foreach (Collider c in col)
+            Collider[] colliders = GetComponents<Collider>();
+            foreach (Collider c in colliders)
             {
                 c.enabled = false;
             }

@@ -40,9 +40,9 @@ public class FloatingPlatform : Obstacle
                 }
                 break;
             case FloatingType.PointBase:
-                foreach (Transform transform in transform)
+                foreach (Transform point in transform)
                 {
-                    pointsList.Add(transform.position);
+                    pointsList.Add(point.position);
                 }
 
                 break;

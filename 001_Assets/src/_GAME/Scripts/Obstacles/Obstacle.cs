@@ -18,9 +18,9 @@ public abstract class Obstacle : MonoBehaviour
 
     protected virtual Dictionary<byte, object> SerializeSendData()
     {
-        var dict = new Dictionary<byte, object>();
-        dict.Add(ListenerId, null);
-        return dict;
+        var sendData = new Dictionary<byte, object>();
+        sendData.Add(ListenerId, null);
+        return sendData;
     }
 
     public virtual void OnGameStart()

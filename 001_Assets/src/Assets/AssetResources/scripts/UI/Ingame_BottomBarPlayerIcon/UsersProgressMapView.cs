@@ -34,9 +34,9 @@ public class UsersProgressMapView : MonoBehaviour {
                 Image image = Instantiate<Image>(segmentImageBase, transform);
                 float point = maximalWidth * ((float)pos / (float)myChar.trackLenght) - playerIconWidth / 2;
 
-                Vector3 posY = new Vector3(point - maximalWidth, 0, 0);
-                RectTransform floatRect = image.GetComponent<RectTransform>();
-                floatRect.localPosition = posY;
+                Vector3 segmentPosition = new Vector3(point - maximalWidth, 0, 0);
+                RectTransform segmentRect = image.GetComponent<RectTransform>();
+                segmentRect.localPosition = segmentPosition;
             }
         }
         Singleton<GameManager>.Instance.usersHandler.OnPlayerRemoved += OnPlayerRemoved;

@@ -18,8 +18,8 @@ public class PlayRandomMap : MonoBehaviour
         userInput.text = PlayerInfoKeeper.userName;
         if (!PlayerInfoKeeper.tutorial)
         {
-            var name = transform.Find("Text").gameObject.GetComponent<TextController>();
-            name.ChangeLableName("Tutorial");
+            var label = transform.Find("Text").gameObject.GetComponent<TextController>();
+            label.ChangeLableName("Tutorial");
         }
     }
 
