@@ -9,11 +9,11 @@ public class OpenCloseMenuButton : MonoBehaviour
 
     public void ShowButton()
     {
-        button.gameObject.SetActive(true);
+        button.SetActive(true);
     }
 
     public void HideButton()
     {
-        button.gameObject.SetActive(false);
+        button.SetActive(false);
     }
 }

@@ -35,9 +35,9 @@ public class Bullet : MonoBehaviour
     {
         if (explosionEffect)
         {
-            explosionEffect.transform.position = destroyPosition;
+            explosionEffect.position = destroyPosition;
             explosionEffect.gameObject.SetActive(true);
-            explosionEffect.transform.parent = null;
+            explosionEffect.parent = null;
             Destroy(explosionEffect.gameObject, 2);
         }
         if (this.transform == null)

@@ -116,8 +116,7 @@ public class SliderController : MonoBehaviour {
         Singleton<NetworkingBase>.Instance.GetComponent<DataOperationsHandler>().OnPurchasedNonConsumableSKUsUpdated += ReloadSlider;
         if (isReloaded == false)
         {
-            List<string> tmp = new List<string>();
-            ReloadSlider(tmp);
+            ReloadSlider(new List<string>());
         }
     }
 
@@ -317,7 +316,7 @@ public class SliderController : MonoBehaviour {
                     icon.transform.Find("PriceText").gameObject.SetActive(true);
                     icon.transform.Find("Text").gameObject.SetActive(false);
 
-                    icon.transform.Find("PriceText/Price").GetComponent<Text>().text = Singleton<SettingsManager>.Instance.products.avatars["skin.random"].ToString(); ;
+                    icon.transform.Find("PriceText/Price").GetComponent<Text>().text = Singleton<SettingsManager>.Instance.products.avatars["skin.random"].ToString();
                     icon.transform.Find("Image").GetComponent<Image>().sprite = AvatarForRandomBuy;
                 }
                 else

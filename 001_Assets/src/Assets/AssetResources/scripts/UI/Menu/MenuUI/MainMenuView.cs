@@ -22,7 +22,7 @@ public class MainMenuView : MonoBehaviour {
 		loginView.SetActive(true);
         if (Singleton<NetworkingBase>.Instance == null)
         {
-            GameObject client = Instantiate(networkClient);
+            Instantiate(networkClient);
         }
 
         Singleton<NetworkingBase>.Instance.OnErrorHandled += OnDisconnect;
