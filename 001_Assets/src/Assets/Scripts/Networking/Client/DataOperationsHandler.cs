@@ -50,8 +50,8 @@ public class DataOperationsHandler : MonoBehaviour
 
 	private void OnRefreshUserData(Dictionary<byte, object> inputData)
 	{
-		userScores = Convert.ToInt32(inputData[(byte)32]);
-		coins = (float)Convert.ToDouble(inputData[(byte)33]);
+		userScores = Convert.ToInt32(inputData[(byte)NetworkBase.ParameterCode.UserScores]);
+		coins = (float)Convert.ToDouble(inputData[(byte)NetworkBase.ParameterCode.Coins]);
 
 		if (OnUserDataUpdated != null)
 		{
@@ -99,11 +99,11 @@ public class DataOperationsHandler : MonoBehaviour
 
 	private void OnCommonLeaderboard(Dictionary<byte, object> inputData)
 	{
-		Dictionary<byte, object> data = inputData[(byte)29] as Dictionary<byte, object>;
+		Dictionary<byte, object> data = inputData[(byte)NetworkBase.ParameterCode.CommonLeaderboard] as Dictionary<byte, object>;
 
-		List<string> nicknames = (data[(byte)1] as List<object>).ConvertAll(x => x.ToString());
-		List<int> modelIDs = (data[(byte)23] as List<object>).ConvertAll(Convert.ToInt32);
-		List<int> scores = (data[(byte)32] as List<object>).ConvertAll(Convert.ToInt32);
+		List<string> nicknames = (data[(byte)NetworkBase.ParameterCode.UserName] as List<object>).ConvertAll(x => x.ToString());
+		List<int> modelIDs = (data[(byte)NetworkBase.ParameterCode.ModelID] as List<object>).ConvertAll(Convert.ToInt32);
+		List<int> scores = (data[(byte)NetworkBase.ParameterCode.UserScores] as List<object>).ConvertAll(Convert.ToInt32);
 	    
 		commonLeaderboard = new List<LeaderboardItem>();
 		for (int j = 0; j < nicknames.Count; j++)
@@ -123,11 +123,11 @@ public class DataOperationsHandler : MonoBehaviour
 
 	private void OnFriendsLeaderboard(Dictionary<byte, object> inputData)
 	{
-		Dictionary<byte, object> data = inputData[(byte)30] as Dictionary<byte, object>;
+		Dictionary<byte, object> data = inputData[(byte)NetworkBase.ParameterCode.FriendsLeaderboard] as Dictionary<byte, object>;
 
-		List<string> nicknames = (data[(byte)1] as List<object>).ConvertAll(x => x.ToString());
-		List<int> modelIDs = (data[(byte)23] as List<object>).ConvertAll(Convert.ToInt32);
-		List<int> scores = (data[(byte)32] as List<object>).ConvertAll(Convert.ToInt32);
+		List<string> nicknames = (data[(byte)NetworkBase.ParameterCode.UserName] as List<object>).ConvertAll(x => x.ToString());
+		List<int> modelIDs = (data[(byte)NetworkBase.ParameterCode.ModelID] as List<object>).ConvertAll(Convert.ToInt32);
+		List<int> scores = (data[(byte)NetworkBase.ParameterCode.UserScores] as List<object>).ConvertAll(Convert.ToInt32);
 	    
 		friendsLeaderboard = new List<LeaderboardItem>();
 		for (int j = 0; j < nicknames.Count; j++)
