@@ -17,13 +17,13 @@ public static class DataHelper
 	{
 		float[] array = vector as float[];
 
-		return new Vector3((float)array[0], (float)array[1], (float)array[2]);
+		return new Vector3(array[0], array[1], array[2]);
 	}
 
 	public static Quaternion ToQuaternion(this object vector)
 	{
 		float[] array = vector as float[];
 
-		return new Quaternion((float)array[0], (float)array[1], (float)array[2], (float)array[3]);
+		return new Quaternion(array[0], array[1], array[2], array[3]);
 	}
 }
