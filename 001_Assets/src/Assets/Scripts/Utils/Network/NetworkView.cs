@@ -24,9 +24,7 @@ public class NetworkView : MonoBehaviour
 
     private void SetIdentityOfListeners(bool isMine)
     {
-        NetworkViewBehaviour[] receivers;
-        receivers = listeners;
-		foreach (var item in receivers) 
+		foreach (var item in listeners) 
 		{
 			item.SetIdentity(isMine);
 		}

@@ -24,8 +24,7 @@ public class NetworkViewBehaviour : MonoBehaviour
     {
         float[] position = DataHelper.ToArray(targetPosition);
         float[] rotation = DataHelper.ToArray(targetRotation);
-        var transformData = new object[] {position, rotation};
-        return transformData;
+        return new object[] {position, rotation};
     }
 
     public virtual void ReceiveData(object data) 
