@@ -7,23 +7,23 @@ public static class DataHelper
 		return new float[] { vector.x, vector.y, vector.z };
 	}
 
-	public static float[] ToArray(this Quaternion vector)
+	public static float[] ToArray(this Quaternion quaternion)
 	{
-		return new float[] { vector.x, vector.y, vector.z, vector.w };
+		return new float[] { quaternion.x, quaternion.y, quaternion.z, quaternion.w };
 	}
 
 
 	public static Vector3 ToVector3(this object vector)
 	{
-		float[] array = vector as float[];
+		float[] components = vector as float[];
 
-		return new Vector3(array[0], array[1], array[2]);
+		return new Vector3(components[0], components[1], components[2]);
 	}
 
 	public static Quaternion ToQuaternion(this object vector)
 	{
-		float[] array = vector as float[];
+		float[] components = vector as float[];
 
-		return new Quaternion(array[0], array[1], array[2], array[3]);
+		return new Quaternion(components[0], components[1], components[2], components[3]);
 	}
 }
