@@ -202,8 +202,7 @@ public class AbilityHook : AbilityBehaviour
 
     public override object GetData()
     {
-        object data = GetComponent<TransformView>().GetData(trailEndPoint, transform.rotation);
-        return data;
+        return GetComponent<TransformView>().GetData(trailEndPoint, transform.rotation);
     }
 
     public override void ReceiveData(object data)

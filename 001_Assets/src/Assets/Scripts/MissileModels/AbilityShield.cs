@@ -21,8 +21,7 @@ public class AbilityShield : Missile
 
             if (handler.transform.parent.GetComponent<Character>().isSpecialBot)
             {
-                int id = handler.transform.parent.GetComponent<NetworkView>().id;
-                ignoreCollisionWithID = id;
+                ignoreCollisionWithID = handler.transform.parent.GetComponent<NetworkView>().id;
             }
         }
     }

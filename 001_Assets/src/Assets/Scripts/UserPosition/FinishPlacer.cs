@@ -104,7 +104,6 @@ public class FinishPlacer : MonoBehaviour
     
     private void OnFinish()
     {
-        PlayerInfo _info = Singleton<NetworkingBase>.Instance.me.GetComponent<Character>().info;
-        OnSomeoneFinished(_info);
+        OnSomeoneFinished(Singleton<NetworkingBase>.Instance.me.GetComponent<Character>().info);
     }
 }

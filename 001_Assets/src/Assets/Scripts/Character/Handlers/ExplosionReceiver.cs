@@ -57,10 +57,9 @@ public class ExplosionReceiver : CharacterComponentHandler
 
         character.movementVector = Vector3.zero;
 
-        var explosionForceValue = explosionForce;
         explosionForceVector = direction;
         explosionForceVector.y += 2;
-        explosionForceVector *= explosionForceValue;
+        explosionForceVector *= explosionForce;
 
         currentknockOutTime = 0;
         isKnokedOut = true;

@@ -35,9 +35,7 @@ public class ManaHandler : CharacterComponentHandler
         }
 
         var ultimativeCost = Singleton<SettingsManager>.Instance.abilitySettings.shield.manaCost;
-        var abilityAvailable = ultimativeCost <= manaCharges;
-
-        return abilityAvailable;
+        return ultimativeCost <= manaCharges;
     }
 
     private void UseUltiMana()
