@@ -183,10 +183,10 @@ public class AbilityHook : AbilityBehaviour
 
         if (targetUserId == NetworkingBase.Instance.me.id && isPropertyOfSpecialBot)
         {
-            Character s = other.GetComponent<Character>();
+            Character hitCharacter = other.GetComponent<Character>();
 
-            if (s != null)
-                s.ReceiveExplosion(Vector3.zero, 0);
+            if (hitCharacter != null)
+                hitCharacter.ReceiveExplosion(Vector3.zero, 0);
         }
 
         Dictionary<byte, object> eventData = new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, targetUserId } };

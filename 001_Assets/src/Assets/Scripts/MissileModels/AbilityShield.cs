@@ -16,8 +16,8 @@ public class AbilityShield : Missile
         {
             ignoreCollisionWithID = NetworkingBase.Instance.me.id;
 
-            AbilityBehaviour m = behaviour.GetCurrent().GetComponent<AbilityBehaviour>();
-            AbilityHandler handler = m.behaviour.GetCurrent().GetComponent<AbilityHandler>();
+            AbilityBehaviour launcher = behaviour.GetCurrent().GetComponent<AbilityBehaviour>();
+            AbilityHandler handler = launcher.behaviour.GetCurrent().GetComponent<AbilityHandler>();
 
             if (handler.transform.parent.GetComponent<Character>().isSpecialBot)
             {

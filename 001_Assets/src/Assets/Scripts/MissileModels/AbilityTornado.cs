@@ -97,20 +97,20 @@ public class AbilityTornado : Missile
                 NetworkingBase.Instance.me.GetComponent<Character>().BoostCharacter();
             }
 
-            Transform anotherSound = transform.Find("Sound");
-            SoundController thisSound;
-            Transform sound = anotherSound.Find("Hit");
-            thisSound = sound.GetComponent<SoundController>();
-            thisSound.Play(false);
+            Transform soundGroup = transform.Find("Sound");
+            SoundController hitSound;
+            Transform sound = soundGroup.Find("Hit");
+            hitSound = sound.GetComponent<SoundController>();
+            hitSound.Play(false);
 
             int targetUserId = -1;
             targetUserId = other.GetComponent<NetworkView>().id;
 
             if (targetUserId == NetworkingBase.Instance.me.id && isPropertyOfSpecialBot)
             {
-                Character s = other.GetComponent<Character>();
-                if (s != null)
-                    s.ReceiveExplosion(Vector3.zero, 0);
+                Character hitCharacter = other.GetComponent<Character>();
+                if (hitCharacter != null)
+                    hitCharacter.ReceiveExplosion(Vector3.zero, 0);
             }
 
             Dictionary<byte, object> eventData = new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, targetUserId } };

@@ -86,10 +86,10 @@ public class CharacterCreator : MonoBehaviour
                 }
 
                 var abilityContainer = playerCache[(byte)ParameterCode.AbilityData] as Dictionary<byte, object>;
-                foreach (var t in abilityContainer)
+                foreach (var ability in abilityContainer)
                 {
-                    var type = (AbilityType)t.Key;
-                    var abilityLevels = t.Value as int[];
+                    var type = (AbilityType)ability.Key;
+                    var abilityLevels = ability.Value as int[];
                     foreach (var level in abilityLevels)
                     {
                         (players[userId].listeners[i] as AbilityView).ReceiveStartEvent(type, level);

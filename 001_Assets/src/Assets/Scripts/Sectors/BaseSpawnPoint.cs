@@ -12,16 +12,16 @@ public class BaseSpawnPoint : MonoBehaviour {
 
     protected void Start () {
         trigger = GetComponent<BoxCollider>();
-        SpriteRenderer s = transform.GetComponent<SpriteRenderer>();
-        if (s != null)
+        SpriteRenderer spriteRenderer = transform.GetComponent<SpriteRenderer>();
+        if (spriteRenderer != null)
         {
-            sprite = s;
+            sprite = spriteRenderer;
         }
-        foreach(Transform t in transform)
+        foreach(Transform child in transform)
         {
-            if(t != null)
-                if(t.name != "Sound")
-                    childs.Add(t.gameObject);
+            if(child != null)
+                if(child.name != "Sound")
+                    childs.Add(child.gameObject);
         }
     }
 
@@ -45,9 +45,9 @@ public class BaseSpawnPoint : MonoBehaviour {
     {
         trigger.enabled = false;
         sprite.enabled = false;
-        foreach (GameObject g in childs)
+        foreach (GameObject child in childs)
         {
-            g.SetActive(false);
+            child.SetActive(false);
         }
     }
 
@@ -55,16 +55,16 @@ public class BaseSpawnPoint : MonoBehaviour {
     {
         trigger.enabled = true;
         sprite.enabled = true;
-        foreach (GameObject g in childs)
+        foreach (GameObject child in childs)
         {
-            g.SetActive(true);
+            child.SetActive(true);
         }
     }
 
     protected virtual void CreateText(string text)
     {
-        GameObject c = Instantiate(Resources.Load("ChargeText"), transform.position, Quaternion.identity) as GameObject;
-        c.transform.GetChild(0).GetComponent<TextMesh>().text = "" + text;
-        Destroy(c, 2f);
+        GameObject chargeText = Instantiate(Resources.Load("ChargeText"), transform.position, Quaternion.identity) as GameObject;
+        chargeText.transform.GetChild(0).GetComponent<TextMesh>().text = "" + text;
+        Destroy(chargeText, 2f);
     }
 }

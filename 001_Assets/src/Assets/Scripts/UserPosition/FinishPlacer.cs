@@ -62,8 +62,8 @@ public class FinishPlacer : MonoBehaviour
                 
                 if(usersModels.ContainsKey(info.UserId))
                 {
-                    Transform T = usersModels[info.UserId].Find("ModelView").GetChild(0);
-                    Animator animator = T.GetComponent<Animator>();
+                    Transform avatar = usersModels[info.UserId].Find("ModelView").GetChild(0);
+                    Animator animator = avatar.GetComponent<Animator>();
 
                     if (info.position == 1)
                         animator.SetBool("Victory",true);

@@ -66,13 +66,13 @@ public class CrateCollisionHandler : CharacterComponentHandler
         if (character.state == Character.State.Normal && !tacklingHandler.isTackle &&
             character.collisionMeshType == CollisionDetectionHandler.MeshType.Ground)
         {
-            bool canBeStunedDueJump = IsListContainsElement(config.conditionToStun, StunConditionType.Run);
-            bool canBeDestroyedDueJump = IsListContainsElement(config.conditionsToDestroy, DestroyConditionType.Run);
-            if (canBeStunedDueJump)
+            bool canBeStunedDueRun = IsListContainsElement(config.conditionToStun, StunConditionType.Run);
+            bool canBeDestroyedDueRun = IsListContainsElement(config.conditionsToDestroy, DestroyConditionType.Run);
+            if (canBeStunedDueRun)
             {
                 willExplode = true;
             }
-            if (canBeDestroyedDueJump)
+            if (canBeDestroyedDueRun)
             {
                 willDestroy = true;
             }
