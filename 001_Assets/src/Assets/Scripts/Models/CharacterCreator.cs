@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using NetworkBase;
-using PlayerArray = System.Collections.Generic.Dictionary<byte, object>;
 
 public class CharacterCreator : MonoBehaviour
 {
@@ -70,7 +69,7 @@ public class CharacterCreator : MonoBehaviour
         Singleton<GameManager>.Instance.usersHandler.AddPlayer(playerInfo);
     }
 
-    private void RunCachedAbilities(int userId, PlayerArray playerCache)
+    private void RunCachedAbilities(int userId, Dictionary<byte, object> playerCache)
     {
         for (int i = 0; i < players[userId].listeners.Length; i++)
         {
