@@ -1,12 +1,11 @@
 using System.Collections;
 using UnityEngine;
-using AbilitySpawnManager = PowerupSpawnManager;
 
 public class AbilitySpawnPoint : BaseSpawnPoint
 {
     [SerializeField]
     private AbilityType currentAbility;
-    private AbilitySpawnManager spawnManager;
+    private PowerupSpawnManager spawnManager;
     private AbilityHandler abilityHandler;
 
     private IEnumerator Start()
@@ -24,7 +23,7 @@ public class AbilitySpawnPoint : BaseSpawnPoint
         base.Start();
     }
 
-    public void Init(AbilityType type, AbilitySpawnManager spawnManager)
+    public void Init(AbilityType type, PowerupSpawnManager spawnManager)
     {
         this.spawnManager = spawnManager;
         currentAbility = type;
