@@ -73,7 +73,7 @@ public class AbilityTeleport : Missile
         {
             EndObj.parent = null;
             EndObj.gameObject.SetActive(true);
-            EndObj.transform.position = transform.position;
+            EndObj.position = transform.position;
             Destroy(EndObj.gameObject, EndObj.GetComponent<ParticleSystem>().main.duration);
         }
 
