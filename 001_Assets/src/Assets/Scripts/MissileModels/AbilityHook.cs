@@ -183,10 +183,10 @@ public class AbilityHook : AbilityBehaviour
 
         if (targetUserId == NetworkingBase.Instance.me.id && isPropertyOfSpecialBot)
         {
-            Character s = other.GetComponent<Character>();
+            Character hitCharacter = other.GetComponent<Character>();
 
-            if (s != null)
-                s.ReceiveExplosion(Vector3.zero, 0);
+            if (hitCharacter != null)
+                hitCharacter.ReceiveExplosion(Vector3.zero, 0);
         }
 
         Dictionary<byte, object> eventData = new Dictionary<byte, object>() { { (byte)ParameterCode.UserID, targetUserId } };
@@ -202,8 +202,7 @@ public class AbilityHook : AbilityBehaviour
 
     public override object GetData()
     {
-        object data = GetComponent<TransformView>().GetData(trailEndPoint, transform.rotation);
-        return data;
+        return GetComponent<TransformView>().GetData(trailEndPoint, transform.rotation);
     }
 
     public override void ReceiveData(object data)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using NetworkBase;
-using PlayerArray = System.Collections.Generic.Dictionary<byte, object>;
 
 public class CharacterCreator : MonoBehaviour
 {
@@ -70,7 +69,7 @@ public class CharacterCreator : MonoBehaviour
         Singleton<GameManager>.Instance.usersHandler.AddPlayer(playerInfo);
     }
 
-    private void RunCachedAbilities(int userId, PlayerArray playerCache)
+    private void RunCachedAbilities(int userId, Dictionary<byte, object> playerCache)
     {
         for (int i = 0; i < players[userId].listeners.Length; i++)
         {
@@ -86,10 +85,10 @@ public class CharacterCreator : MonoBehaviour
                 }
 
                 var abilityContainer = playerCache[(byte)ParameterCode.AbilityData] as Dictionary<byte, object>;
-                foreach (var t in abilityContainer)
+                foreach (var ability in abilityContainer)
                 {
-                    var type = (AbilityType)t.Key;
-                    var abilityLevels = t.Value as int[];
+                    var type = (AbilityType)ability.Key;
+                    var abilityLevels = ability.Value as int[];
                     foreach (var level in abilityLevels)
                     {
                         (players[userId].listeners[i] as AbilityView).ReceiveStartEvent(type, level);
