@@ -56,7 +56,7 @@ public static class GameEnergyManager
 
 					while ((energyTimeToRestore - pointTimeToRestore).TotalSeconds > 0)
 					{
-						energyTimeToRestore = energyTimeToRestore - pointTimeToRestore; ;
+						energyTimeToRestore = energyTimeToRestore - pointTimeToRestore;
 					}
 
 					return energyTimeToRestore;
