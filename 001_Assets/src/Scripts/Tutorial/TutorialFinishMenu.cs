@@ -9,9 +9,9 @@ public class TutorialFinishMenu : MonoBehaviour {
     public GameObject secondCamera;
     void Start () {
         Object.transform.SetParent(IngameUIManager.Instance.transform);
-        Object.GetComponent<RectTransform>().transform.localPosition = Vector2.zero;
+        Object.GetComponent<RectTransform>().localPosition = Vector2.zero;
         Object.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
-        Object.GetComponent<RectTransform>().transform.localScale = Vector2.one;
+        Object.GetComponent<RectTransform>().localScale = Vector2.one;
         Object.SetActive(true);
         secondCamera.SetActive(true);
     }

@@ -31,8 +31,8 @@ public class TutorialManager : Singleton<TutorialManager>
         InitEvents();
         InputController.EnableTutorialInput();
         tutorialUIObject.transform.SetParent(IngameUIManager.Instance.GetComponent<Transform>());
-        tutorialUIObject.GetComponent<RectTransform>().transform.localPosition = Vector2.zero;
-        tutorialUIObject.GetComponent<RectTransform>().transform.localScale = Vector2.one;
+        tutorialUIObject.GetComponent<RectTransform>().localPosition = Vector2.zero;
+        tutorialUIObject.GetComponent<RectTransform>().localScale = Vector2.one;
         tutorialUI = tutorialUIObject.GetComponent<TutorialUIController>();
         IngameUIManager.Instance.DisableInGameUI();
 

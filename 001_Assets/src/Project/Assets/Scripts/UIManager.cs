@@ -185,9 +185,9 @@ public class IngameUIManager : Singleton<IngameUIManager>
 	private bool isSpectatorGameMode;
 	public void SpectatorModOn(bool value)
 	{
-		InGameUI.gameObject.SetActive(!value);
-		SpectatorUI.gameObject.SetActive(value);
-		mobileView.gameObject.SetActive(!value);
+		InGameUI.SetActive(!value);
+		SpectatorUI.SetActive(value);
+		mobileView.SetActive(!value);
 		isSpectatorGameMode = value;
 
 		chatPannel.GetComponent<Animator>().SetTrigger("OpenChat");
@@ -206,7 +206,7 @@ public class IngameUIManager : Singleton<IngameUIManager>
 	{
 		if(SettingsManager.Instance.gameModeSettings.gameMod != GameMode.BotEvent)
 		{
-		    var thisFinishPanel = gameEndView.gameObject.GetComponent<FinishPanel>();
+		    var thisFinishPanel = gameEndView.GetComponent<FinishPanel>();
 		    thisFinishPanel.gameObject.SetActive(true);
 	        thisFinishPanel.InitLeaderBoard();
 	        thisFinishPanel.ShowFinalMenu();
@@ -230,15 +230,15 @@ public class IngameUIManager : Singleton<IngameUIManager>
 	{
 		if(InGameUI != null)
 		{
-			InGameUI.gameObject.SetActive(false);
+			InGameUI.SetActive(false);
 		}
 		if(SpectatorUI != null)
 		{
-			SpectatorUI.gameObject.SetActive(false);
+			SpectatorUI.SetActive(false);
 		}
 		if(mobileView != null)
 		{
-			mobileView.gameObject.SetActive(false);
+			mobileView.SetActive(false);
 		}
 	}
 

@@ -122,7 +122,7 @@ public class BuildInConsoleLog : MonoBehaviour {
         {
             messageAmount--;
             Transform el;
-            el = BuildInConsoleContent.transform.GetChild(0);
+            el = BuildInConsoleContent.GetChild(0);
             el.SetParent(BuildInConsoleTextBuffer);
             el.SetParent(BuildInConsoleContent);
             message = el.gameObject;

@@ -77,7 +77,7 @@ public class HighScoreViev : MonoBehaviour
 	
 	public void requestRefresh()
 	{
-		loadingElement.gameObject.SetActive(true);
+		loadingElement.SetActive(true);
 		loadingElement.transform.GetChild(0).Rotate(Vector3.forward, Time.deltaTime);
 		
 		switch (currentCategory)
@@ -132,7 +132,7 @@ public class HighScoreViev : MonoBehaviour
 		UserStatElement.Find("Icon").GetComponent<Image>().sprite = 
 				SettingsManager.Instance.characterSettings.avatarsList[PlayerInfoKeeper.avatarId];
 
-		loadingElement.gameObject.SetActive(false);
+		loadingElement.SetActive(false);
 	}
 
 	public void Initialize(int elementCount)
@@ -160,7 +160,7 @@ public class HighScoreViev : MonoBehaviour
 	{
 		if(!FacebookHandler.Instance.isLogined)
 		{
-			facebookConnect.gameObject.SetActive(true);
+			facebookConnect.SetActive(true);
 		}
 		
 		commonList.transform.SetAsFirstSibling();
@@ -188,7 +188,7 @@ public class HighScoreViev : MonoBehaviour
 			yield return null;
 		}
 
-		facebookConnect.gameObject.SetActive(false);
+		facebookConnect.SetActive(false);
 		
 		while (FacebookHandler.Instance.isReady == false) 
 		{
@@ -207,7 +207,7 @@ public class HighScoreViev : MonoBehaviour
 
 	public void showCommonScore()
 	{
-		facebookConnect.gameObject.SetActive(false);
+		facebookConnect.SetActive(false);
 		friendsList.transform.SetAsFirstSibling();
 		
 		currentCategory = currentScoreCategory.common;
