@@ -71,8 +71,7 @@ public class PhotonServer : NetworkingBase, IPhotonPeerListener
         };
 
         byte operationCode = 1;
-        Dictionary<byte, object> parameters = dictionary;
-        this.PhotonPeer.OpCustom(operationCode, parameters, sendReliable: true);
+        this.PhotonPeer.OpCustom(operationCode, dictionary, sendReliable: true);
     }
 
     public override void LeaveRoom()
@@ -104,8 +103,7 @@ public class PhotonServer : NetworkingBase, IPhotonPeerListener
         {
             {13, data}
         };
-        var parameters = dictionary;
-        this.PhotonPeer.OpCustom(9, parameters, sendReliable: true);
+        this.PhotonPeer.OpCustom(9, dictionary, sendReliable: true);
     }
 
     public override void SendPlayerDisqualified(int playerId)
@@ -114,8 +112,7 @@ public class PhotonServer : NetworkingBase, IPhotonPeerListener
         {
             {12, playerId}
         };
-        var parameters = dictionary;
-        this.PhotonPeer.OpCustom(10, parameters, sendReliable: true);
+        this.PhotonPeer.OpCustom(10, dictionary, sendReliable: true);
     }
 
     public override void SendAbilityAction(AbilityType abilityType, byte abilityListenerId, Dictionary<byte, object> parameters)

@@ -112,10 +112,9 @@ public class SprintHandler : CharacterComponentHandler
             speed = 0;
         }
 
-        float time = Time.fixedDeltaTime;
         if(character.state == Character.State.Fast && currStamina > config.sprintStaminaCost * Time.fixedDeltaTime)
         {
-            currStamina -= time * config.sprintStaminaCost;
+            currStamina -= Time.fixedDeltaTime * config.sprintStaminaCost;
             if (character.collisionMeshType == CollisionDetectionHandler.MeshType.None)
             {
                 character.soundView.PlayAirRun();
