@@ -87,12 +87,12 @@ public class PhotonServer : NetworkingBase, IPhotonPeerListener
         fields.Add(8, (byte)abilityType);
         fields.Add(2, abilityListenerId);
 
-        var me = this.me.GetComponent<TransformView>();
-        var dic = new Dictionary<byte, object>()
+        var myTransformView = this.me.GetComponent<TransformView>();
+        var transformData = new Dictionary<byte, object>()
         {
-            { abilityListenerId, me.GetData() },
+            { abilityListenerId, myTransformView.GetData() },
         };
-        fields.Add(5, dic);
+        fields.Add(5, transformData);
 
         this.PhotonPeer.OpCustom(6, fields, sendReliable: true);
     }

@@ -30,12 +30,12 @@ public class SegmentHandler : MonoBehaviour
 
     public List<int> GetSegmentsPositions()
     {
-        List<int> lenght = new List<int>();
+        List<int> positions = new List<int>();
         foreach (var item in segmentsList)
         {
-            lenght.Add(GetSegmentDistance(item.transform.position));
+            positions.Add(GetSegmentDistance(item.transform.position));
         }
-        return lenght;
+        return positions;
     }
 
     private int GetSegmentDistance(Vector3 segment)
